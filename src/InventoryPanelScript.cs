@@ -1,0 +1,283 @@
+using UnityEngine;
+
+public class InventoryPanelScript:PanelScript
+{
+	public SpriteText 							titleText;
+	public tk2dButton							closeButton;
+	public tk2dButton							darkScreenButton;
+	public tk2dSprite							highlighterSprite;
+	
+	
+	public GameObject							inventoryWeaponPartGO;
+		
+		
+	public tk2dSprite							currentPartSprite;
+	public SpriteText							currentPartNameText;
+	public SpriteText							currentPartOwnCountText;
+	public tk2dButton							buyButton;
+	public SpriteText							buyDiamondPriceText;
+	public SpriteText							buyLabel;
+	
+	public tk2dButton							sellButton;
+	public SpriteText							sellCoinPriceText;
+	public SpriteText							sellLabel;
+
+	
+	
+	private InventoryWeaponPart[]				inventoryWeaponPart;
+	private WeaponPartID						currentSelectedWeaponPartID;
+	
+	
+	public void InitInventoryPanelScript()
+	{
+		inventoryWeaponPart = new InventoryWeaponPart[GHConst.WEAPON_PART_ID_COUNT];
+		
+		Camera hudCamera = HUD.instance.hudCamera;
+		
+		float basePartPosX = -0.956f;
+		float basePartPosY = 0.415f;
+		
+		float offsetX = 0.35f;
+		float offsetY = 0.33f;
+		
+		float partPosX = basePartPosX;
+		float partPosY = basePartPosY;
+		
+		// Index 0 gets no tile, so the array slot 0 stays null and part IDs index the array
+		// directly.
+		for (int i = 1; i < GHConst.WEAPON_PART_ID_COUNT; i++)
+		{
+			
+			GameObject partGO = Instantiate(inventoryWeaponPartGO) as GameObject;
+			
+			InventoryWeaponPart inventoryWeaponPartComp = partGO.GetComponent<InventoryWeaponPart>();
+			
+			
+			partGO.transform.parent = transform;
+			
+			// The grid is five tiles wide. For example, i = 7 gives multiplier 6, which is row 1,
+			// column 1: x = -0.956 + 0.35 = -0.606, and y stays at row 1's 0.085.
+			int multiplier = i - 1;
+			
+			if (multiplier % 5 == 0)
+			{
+				partPosX = basePartPosX;
+				// A new row starts every fifth tile. multiplier / 5 is always a whole number here,
+				// so each row drops by exactly offsetY.
+				partPosY = basePartPosY - offsetY * (multiplier / (float)5);
+			}
+			else
+			{
+				partPosX = basePartPosX + offsetX * (multiplier % 5);
+			}
+			
+			inventoryWeaponPartComp.transform.localPosition = new Vector3(partPosX, partPosY, -0.2f);
+			
+			inventoryWeaponPartComp.partButton.viewCamera = hudCamera;
+			
+			inventoryWeaponPartComp.partButton.ButtonPressedEvent += PartButtonHandler;
+			
+			
+			WeaponPartInfo info = GameModel.instance.weaponModel.GetWeaponPartInfo((WeaponPartID)i);
+			
+			
+			// When info is null the tile is still placed, but it keeps its default ID and is not
+			// stored in the array.
+			if (info == null)
+			{
+				Debug.LogError("Weapon Part:" + i + " is missing!");
+			}
+			else
+			{
+				inventoryWeaponPartComp.weaponPartID = info.weaponPartID;
+				inventoryWeaponPartComp.partCountText.Text = info.count + string.Empty;
+				GHTool.ChangeSprite(inventoryWeaponPartComp.partSprite,"inventory"+info.weaponPartID);
+				
+				// Tiles are stored by the part ID that the model returns, not by the loop index.
+				inventoryWeaponPart[(int)info.weaponPartID] = inventoryWeaponPartComp;
+			}
+			
+		}
+		
+		// The template is hidden only after cloning, so the clones start active.
+		inventoryWeaponPartGO.SetActive(false);
+		
+		// This subscription is never removed in OnDestroy, unlike the language delegate.
+		WeaponPartInfo.weaponPartCountChangedDelegate += WeaponPartCountChangedHandler;	
+		
+	}
+	
+	private void Start()
+	{
+		Camera hudCamera = HUD.instance.hudCamera;
+
+		closeButton.viewCamera = hudCamera;
+		darkScreenButton.viewCamera = hudCamera;
+		buyButton.viewCamera  = hudCamera;
+		sellButton.viewCamera = hudCamera;
+		
+		closeButton.ButtonPressedEvent += CloseButtonHandler;
+		
+		darkScreenButton.ButtonPressedEvent += CloseButtonHandler;
+		
+		buyButton.ButtonPressedEvent += BuyButtonHandler;
+		
+		sellButton.ButtonPressedEvent += SellButtonHandler;
+		
+		GameModel.changedLanguageDelegate += UpdateLanguage;
+
+		UpdateLanguage(GameModel.language);
+	}
+	
+		
+	public void Highlight(WeaponPartID iWeaponPartID)
+	{
+		HighlightHelper(GameModel.instance.weaponModel.GetWeaponPartInfo(iWeaponPartID));
+	}
+	
+	
+	private void HighlightHelper(WeaponPartInfo iWeaponPartInfo)
+	{
+		currentSelectedWeaponPartID = iWeaponPartInfo.weaponPartID;
+		
+		int length = inventoryWeaponPart.Length;
+		
+		// IDs beyond the array skip the highlight and the detail refresh, but they still become
+		// the current selection.
+		if ((int)iWeaponPartInfo.weaponPartID >= inventoryWeaponPart.Length)
+		{
+			return;
+		}
+		
+		Vector3 partButtonPos = inventoryWeaponPart[(int)iWeaponPartInfo.weaponPartID].partButton.transform.position;
+		
+		// This small x nudge lines the highlighter up with the button.
+		partButtonPos.x += 0.006f;
+		
+		highlighterSprite.transform.position = partButtonPos;
+		
+		
+		currentPartNameText.Text = iWeaponPartInfo.GetDisplayName();
+		
+		currentPartOwnCountText.Text = iWeaponPartInfo.count+ string.Empty;
+		
+		GHTool.ChangeSprite(currentPartSprite,"inventory"+iWeaponPartInfo.weaponPartID);
+		
+		buyDiamondPriceText.Text = iWeaponPartInfo.GetWeaponPartDiamondCost() + string.Empty;
+		
+		sellCoinPriceText.Text = iWeaponPartInfo.sellPrice + string.Empty;
+		
+	}
+	
+	
+	
+	private void OnDestroy()
+	{
+		GameModel.changedLanguageDelegate -= UpdateLanguage;
+	}
+	
+	
+	
+	private void PartButtonHandler(tk2dButton iButton)
+	{
+		WeaponPartID weaponPartID = iButton.GetComponent<InventoryWeaponPart>().weaponPartID;
+		
+		WeaponPartInfo info = GameModel.instance.weaponModel.GetWeaponPartInfo(weaponPartID);
+		
+		SoundManager.instance.PlaySound(SoundEnum.soundButtonClick);
+		
+		HighlightHelper(info);
+	}
+	
+
+	private void BuyButtonHandler(tk2dButton iButton)
+	{
+		// Buy and sell act on the last highlighted part. Before any highlight, that is the enum's
+		// default value.
+		bool success = GameModel.instance.weaponModel.BuyWeaponPart(currentSelectedWeaponPartID);
+		
+		if(success)
+		{
+			SoundManager.instance.PlaySound(SoundEnum.soundPurchase);
+			
+			inventoryWeaponPart[(int)currentSelectedWeaponPartID].partCountText.Text =
+				GameModel.instance.weaponModel.GetWeaponPartCount(currentSelectedWeaponPartID) + string.Empty;
+		}
+		else
+		{
+		}
+	}
+	
+	private void SellButtonHandler(tk2dButton iButton)
+	{	
+		
+		WeaponPartInfo info = GameModel.instance.weaponModel.GetWeaponPartInfo(currentSelectedWeaponPartID);
+		
+		// Selling is only tried when at least one part is owned.
+		if (info.count > 0)
+		{
+			SoundManager.instance.PlaySound(SoundEnum.soundPurchase);
+			
+			GameModel.instance.weaponModel.SellWeaponPart(currentSelectedWeaponPartID);
+			
+			inventoryWeaponPart[(int)currentSelectedWeaponPartID].partCountText.Text =
+				GameModel.instance.weaponModel.GetWeaponPartCount(currentSelectedWeaponPartID) + string.Empty;
+		}
+		else
+		{
+		} 
+	}
+	
+	
+	private void CloseButtonHandler(tk2dButton iButton)
+	{
+		SoundManager.instance.PlaySound(SoundEnum.soundButtonClick);
+		// Closing deactivates the panel rather than destroying it, so the tiles and subscriptions
+		// survive.
+		gameObject.SetActive(false);
+	}
+	
+	
+	
+	
+	private void WeaponPartCountChangedHandler(WeaponPartID iWeaponPartID, int iCount)
+	{
+		// This assumes every ID that raises the event has a tile stored in the array.
+		inventoryWeaponPart[(int)iWeaponPartID].partCountText.Text = iCount + string.Empty;
+		currentPartOwnCountText.Text = iCount + string.Empty;
+	}
+	
+	
+	
+	public void UpdateLanguage(Language iLanguage)
+	{
+		// The texts are cleared before the fonts are swapped, so old text is never drawn in the
+		// new font.
+		titleText.Text = string.Empty;	
+		
+		buyLabel.Text = string.Empty;
+		sellLabel.Text = string.Empty;
+		
+		currentPartNameText.Text = string.Empty;
+		
+		FontModel m = GameModel.instance.fontModel;
+		
+		m.SetInventoryPanelTitleFont(titleText);
+		m.SetInventoryPanelBuySellFont(buyLabel);
+		m.SetInventoryPanelBuySellFont(sellLabel);
+		m.SetInventoryPanelTitleFont(currentPartNameText);
+		
+		titleText.Text = Localization.GetLocalizedString("Inventory");
+		
+		buyLabel.Text = Localization.GetLocalizedString("Buy");
+		sellLabel.Text = Localization.GetLocalizedString("Sell");
+		
+		WeaponPartInfo info = GameModel.instance.weaponModel.GetWeaponPartInfo(currentSelectedWeaponPartID);
+		
+		// The name is only refilled when a real part is selected.
+		if (info != null && info.weaponPartID != WeaponPartID.NOT_USED)
+		{
+			currentPartNameText.Text = info.GetDisplayName();	
+		}
+	}
+}

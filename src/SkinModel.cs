@@ -1,0 +1,148 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class SkinModel : MonoBehaviour
+{	
+	/// <summary>
+	/// The order follows the dictionary's enumeration, not the per-category order in the data file.
+	/// </summary>
+	public SkinInfo[] GetSkinInfos()
+	{
+		SkinInfo[] returnList = new SkinInfo[allSkinInfo.Count];
+		int index = 0;
+		foreach (KeyValuePair<SkinID, SkinInfo> tmp in allSkinInfo)
+		{
+			returnList[index] = tmp.Value;
+			index++;
+		}
+		return returnList;
+	}
+
+    public SkinInfo GetSkinInfo(SkinID iSkinID)
+    {
+        return allSkinInfo[iSkinID];
+    }
+
+    public delegate void SkinUnlockedDelegate(SkinID skinID);
+    public SkinUnlockedDelegate skinUnlockedDelegate;
+	
+	public Dictionary<SkinID, SkinInfo> allSkinInfo = new Dictionary<SkinID, SkinInfo>();
+		
+	// Use this for initialization
+	public void Initialize(SaveFile iSaveFile) 
+	{
+        LoadAllSkinInfo();
+        // Adds to a static delegate, so each call to Initialize subscribes the handler again and
+        // repeats unlock notices.
+        PlayerInfo.updateXPDelegate += HandlePlayerXPChange;
+	}
+
+    public SkinInfo[] GetSkinList(SkinCategory iCategory)
+    {
+        return skinInfoOrder[(int)iCategory];
+    }
+
+    /// <summary>
+    /// Runs only on a level-up. It announces skins whose unlock level equals the new level exactly,
+    /// so skipping several levels at once misses the ones in between.
+    /// </summary>
+    protected void HandlePlayerXPChange(float iXP, string OldRank, bool iHasLeveledUp, bool iHasNewRank)
+    {
+        if (iHasLeveledUp == false)
+            return;
+        // Iterate through all skin
+        foreach (KeyValuePair<SkinID, SkinInfo> tmp in allSkinInfo)
+        {
+            if (tmp.Value.levelToUnlock == GameModel.instance.playerModel.playerInfo.GetLevel())
+            {
+                if (skinUnlockedDelegate != null)
+                    skinUnlockedDelegate(tmp.Value.skinID);
+            }
+        }
+    }
+
+    private void LoadAllSkinInfo()
+    {
+        // Tab-style data with a header row. Columns are ID, category, cost, level, age flag (0/1)
+        // and one name per language.
+        string iFilename = "Documents/SkinInfo";        
+        TextAsset txt = Resources.Load(iFilename, typeof(TextAsset)) as TextAsset;
+        if (txt == null)
+        { 
+            Debug.LogError("Can't load SkinInfo.txt");
+        }
+        // A missing asset is logged, and then this line throws a null reference.
+        string content = txt.text;        
+        string[] rows = content.Split('\n');
+        string s;
+        // The fixed size of 4 assumes the SkinCategory values run from 0 to 3.
+        List<SkinInfo>[] skinInfoLists = new List<SkinInfo>[4];
+        for (int i = 0; i < skinInfoLists.Length; i++)
+        {
+            skinInfoLists[i] = new List<SkinInfo>();
+        }       
+        // Starts at 1 to skip the header row. Rows marked "*" or with an empty ID are also
+        // skipped.
+        for (int i = 1; i < rows.Length; i++)
+        {
+            s = rows[i];
+            if (s.Trim() == string.Empty)
+            {
+                continue;
+            }
+            string[] cols = GHTool.ParseRow(s);
+            if (cols[0].Trim() == "*" || cols[0].Trim() == string.Empty)
+            {
+                continue;
+            }
+            string skinIDStr = cols[0].Trim();
+            object o = GHTool.GetEnum(typeof(SkinID), skinIDStr);
+            if (o == null)
+            {
+                continue;
+            }
+            SkinID skinID = (SkinID)o;
+            string skinCategoryStr = cols[1].Trim();
+            o = GHTool.GetEnum(typeof(SkinCategory), skinCategoryStr);
+            if (o == null)
+            {
+                continue;
+            }
+            SkinCategory skinCategory = (SkinCategory)o;
+            float skinCost = (float)System.Convert.ToDouble(cols[2]);
+            int skinLevel = System.Convert.ToInt32(cols[3]);
+            bool isSeventeenPlus = System.Convert.ToBoolean(System.Convert.ToInt16(cols[4]));
+            if (isSeventeenPlus)
+            {
+                Debug.Log(skinID + " is seventeen plus");
+            }
+            int colOffset = 5;
+            string[] displayName = new string[GHConst.LANGUAGE_COUNT];
+            displayName[0] = cols[colOffset].Trim();
+            for (int j = 1; j < GHConst.LANGUAGE_COUNT; j++)
+            {
+                displayName[j] = cols[j + colOffset].Trim();               
+            }
+            SkinInfo skinInfo = new SkinInfo(skinID, skinCategory, skinCost, displayName, skinLevel, isSeventeenPlus);
+            // A duplicate skin ID throws here and stops loading the rest of the file.
+            allSkinInfo.Add(skinID, skinInfo);
+            skinInfoLists[(int)skinCategory].Add(skinInfo);
+        }
+        for (int i = 0; i < 4; i++)
+        {
+            List<SkinInfo> skinInfoList = skinInfoLists[i]; 
+            skinInfoOrder[i] = skinInfoList.ToArray();
+        }
+
+    }
+
+    private SkinInfo[][] skinInfoOrder = new SkinInfo[4][];
+
+    public void PrintAllSkins()
+    {
+        foreach (KeyValuePair<SkinID, SkinInfo> tmp in allSkinInfo)
+        {
+            print(tmp.Key + ": " + tmp.Value.skinName + " --- " + tmp.Value.skinCategory + " --- " + tmp.Value.skinCost);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// All behaviour is inherited from GunWeaponManager.
+/// </summary>
+public class TaserGunWeaponManager : GunWeaponManager
+{
+}

@@ -1,0 +1,50 @@
+using UnityEngine;
+using System.Collections;
+
+public class TubeManArmWeaponScript : WeaponScript
+{
+	private BossScript boss;
+
+	protected bool hitCooldown = false;
+	public float cooldownAfterHit = 0.5f;
+	public float pushForce = 50.0f;
+
+	protected override void Start()
+	{
+		base.Start();
+		boss = PlayScene.instance.GetBoss();
+	}
+
+	protected void OnTriggerEnter(Collider iCollision)
+	{
+		// One hit per cooldown window, even though OnTriggerStay calls this every physics step.
+		if (hitCooldown) { return; }
+
+		if (boss == null)
+		{ boss = PlayScene.instance.GetBoss(); }
+
+		if (iCollision.gameObject.tag == GHConst.TAG_BODY_PART)
+		{
+			// Pushes the touched part directly away from the arm with fixed strength pushForce.
+			Vector3 pushVector = iCollision.gameObject.transform.position - transform.position;
+			pushVector.Normalize();
+			pushVector *= pushForce;
+			iCollision.gameObject.rigidbody.AddForce(pushVector);
+			SendBossDamage(iCollision);
+			boss.PlayOuchAction();
+			StartCoroutine(HitCooldown());
+		}
+	}
+
+	protected void OnTriggerStay(Collider iCollision)
+	{
+		OnTriggerEnter(iCollision);
+	}
+
+	IEnumerator HitCooldown()
+	{
+		hitCooldown = true;
+		yield return new WaitForSeconds(cooldownAfterHit);
+		hitCooldown = false;
+	}
+}
