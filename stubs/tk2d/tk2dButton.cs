@@ -1,0 +1,52 @@
+// Stand-in for the 2D Toolkit plug-in's tk2dButton: when a tap begins (mouse button 0 or a touch)
+// and the ray through viewCamera (Camera.main when none is set) at the tap's screen position hits
+// this object's collider, it raises ButtonPressedEvent, as the plug-in does on a press.
+// No pressed/released sprites, no sounds.
+using System;
+using UnityEngine;
+
+public class tk2dButton : MonoBehaviour
+{
+	public delegate void ButtonHandler(tk2dButton source);
+
+	public Camera viewCamera;
+
+	[field: NonSerialized]
+	public event ButtonHandler ButtonPressedEvent;
+
+	void Update()
+	{
+		Camera aCamera = viewCamera != null ? viewCamera : Camera.main;
+		if (aCamera == null)
+			return;
+		Collider aCollider = collider;
+		if (aCollider == null || !aCollider.enabled)
+			return;
+
+		// Touches that begin this frame; the mouse button when no touch began (one tap raises at
+		// most one press per frame, whichever way the host reports it).
+		bool isPressed = false;
+		bool hadTouch = false;
+		for (int i = 0; i < Input.touchCount && !isPressed; i++)
+		{
+			Touch aTouch = Input.GetTouch(i);
+			if (aTouch.phase != TouchPhase.Began)
+				continue;
+			hadTouch = true;
+			Vector3 aPosition = aTouch.position;
+			isPressed = HitsCollider(aCamera, aCollider, aPosition);
+		}
+		if (!hadTouch && Input.GetMouseButtonDown(0))
+			isPressed = HitsCollider(aCamera, aCollider, Input.mousePosition);
+
+		if (isPressed && ButtonPressedEvent != null)
+			ButtonPressedEvent(this);
+	}
+
+	static bool HitsCollider(Camera iCamera, Collider iCollider, Vector3 iScreenPosition)
+	{
+		Ray aRay = iCamera.ScreenPointToRay(iScreenPosition);
+		RaycastHit aHit;
+		return iCollider.Raycast(aRay, out aHit, float.MaxValue);
+	}
+}
