@@ -3,6 +3,7 @@
 // register and load scenes, run frames, and feed the screen, touches, mouse, keys and tilt.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -38,6 +39,12 @@ namespace UnityEngine
 
 		/// <summary>Loads a scene now, as Application.LoadLevel does at the end of a frame.</summary>
 		public static void LoadScene(string name) { Engine.LoadLevelNow(name); }
+
+		/// <summary>Builds the objects of every prefab-format file in a folder straight into the scene, as a scene loads.</summary>
+		public static void BuildScene(string folder)
+		{
+			PrefabLoader.Build(System.IO.Directory.GetFiles(folder, "*.prefab").OrderBy(f => f, StringComparer.Ordinal), false);
+		}
 
 		public static void Step() { Engine.Step(Application.targetFrameRate > 0 ? 1f / Application.targetFrameRate : FrameTime); }
 		public static void Step(float deltaTime) { Engine.Step(deltaTime); }

@@ -1,0 +1,9 @@
+public enum AdsType
+{
+	StartUpAds,
+	StartUpAnnouncement,
+	StartUpUpdateAnnouncement,
+	BossDeath,
+	FreeCoinAds,
+	MoreGamesAds
+}

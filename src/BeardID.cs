@@ -1,0 +1,7 @@
+public enum BeardID
+{
+	None,
+	JoeBeard,
+	NoBeard = None,
+	blank = None
+}

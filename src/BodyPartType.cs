@@ -1,0 +1,12 @@
+public enum BodyPartType
+{
+	Head,
+	Body,
+	LeftHand,
+	RightHand,
+	LeftFoot,
+	RightFoot,
+	BOSS,
+	Target,
+	Boss = BOSS
+}

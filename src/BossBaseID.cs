@@ -1,0 +1,5 @@
+public enum BossBaseID
+{
+	None,
+	JoeBase
+}

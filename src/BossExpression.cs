@@ -1,0 +1,8 @@
+public enum BossExpression
+{
+	Normal,
+	Hurt,
+	Laugh,
+	Puke,
+	Dead
+}

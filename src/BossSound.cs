@@ -1,0 +1,7 @@
+public enum BossSound
+{
+	None,
+	Hurt,
+	Laugh,
+	Puke
+}

@@ -1,0 +1,9 @@
+public enum ClothingID
+{
+	None,
+	JoeSuit,
+	BlackSuit,
+	NONE = None,
+	NoClothes = None,
+	blank = None
+}

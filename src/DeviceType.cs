@@ -1,0 +1,5 @@
+public enum DeviceType
+{
+	iOS,
+	android
+}

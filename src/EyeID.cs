@@ -1,0 +1,8 @@
+public enum EyeID
+{
+	None,
+	JoeEye,
+	Eye2,
+	NoEye = None,
+	blank = None
+}

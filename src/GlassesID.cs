@@ -1,0 +1,6 @@
+public enum GlassesID
+{
+	None,
+	NoGlasses = None,
+	blank = None
+}

@@ -1,0 +1,8 @@
+public enum HUDTab
+{
+	None,
+	Weapon,
+	Boss,
+	Stage,
+	Store
+}

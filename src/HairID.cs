@@ -1,0 +1,8 @@
+public enum HairID
+{
+	None,
+	JoeHair,
+	JoesDad,
+	NoHair = None,
+	blank = None
+}

@@ -1,0 +1,6 @@
+public enum HatID
+{
+	None,
+	NoHat = None,
+	blank = None
+}

@@ -1,0 +1,6 @@
+public enum IAPConvertType
+{
+	None,
+	StageCoinBuy,
+	StageSpeedUp
+}

@@ -1,0 +1,6 @@
+public enum IncomeType
+{
+	None,
+	Ads,
+	LevelUp
+}

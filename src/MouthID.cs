@@ -1,0 +1,7 @@
+public enum MouthID
+{
+	None,
+	JoeMouth,
+	NoMouth = None,
+	blank = None
+}

@@ -1,0 +1,6 @@
+public enum NoseID
+{
+	None,
+	NoNose = None,
+	blank = None
+}

@@ -1,0 +1,6 @@
+public enum ScreenRatio
+{
+	iPhoneOrIPod,
+	iPhoneWide,
+	iPad
+}

@@ -1,0 +1,8 @@
+public enum ShoeID
+{
+	None,
+	JoeShoes,
+	NONE = None,
+	NoShoes = None,
+	blank = None
+}

@@ -1,0 +1,7 @@
+public enum StageState
+{
+	Locked,
+	Constructing,
+	Unlocked,
+	Unavailable
+}

@@ -1,0 +1,6 @@
+public enum TouchType
+{
+	OnBegan,
+	OnMoved,
+	OnEnded
+}

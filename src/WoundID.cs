@@ -1,0 +1,5 @@
+public enum WoundID
+{
+	None,
+	NoWound = None
+}
