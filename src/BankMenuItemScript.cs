@@ -274,7 +274,7 @@ public class BankMenuItemScript : MonoBehaviour {
                 bankMenuItemClickedDelegate(bankItemID);
             }
             else {
-                if (GameModel.language == GameModel.Language.German) {
+                if (GameModel.language == Language.German) {
                     HUD.instance.panelModel.CreateAlertPanel(Localization.GetLocalizedString(Localization.Key.INTERNET_NEEDED_TO_SHOP), "Internet is requred for this action.");
                 }
                 else {

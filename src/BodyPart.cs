@@ -250,7 +250,7 @@ public class BodyPart : MonoBehaviour
 		
 		if (bodyPartLegLWF != null)
 		{
-			bodyPartLegLWF.LoadShoes(shoeID, bodyPartType);
+			bodyPartLegLWF.LoadShoes(shoeID, bodyPartType, 0);
 		}
 	}
 

@@ -1,8 +1,24 @@
+/// <summary>
+/// The boss's faces, in the order of BossBodyPartHeadLWF's Start/Loop clip pairs.
+/// </summary>
 public enum BossExpression
 {
 	Normal,
-	Hurt,
-	Laugh,
+	Happy,
+	Angry,
+	Sad,
+	Surprised,
+	Taunt,
+	Dizzy,
+	Dead,
 	Puke,
-	Dead
+	Rage,
+	Laugh,
+	Dazzled,
+	Hmm,
+	Possessed,
+	DumbDumb,
+	Ehehe,
+	Ouch,
+	Chew
 }

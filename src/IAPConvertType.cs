@@ -2,5 +2,9 @@ public enum IAPConvertType
 {
 	None,
 	StageCoinBuy,
-	StageSpeedUp
+	StageSpeedUp,
+	WeaponCoinBuy,
+	WeaponUpgrade,
+	WeaponSpeedUp,
+	WeaponPartBuy
 }

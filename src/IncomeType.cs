@@ -2,5 +2,6 @@ public enum IncomeType
 {
 	None,
 	Ads,
-	LevelUp
+	LevelUp,
+	IAP
 }

@@ -94,6 +94,9 @@ namespace UnityEngine
 		public static bool fullScreen { get; set; } = true;
 	}
 
+	/// <summary>The keys a phone has; Input reads each under its lower-case name ("escape" is Android's back key).</summary>
+	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Menu = 319 }
+
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
 	public struct Touch
@@ -130,6 +133,9 @@ namespace UnityEngine
 		public static bool GetKey(string name) { return keysHeld.Contains(name) || keysDown.Contains(name); }
 		public static bool GetKeyDown(string name) { return keysDown.Contains(name); }
 		public static bool GetKeyUp(string name) { return keysUp.Contains(name); }
+		public static bool GetKey(KeyCode key) { return GetKey(key.ToString().ToLowerInvariant()); }
+		public static bool GetKeyDown(KeyCode key) { return GetKeyDown(key.ToString().ToLowerInvariant()); }
+		public static bool GetKeyUp(KeyCode key) { return GetKeyUp(key.ToString().ToLowerInvariant()); }
 		public static bool anyKeyDown { get { return keysDown.Count > 0 || mouseDown.Any(b => b); } }
 
 		#region Host side
@@ -193,6 +199,13 @@ namespace UnityEngine
 		public static void DrawRay(Vector3 start, Vector3 dir) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 		public static void Break() { }
+	}
+
+	/// <summary>The device's local notifications: nothing is shown here, so there is nothing to cancel or clear.</summary>
+	public static class NotificationServices
+	{
+		public static void CancelAllLocalNotifications() { }
+		public static void ClearLocalNotifications() { }
 	}
 
 	public static class AndroidJNI

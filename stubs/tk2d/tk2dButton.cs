@@ -1,6 +1,6 @@
 // Stand-in for the 2D Toolkit plug-in's tk2dButton: when a tap begins (mouse button 0 or a touch)
 // and the ray through viewCamera (Camera.main when none is set) at the tap's screen position hits
-// this object's collider, it raises ButtonPressedEvent, as the plug-in does on a press.
+// this object's collider before any other, it raises ButtonPressedEvent, as the plug-in does on a press.
 // No pressed/released sprites, no sounds.
 using System;
 using UnityEngine;
@@ -43,10 +43,11 @@ public class tk2dButton : MonoBehaviour
 			ButtonPressedEvent(this);
 	}
 
+	/// <summary>The nearest collider that the camera sees wins, so a button behind a panel's button stays still.</summary>
 	static bool HitsCollider(Camera iCamera, Collider iCollider, Vector3 iScreenPosition)
 	{
 		Ray aRay = iCamera.ScreenPointToRay(iScreenPosition);
 		RaycastHit aHit;
-		return iCollider.Raycast(aRay, out aHit, float.MaxValue);
+		return Physics.Raycast(aRay, out aHit, float.MaxValue, iCamera.cullingMask) && aHit.collider == iCollider;
 	}
 }

@@ -1,0 +1,11 @@
+/// <summary>
+/// The weapon tabs of the main menu.
+/// </summary>
+public enum WeaponCategory
+{
+	Gun,
+	Throwing,
+	Explosive,
+	Melee,
+	Special
+}
