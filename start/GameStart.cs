@@ -29,6 +29,12 @@ public static class GameStart
 	public static void BootToPlayScene()
 	{
 		Boot();
+		RunUntilLoaded();
+	}
+
+	/// <summary>Runs frames until "PlayScene" has loaded and the game is up.</summary>
+	public static void RunUntilLoaded()
+	{
 		for(int i = 0; i < 600 && (Application.loadedLevelName != PlaySceneName || GameModel.instance == null || !GameModel.instance.isGameLoaded); i++)
 			EngineHost.Step();
 	}

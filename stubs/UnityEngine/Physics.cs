@@ -211,6 +211,14 @@ namespace UnityEngine
 		#endregion
 
 		#region Step
+		/// <summary>A live collider as this step sees it: its bounds and its body, worked out once.</summary>
+		class Shape
+		{
+			public Collider c;
+			public Bounds b;
+			public Rigidbody r;
+		}
+
 		internal static void Step(float dt)
 		{
 			List<GameObject> scene = Engine.SceneObjects().Where(g => g.activeInHierarchy).ToList();
@@ -222,13 +230,14 @@ namespace UnityEngine
 			foreach(Joint j in joints) j.Hold(dt);
 
 			Dictionary<Rigidbody, Vector3> before = bodies.ToDictionary(b => b, b => b.velocity);
-			List<Collider> colliders = scene.SelectMany(g => g.components.OfType<Collider>()).Where(Live).ToList();
-			List<Collider> statics = colliders.Where(c => c.attachedRigidbody == null && !c.isTrigger).ToList();
-			foreach(Collider c in colliders.Where(c => c.attachedRigidbody != null && !c.attachedRigidbody.isKinematic && !c.isTrigger))
-				foreach(Collider s in statics)
-					if(Collides(c, s)) PushOut(c, s);
+			List<Shape> shapes = scene.SelectMany(g => g.components.OfType<Collider>()).Where(Live)
+				.Select(c => new Shape { c = c, b = c.bounds, r = c.attachedRigidbody }).ToList();
+			List<Shape> statics = shapes.Where(x => x.r == null && !x.c.isTrigger).ToList();
+			foreach(Shape x in shapes.Where(x => x.r != null && !x.r.isKinematic && !x.c.isTrigger))
+				foreach(Shape s in statics)
+					if(Collides(x, s)) { PushOut(x, s); x.b = x.c.bounds; }
 
-			Contacts(colliders, before);
+			Contacts(shapes, before);
 		}
 
 		static void Integrate(Rigidbody b, float dt)
@@ -250,19 +259,18 @@ namespace UnityEngine
 			if(w.sqrMagnitude > 0f) b.transform.rotation = Quaternion.AngleAxis(w.magnitude * dt * Mathf.Rad2Deg, w.normalized) * b.transform.rotation;
 		}
 
-		static bool Collides(Collider a, Collider b)
+		static bool Collides(Shape a, Shape b)
 		{
-			if(a.attachedRigidbody != null && a.attachedRigidbody == b.attachedRigidbody) return false;
-			if(ignoredPairs.Contains(Key(a, b)) || ignoredLayers.Contains(LayerKey(a.gameObject.layer, b.gameObject.layer))) return false;
-			return a.bounds.Intersects(b.bounds);
+			if(a.r != null && a.r == b.r) return false;
+			if(ignoredPairs.Contains(Key(a.c, b.c)) || ignoredLayers.Contains(LayerKey(a.c.gameObject.layer, b.c.gameObject.layer))) return false;
+			return a.b.Intersects(b.b);
 		}
 
 		/// <summary>Moves a body out of a static collider along the shallowest axis and stops it there.</summary>
-		static void PushOut(Collider c, Collider s)
+		static void PushOut(Shape c, Shape s)
 		{
-			Bounds a = c.bounds, b = s.bounds;
-			Vector3 normal = Normal(a, b, out float depth);
-			Rigidbody body = c.attachedRigidbody;
+			Vector3 normal = Normal(c.b, s.b, out float depth);
+			Rigidbody body = c.r;
 			body.transform.position += normal * depth;
 			float into = Vector3.Dot(body.velocity, normal);
 			if(into < 0f) body.velocity -= normal * into;
@@ -278,20 +286,23 @@ namespace UnityEngine
 			depth = overlap.z; return new Vector3(0f, 0f, d.z >= 0f ? 1f : -1f);
 		}
 
-		static void Contacts(List<Collider> colliders, Dictionary<Rigidbody, Vector3> before)
+		static void Contacts(List<Shape> shapes, Dictionary<Rigidbody, Vector3> before)
 		{
 			Dictionary<(int, int), (Collider, Collider, bool)> now = new Dictionary<(int, int), (Collider, Collider, bool)>();
-			for(int i = 0; i < colliders.Count; i++)
-				for(int j = i + 1; j < colliders.Count; j++)
+			for(int i = 0; i < shapes.Count; i++)
+			{
+				Shape a = shapes[i];
+				if(a.r == null) continue;
+				for(int j = 0; j < shapes.Count; j++)
 				{
-					Collider a = colliders[i], b = colliders[j];
-					Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
-					if(ra == null && rb == null) continue;
-					bool trigger = a.isTrigger || b.isTrigger;
-					if(!trigger && (ra == null || ra.isKinematic) && (rb == null || rb.isKinematic)) continue;
+					Shape b = shapes[j];
+					if(i == j || b.r != null && j < i) continue;
+					bool trigger = a.c.isTrigger || b.c.isTrigger;
+					if(!trigger && a.r.isKinematic && (b.r == null || b.r.isKinematic)) continue;
 					if(!Collides(a, b) && !Touching(a, b)) continue;
-					now[Key(a, b)] = (a, b, trigger);
+					now[Key(a.c, b.c)] = (a.c, b.c, trigger);
 				}
+			}
 			List<(Collider, Collider, bool, string)> events = new List<(Collider, Collider, bool, string)>();
 			foreach(var kv in now) events.Add((kv.Value.Item1, kv.Value.Item2, kv.Value.Item3, touching.ContainsKey(kv.Key) ? "Stay" : "Enter"));
 			foreach(var kv in touching)
@@ -313,11 +324,12 @@ namespace UnityEngine
 		}
 
 		/// <summary>Bodies resting on a static collider were pushed just out of it; they still touch it.</summary>
-		static bool Touching(Collider a, Collider b)
+		static bool Touching(Shape a, Shape b)
 		{
-			Bounds x = a.bounds, y = b.bounds;
+			if(!touching.ContainsKey(Key(a.c, b.c))) return false;
+			Bounds x = a.b;
 			x.Expand(0.01f);
-			return touching.ContainsKey(Key(a, b)) && x.Intersects(y);
+			return x.Intersects(b.b);
 		}
 
 		static Collision MakeCollision(Collider self, Collider other, Dictionary<Rigidbody, Vector3> before)

@@ -1,0 +1,36 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+/// <summary>Starts the game as the start does, in a fresh working folder (saves land there).</summary>
+static class Play
+{
+	public static string NewFolder()
+	{
+		string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(folder);
+		Environment.CurrentDirectory = folder;
+		return folder;
+	}
+
+	/// <summary>A new game in a new folder, up in "PlayScene".</summary>
+	public static void NewGame()
+	{
+		NewFolder();
+		GameStart.BootToPlayScene();
+	}
+
+	/// <summary>Where a tap lands on a HUD object, seen through the HUD camera.</summary>
+	public static Vector3 OnHud(Component iTarget)
+	{
+		return HUD.instance.hudCamera.WorldToScreenPoint(iTarget.transform.position);
+	}
+
+	public static void TapOn(Component iTarget)
+	{
+		Vector3 p = OnHud(iTarget);
+		GameStart.Tap(p.x, p.y);
+	}
+
+	public static PlayerInfo Player { get { return GameModel.instance.playerModel.playerInfo; } }
+}
