@@ -6,7 +6,7 @@ public enum BodyPartType
 	RightHand,
 	LeftFoot,
 	RightFoot,
-	BOSS,
 	Target,
-	Boss = BOSS
+	BOSS = Body,
+	Boss = Body
 }

@@ -30,7 +30,7 @@ public class PlayScene : MonoBehaviour
 	/// <summary>
 	/// Where the boss's body stands when it appears or is put back.
 	/// </summary>
-	public Vector3 bossSpawnPosition = new Vector3(0.0f, -0.3f, 0.0f);
+	public Vector3 bossSpawnPosition = new Vector3(0.0f, -0.3f, -0.5f);
 	
 	/// <summary>
 	/// When false, the next SwitchBoss shows no greeting expression; it is set back to true after.
@@ -157,7 +157,15 @@ public class PlayScene : MonoBehaviour
 			}
 		}
 		
-		weaponManagerHandler.WeaponAction(iTouchIndex, touchedGO, iTouchPosition, iTouchPosition, TouchType.OnBegan);
+		weaponManagerHandler.WeaponAction(iTouchIndex, touchedGO, GetTouchWorldPos(iTouchPosition), GetTouchWorldPos(iTouchPosition), TouchType.OnBegan);
+	}
+	
+	/// <summary>The touch as a world point on the boss's plane, where the weapons act.</summary>
+	private Vector3 GetTouchWorldPos(Vector3 iScreenPosition)
+	{
+		Vector3 aWorldPos = GHTool.GetWorldPos(iScreenPosition);
+		aWorldPos.z = bossSpawnPosition.z;
+		return aWorldPos;
 	}
 	
 	public void TouchMoved(int iTouchIndex, Vector3 iBeganPosition, Vector3 iTouchPosition)
@@ -172,7 +180,7 @@ public class PlayScene : MonoBehaviour
 			draggableObject.touchMoved(iTouchPosition);
 		}
 		
-		weaponManagerHandler.WeaponAction(iTouchIndex, touchedGOs[iTouchIndex], iBeganPosition, iTouchPosition, TouchType.OnMoved);
+		weaponManagerHandler.WeaponAction(iTouchIndex, touchedGOs[iTouchIndex], GetTouchWorldPos(iBeganPosition), GetTouchWorldPos(iTouchPosition), TouchType.OnMoved);
 	}
 	
 	public void TouchEnded(int iTouchIndex, Vector3 iBeganPosition, Vector3 iTouchPosition)
@@ -188,7 +196,7 @@ public class PlayScene : MonoBehaviour
 		
 		ReleaseTouch(iTouchIndex, iTouchPosition);
 		
-		weaponManagerHandler.WeaponAction(iTouchIndex, touchedGOs[iTouchIndex], iBeganPosition, iTouchPosition, TouchType.OnEnded);
+		weaponManagerHandler.WeaponAction(iTouchIndex, touchedGOs[iTouchIndex], GetTouchWorldPos(iBeganPosition), GetTouchWorldPos(iTouchPosition), TouchType.OnEnded);
 		touchedGOs[iTouchIndex] = null;
 	}
 	

@@ -46,7 +46,7 @@ public class RocketWeaponScript : ArrowWeaponScript {
 					BodyPart bodyPart = nearby.gameObject.GetComponent<BodyPart>();
 					if(bodyPart != null)
 					{
-						if(bodyPart.bodyPartType == BodyPart.BodyPartType.BODY){
+						if(bodyPart.bodyPartType == BodyPartType.Body){
 							SendBossDamage(bodyPart);
 						}
 						else if(GameModel.IsRatedR()){

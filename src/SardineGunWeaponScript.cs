@@ -287,7 +287,7 @@ public class SardineGunWeaponScript : GrenadeWeaponScript
                     BodyPart bodyPart = hit.gameObject.GetComponent<BodyPart>();
                     // Only Target body parts take damage; the same collider can still be pushed
                     // and detonated.
-                    if (bodyPart != null && bodyPart.bodyPartType == BodyPart.BodyPartType.Target)
+                    if (bodyPart != null && bodyPart.bodyPartType == BodyPartType.Target)
                     {
                         SendBossDamage(bodyPart);
                     }

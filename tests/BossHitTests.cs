@@ -3,15 +3,6 @@ using Xunit;
 
 public class BossHitTests
 {
-	/// <summary>A new game past the office intro (a tap starts it), with the boss standing in the scene.</summary>
-	static BossScript ReadyBoss()
-	{
-		Play.NewGame();
-		GameStart.Tap(480f, 320f);
-		EngineHost.Run(16f);
-		return PlayScene.instance.GetCurrentBoss();
-	}
-
 	static void Throw(BodyPart iTarget, float iSpeed)
 	{
 		GameObject fist = new GameObject("Fist", typeof(Rigidbody), typeof(SphereCollider));
@@ -27,7 +18,7 @@ public class BossHitTests
 	[Fact]
 	public void AHardHitOnTheBodyHurtsTheBossAndPays()
 	{
-		BossScript boss = ReadyBoss();
+		BossScript boss = Play.ReadyBoss();
 		float coins = Play.Player.GetCoins(), xp = Play.Player.xp;
 
 		Throw(boss.body, 5f);
@@ -44,7 +35,7 @@ public class BossHitTests
 	[Fact]
 	public void ADeadBossIsAnnouncedOnceAndTheHeartButtonRevivesItForAHeart()
 	{
-		BossScript boss = ReadyBoss();
+		BossScript boss = Play.ReadyBoss();
 		int deaths = 0;
 		BossScript.BossDeathDelegate count = (dramatic, weapon, part, crown) => deaths++;
 		BossScript.bossDeathDelegate += count;

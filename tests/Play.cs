@@ -32,5 +32,20 @@ static class Play
 		GameStart.Tap(p.x, p.y);
 	}
 
+	/// <summary>A new game past the office intro (a tap starts it), with the boss standing in the scene.</summary>
+	public static BossScript ReadyBoss()
+	{
+		NewGame();
+		GameStart.Tap(480f, 320f);
+		EngineHost.Run(16f);
+		return PlayScene.instance.GetCurrentBoss();
+	}
+
+	/// <summary>Where a world point shows on the screen, through the main camera.</summary>
+	public static Vector3 OnScreen(Vector3 iWorld)
+	{
+		return Camera.main.WorldToScreenPoint(iWorld);
+	}
+
 	public static PlayerInfo Player { get { return GameModel.instance.playerModel.playerInfo; } }
 }

@@ -158,7 +158,7 @@ namespace UnityEngine
 
 		/// <summary>
 		/// Pulls the connected body toward this joint's anchor until their distance lies between
-		/// minDistance and maxDistance. The pull is stepped implicitly, as a solver does, so a stiff
+		/// minDistance and maxDistance; a pull stronger than breakForce breaks the joint. The pull is stepped implicitly, as a solver does, so a stiff
 		/// spring settles instead of swinging for ever.
 		/// </summary>
 		internal void Pull(float dt)
@@ -170,6 +170,12 @@ namespace UnityEngine
 			float dist = d.magnitude;
 			float stretch = dist > maxDistance ? dist - maxDistance : dist < minDistance ? dist - minDistance : 0f;
 			if(stretch == 0f || dist == 0f) return;
+			if(spring * Mathf.Abs(stretch) > breakForce)
+			{
+				Engine.SendMessage(gameObject, "OnJointBreak", spring * Mathf.Abs(stretch), true);
+				Engine.DestroyNow(this);
+				return;
+			}
 			float k = spring / connectedBody.mass, c = damper / connectedBody.mass;
 			Rigidbody own = rigidbody;
 			Vector3 relative = connectedBody.velocity - (own != null ? own.velocity : Vector3.zero);

@@ -69,6 +69,7 @@ namespace UnityEngine
 		internal static Type FindType(string name)
 		{
 			if(typeCache.TryGetValue(name, out Type found)) return found;
+			LoadReferences(Assembly.GetEntryAssembly(), new HashSet<string>());
 			foreach(Assembly a in AppDomain.CurrentDomain.GetAssemblies())
 			{
 				Type[] types;
@@ -78,6 +79,17 @@ namespace UnityEngine
 			}
 			if(found == null) throw new ArgumentException("No engine or game type named " + name);
 			return typeCache[name] = found;
+		}
+
+		/// <summary>Loads the assemblies that the program references, so that a type named in a prefab is found before the code first used it.</summary>
+		static void LoadReferences(Assembly assembly, HashSet<string> seen)
+		{
+			if(assembly == null) return;
+			foreach(AssemblyName reference in assembly.GetReferencedAssemblies())
+			{
+				if(!seen.Add(reference.FullName) || reference.Name.StartsWith("System") || reference.Name.StartsWith("Microsoft")) continue;
+				try { LoadReferences(Assembly.Load(reference), seen); } catch(System.IO.IOException) { }
+			}
 		}
 		#endregion
 
