@@ -6,9 +6,9 @@ using System.Collections.Generic;
 /// The boss customization menu that slides in beside the main menu while a boss is edited: the
 /// category buttons, a preview of the boss, its name and a buy button. The items of each category
 /// are tiles in the main menu's boss edit lists. A tap on an item the player owns puts it on the
-/// boss at once; any other item is only tried on in the preview, and the buy button buys it (with
-/// coins, or diamonds for diamond items and for items above the player's level). The boss in the
-/// play scene takes the new look when HUD closes the menu.
+/// boss at once, in the preview and on the boss waiting aside in the play scene; any other item is
+/// only tried on in the preview, and the buy button buys it (with coins, or diamonds for diamond
+/// items and for items above the player's level).
 /// </summary>
 public class BossCustomizationMenuScript : MonoBehaviour
 {
@@ -316,6 +316,13 @@ public class BossCustomizationMenuScript : MonoBehaviour
 		}
 		GameModel.instance.saveModel.SetNeedToSaveBossModel();
 		bossIcon.InitScript(bossCustomizationProfile);
+
+		// The boss waiting aside in the play scene wears it too.
+		BossScript lBoss = PlayScene.instance.GetCurrentBoss();
+		if (lBoss != null)
+		{
+			lBoss.SetBossCustomization(bossCustomizationProfile);
+		}
 	}
 
 	/// <summary>

@@ -404,6 +404,14 @@ public class BossModel : MonoBehaviour
 		return profile;
 	}
 
+	/// <summary>
+	/// Joe is the built-in boss that is never saved, so his look is not edited; every other boss is.
+	/// </summary>
+	public bool IsBossEditable(int iBossIndex)
+	{
+		return iBossIndex != JOE_INDEX && this.GetBossProfile(iBossIndex) != null;
+	}
+
 	private BossCustomizationProfile GetBossProfile(int iBossIndex)
 	{
 		foreach (BossCustomizationProfile profile in this.allBossProfiles)

@@ -1,6 +1,7 @@
 public enum GlassesID
 {
 	None,
+	Sunglasses,
 	NoGlasses = None,
 	blank = None
 }

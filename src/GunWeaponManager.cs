@@ -76,15 +76,6 @@ public class GunWeaponManager : WeaponManager
 	
 	#region Unity Methods
 	
-	protected override void Start()
-	{
-		base.Start();
-		
-		weaponLevel = GetWeaponLevelOfGun();
-		ammoRemain = GetAmmoCapacity();
-		theTransform.position = GHConst.POS_OFF_SCREEN;
-	}
-	
 	/// <summary>
 	/// The auto-fire timers, and the recoil easing the gun back to where it rests.
 	/// </summary>
@@ -112,10 +103,16 @@ public class GunWeaponManager : WeaponManager
 	
 	#region Selection
 	
+	/// <summary>
+	/// The gun comes loaded and waits off screen for a finger. Set up here, not in Start, which
+	/// some guns hide (UnicornFartWeaponManager).
+	/// </summary>
 	public override void InitWeaponManager(WeaponID iWeaponID)
 	{
 		base.InitWeaponManager(iWeaponID);
 		weaponLevel = GetWeaponLevelOfGun();
+		ammoRemain = GetAmmoCapacity();
+		theTransform.position = GHConst.POS_OFF_SCREEN;
 	}
 	
 	/// <summary>

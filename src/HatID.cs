@@ -1,6 +1,7 @@
 public enum HatID
 {
 	None,
+	BowlerHat,
 	NoHat = None,
 	blank = None
 }

@@ -8,7 +8,8 @@ using System.Collections.Generic;
 /// the timed IAP sale and the first-purchase bonus, and the funds check that offers the funding
 /// pop-up when the player is short.
 /// The sale starts the first time the player is shown the bank (SetBankHasBeenShown) and runs for
-/// IAP_SALES_DURATION; an app update clears its start so the next bank visit starts a new one. The
+/// IAP_SALES_DURATION; an app update clears its start so the next bank visit starts a new one. A
+/// sale still on when the game starts again is announced with the IAP sales panel. The
 /// first-purchase bonus is on while the player has bought nothing. During either, packs give
 /// IAP_PROMOTION_MULTIPLIER times their amount.
 /// </summary>
@@ -45,6 +46,7 @@ public class IAPModel : MonoBehaviour
 	private static readonly TimeSpan IAP_SALES_DURATION = TimeSpan.FromHours(24);
 
 	private bool isFirstTimeBonusOn;
+	private bool hasCheckedIAPSalesAnnouncement = false;
 	private bool isIAPLoaded;
 	private Dictionary<IAPItem, string> storeFormattedPrices = new Dictionary<IAPItem, string>();
 
@@ -203,6 +205,8 @@ public class IAPModel : MonoBehaviour
 	/// </summary>
 	public void SetBankHasBeenShown()
 	{
+		// A player already at the bank needs no announcement of the sale.
+		hasCheckedIAPSalesAnnouncement = true;
 		PlayerInfo playerInfo = GameModel.instance.playerModel.playerInfo;
 		if (playerInfo.iAPSalesStartTime == DateTime.MinValue)
 		{
@@ -225,11 +229,29 @@ public class IAPModel : MonoBehaviour
 		while (true)
 		{
 			UpdateIAPSalesState();
+			AnnounceRunningIAPSales();
 			if (isIAPSalesOn && iAPSalesTickDelegate != null)
 			{
 				iAPSalesTickDelegate(GetIAPSalesTimeLeft());
 			}
 			yield return new WaitForSeconds(1f);
+		}
+	}
+
+	/// <summary>
+	/// A sale still running when the game starts (begun in an earlier session) is announced once
+	/// with the IAP sales panel, which leads to the Store tab.
+	/// </summary>
+	private void AnnounceRunningIAPSales()
+	{
+		if (hasCheckedIAPSalesAnnouncement || GameModel.instance == null || !GameModel.instance.isGameLoaded || HUD.instance == null)
+		{
+			return;
+		}
+		hasCheckedIAPSalesAnnouncement = true;
+		if (isIAPSalesOn)
+		{
+			HUD.instance.panelModel.CreateIAPSalesPanel();
 		}
 	}
 
@@ -255,10 +277,24 @@ public class IAPModel : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Works out whether the sale and the first-purchase bonus are on and tells the listeners when
-	/// either has changed.
+	/// Tells the listeners the sale state as it is now, also when it has not changed: the store
+	/// tiles are made after the first check and would otherwise miss a sale already on.
 	/// </summary>
+	public void ReportIAPSalesState()
+	{
+		UpdateIAPSalesState(true);
+	}
+
 	private void UpdateIAPSalesState()
+	{
+		UpdateIAPSalesState(false);
+	}
+
+	/// <summary>
+	/// Works out whether the sale and the first-purchase bonus are on and tells the listeners when
+	/// either has changed (or always, with iReportUnchanged).
+	/// </summary>
+	private void UpdateIAPSalesState(bool iReportUnchanged)
 	{
 		if (GameModel.instance == null || GameModel.instance.playerModel == null || GameModel.instance.playerModel.playerInfo == null)
 		{
@@ -268,7 +304,7 @@ public class IAPModel : MonoBehaviour
 		bool salesOn = GetIAPSalesTimeLeft() > TimeSpan.Zero;
 		bool firstTimeBonusOn = GameModel.instance.playerModel.playerInfo.IsACheapPlayer();
 
-		if (salesOn != isIAPSalesOn || firstTimeBonusOn != isFirstTimeBonusOn)
+		if (iReportUnchanged || salesOn != isIAPSalesOn || firstTimeBonusOn != isFirstTimeBonusOn)
 		{
 			isIAPSalesOn = salesOn;
 			isFirstTimeBonusOn = firstTimeBonusOn;
@@ -425,8 +461,21 @@ public class IAPModel : MonoBehaviour
 	#endregion
 
 	#region Store Events
+	/// <summary>
+	/// The store's events are static: a model left over from an earlier world (one that was not
+	/// destroyed) must not credit a purchase a second time.
+	/// </summary>
+	private bool IsLiveModel()
+	{
+		return sharedInstance == this;
+	}
+
 	private void BillingSupportedHandler()
 	{
+		if (!IsLiveModel())
+		{
+			return;
+		}
 		string[] productIDs = new string[Enum.GetValues(typeof(IAPItem)).Length];
 		int i = 0;
 		foreach (IAPItem item in Enum.GetValues(typeof(IAPItem)))
@@ -438,6 +487,10 @@ public class IAPModel : MonoBehaviour
 
 	private void QueryProductsSucceededHandler(List<StoreProduct> iProducts)
 	{
+		if (!IsLiveModel())
+		{
+			return;
+		}
 		foreach (StoreProduct product in iProducts)
 		{
 			IAPItem item;
@@ -456,11 +509,19 @@ public class IAPModel : MonoBehaviour
 
 	private void QueryProductsFailedHandler(string iError)
 	{
+		if (!IsLiveModel())
+		{
+			return;
+		}
 		Debug.Log("GH: IAP product list not loaded, default prices kept: " + iError);
 	}
 
 	private void PurchaseSucceededHandler(StorePurchase iPurchase)
 	{
+		if (!IsLiveModel())
+		{
+			return;
+		}
 		IAPItem item;
 		if (!TryGetIAPItem(iPurchase.productId, out item))
 		{
@@ -492,6 +553,10 @@ public class IAPModel : MonoBehaviour
 
 	private void PurchaseFailedHandler(string iProductID, string iError)
 	{
+		if (!IsLiveModel())
+		{
+			return;
+		}
 		Debug.Log("GH: IAP purchase of " + iProductID + " failed: " + iError);
 		ClearPendingPurchase();
 	}

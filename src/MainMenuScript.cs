@@ -652,12 +652,13 @@ public class MainMenuScript : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Puts the edit button on the tile of the given boss, or hides it when that boss has no tile.
+	/// Puts the edit button on the tile of the given boss, or hides it when that boss has no tile
+	/// or is not editable (Joe).
 	/// </summary>
 	public void RefreshBossEditButton(int iBossIndex)
 	{
 		BossMenuItemScript lTile;
-		if (bossTiles.TryGetValue(iBossIndex, out lTile) && lTile.gameObject.activeSelf)
+		if (bossTiles.TryGetValue(iBossIndex, out lTile) && lTile.gameObject.activeSelf && GameModel.instance.bossModel.IsBossEditable(iBossIndex))
 		{
 			editBossButton.transform.parent = lTile.transform.parent;
 			editBossButton.transform.localPosition = lTile.transform.localPosition + EDIT_BOSS_BUTTON_OFFSET;
@@ -769,6 +770,8 @@ public class MainMenuScript : MonoBehaviour
 			break;
 		}
 		lTile.transform.Find("Status").GetComponent<SpriteText>().Text = lStatus;
+		// The timer icon shows beside the countdown while the stage is under construction.
+		lTile.transform.Find("TimerIcon").gameObject.SetActive(lStageInfo.stageState == StageState.Constructing);
 	}
 
 	/// <summary>
@@ -835,9 +838,13 @@ public class MainMenuScript : MonoBehaviour
 			aTileGO.name = "BankMenuItem" + aBankItemID;
 			BankMenuItemScript aTile = aTileGO.GetComponent<BankMenuItemScript>();
 			aTile.InitScript(aBankItemID, BankMenuItemClickedHandler);
+			// The store may have listed its prices before the tiles were made.
+			aTile.UpdatePrice(true);
 			lTiles.Add(aTileGO);
 		}
 		PlaceTiles(bankScrollList, lTiles, BANK_TILE_SIZE);
+		// The tiles show the bonus amounts of a sale or first-purchase bonus already on.
+		IAPModel.instance.ReportIAPSalesState();
 	}
 
 	/// <summary>
@@ -878,14 +885,40 @@ public class MainMenuScript : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Tells the player their level and rank through the narrator.
+	/// Offers the next level for its diamond price; at the top level the narrator tells the level
+	/// and rank.
 	/// </summary>
 	private void LevelUpButtonHandler(tk2dButton iButton)
 	{
 		SoundManager.instance.PlaySound(SoundEnum.soundButtonClick);
 		levelUpButton.GetComponent<StarTrailScript>().StopTrail();
 		PlayerInfo lPlayerInfo = GameModel.instance.playerModel.playerInfo;
-		HUD.instance.narrator.PlayMessage(Localization.GetLocalizedString("Level") + " " + lPlayerInfo.GetLevel() + ": " + lPlayerInfo.GetRankTitle() + "!");
+		float lCost = lPlayerInfo.GetLevelUpCost();
+		if (lCost <= 0)
+		{
+			HUD.instance.narrator.PlayMessage(Localization.GetLocalizedString("Level") + " " + lPlayerInfo.GetLevel() + ": " + lPlayerInfo.GetRankTitle() + "!");
+			return;
+		}
+		HUD.instance.panelModel.CreateConfirmationPanel(LevelUpYesHandler, null, null,
+			Localization.GetLocalizedString("Level Up"),
+			Localization.GetLocalizedString("Level") + " " + (lPlayerInfo.GetLevel() + 1) + " " + Localization.GetLocalizedString("now for") + " " + lCost + " " + Localization.GetDiamondString(lCost) + "?");
+	}
+
+	/// <summary>
+	/// Pays the diamonds and adds the XP still missing to the next level; the funding pop-up
+	/// opens when the diamonds fall short.
+	/// </summary>
+	private void LevelUpYesHandler(PanelScript iPanelScript)
+	{
+		PlayerInfo lPlayerInfo = GameModel.instance.playerModel.playerInfo;
+		float lCost = lPlayerInfo.GetLevelUpCost();
+		if (lCost <= 0 || !IAPModel.instance.CheckIfHaveEnoughToSpend(true, lCost, IAPConvertType.None, string.Empty))
+		{
+			return;
+		}
+		SoundManager.instance.PlaySound(SoundEnum.soundPurchase);
+		GameModel.instance.SpendDiamonds(lCost);
+		GameModel.instance.AddXP(lPlayerInfo.GetXPToLevelUp() - lPlayerInfo.xp);
 	}
 	#endregion
 

@@ -14,6 +14,8 @@ public class PanelModel : MonoBehaviour
 	public GameObject prefabLevelUpPanel;
 	public GameObject prefabLockedCustomizationPanel;
 	public GameObject prefabFundingPanel;
+	public GameObject prefabIAPSalesPanel;
+	public GameObject prefabInventoryPanel;
 
 	/// <summary>
 	/// The loading overlay sits at z -45, so the first panel at -50 is in front of it.
@@ -22,6 +24,12 @@ public class PanelModel : MonoBehaviour
 	private const float PANEL_Z_STEP = 1f;
 
 	private List<GameObject> openPanels = new List<GameObject>();
+
+	/// <summary>
+	/// The inventory closes by hiding itself, so it is made once and shown again.
+	/// </summary>
+	private InventoryPanelScript inventoryPanel;
+	private int lastLevelUpPanelLevel = 0;
 
 	#region Panels
 	public GameObject CreatePanel(GameObject iPanelPrefab)
@@ -89,7 +97,50 @@ public class PanelModel : MonoBehaviour
 	/// </summary>
 	public void CreateLevelUpPanel()
 	{
+		// The panel grants the reward of the level reached, so a level gets one panel, however
+		// many listeners report the same level-up.
+		int lLevel = GameModel.instance.playerModel.playerInfo.GetLevel();
+		if (lLevel == lastLevelUpPanelLevel)
+		{
+			return;
+		}
+		lastLevelUpPanelLevel = lLevel;
 		CreatePanel(prefabLevelUpPanel);
+	}
+
+	/// <summary>
+	/// Announces the IAP sale; its yes button opens the Store tab.
+	/// </summary>
+	public IAPSalesPanelScript CreateIAPSalesPanel()
+	{
+		return CreatePanel(prefabIAPSalesPanel).GetComponent<IAPSalesPanelScript>();
+	}
+
+	/// <summary>
+	/// Shows the parts inventory in front of the open panels with iWeaponPartID selected (NOT_USED
+	/// selects the first part).
+	/// </summary>
+	public InventoryPanelScript CreateInventoryPanel(WeaponPartID iWeaponPartID)
+	{
+		if (inventoryPanel == null)
+		{
+			inventoryPanel = CreatePanel(prefabInventoryPanel).GetComponent<InventoryPanelScript>();
+			inventoryPanel.InitInventoryPanelScript();
+		}
+		else
+		{
+			openPanels.RemoveAll(aPanel => aPanel == null || aPanel == inventoryPanel.gameObject || !aPanel.activeSelf);
+			inventoryPanel.transform.localPosition = new Vector3(0f, 0f, FIRST_PANEL_Z - PANEL_Z_STEP * openPanels.Count);
+			openPanels.Add(inventoryPanel.gameObject);
+			inventoryPanel.gameObject.SetActive(true);
+		}
+
+		if (iWeaponPartID == WeaponPartID.NOT_USED)
+		{
+			iWeaponPartID = (WeaponPartID)1;
+		}
+		inventoryPanel.Highlight(iWeaponPartID);
+		return inventoryPanel;
 	}
 
 	/// <summary>

@@ -361,10 +361,16 @@ public class PlayScene : MonoBehaviour
 		currentBoss.Revive();
 		currentBoss.MoveBossTo(bossSpawnPosition);
 		
-		// In the main menu the heart button always shows.
-		if (HUD.instance != null && !HUD.isMainMenuOpen)
+		if (HUD.instance != null)
 		{
-			HUD.instance.HideHeartButton();
+			// Playing on past the free-coin video offer of the kill counts as ignoring it.
+			HUD.instance.HideAndIgnoreFreeCoinButton();
+			
+			// In the main menu the heart button always shows.
+			if (!HUD.isMainMenuOpen)
+			{
+				HUD.instance.HideHeartButton();
+			}
 		}
 	}
 	

@@ -308,6 +308,19 @@ public class PlayerInfo
 	}
 
 	/// <summary>
+	/// The diamonds that buy the next level at once; 0 at the top level.
+	/// </summary>
+	public float GetLevelUpCost()
+	{
+		RankInfo rankInfo = this.GetRankInfo(this.level);
+		if (rankInfo == null || this.level >= this.GetMaxLevel())
+		{
+			return 0;
+		}
+		return rankInfo.levelUpCostDiamonds;
+	}
+
+	/// <summary>
 	/// Adds XP, going up as many levels as it pays for, then reports the change. A level-up also
 	/// raises the multiplier.
 	/// </summary>

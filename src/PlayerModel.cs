@@ -360,6 +360,14 @@ public class PlayerModel : MonoBehaviour
 		this.playerInfoSynced = true;
 		this.lastSyncTime = DateTime.UtcNow;
 
+		// The server's record comes with its tuned values, which are saved and used from then on
+		// (those read at start, such as the ad services wired up, from the next start).
+		Dictionary<string, object> serverVarsDict = iResult.ContainsKey("server_vars") ? iResult["server_vars"] as Dictionary<string, object> : null;
+		if (serverVarsDict != null && serverVarsDict.Count > 0)
+		{
+			GameModel.instance.serverVars.LoadFromJSON(MiniJSON2.Json.Serialize(serverVarsDict), false);
+		}
+
 		if (playerSyncedDelegate != null)
 		{
 			playerSyncedDelegate(isFirstTimeSynced);

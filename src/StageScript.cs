@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Base of every stage: the floor, the side walls and the back wall that keep the boss and the
-/// weapons in view. The side walls are kept on the edges of the main camera's view, so a wider or
-/// narrower screen still shows the whole arena.
+/// weapons in view. The side walls are kept just outside the edges of the main camera's view, so a
+/// wider or narrower screen still shows the whole arena.
 /// </summary>
 public class StageScript : MonoBehaviour
 {
@@ -13,6 +13,12 @@ public class StageScript : MonoBehaviour
 	public GameObject backWall;
 	
 	private float fittedHalfWidth = -1.0f;
+	
+	/// <summary>
+	/// The side walls stand this share of the view's half width outside its edges, so what comes
+	/// in from just off screen (a missile starts 1.2 half widths to the left) enters the arena.
+	/// </summary>
+	private const float SIDE_WALL_OUTSET_SHARE = 0.25f;
 	
 	virtual protected void Awake()
 	{
@@ -79,7 +85,7 @@ public class StageScript : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Puts the inner face of each side wall on the matching edge of the view.
+	/// Puts the inner face of each side wall just outside the matching edge of the view.
 	/// </summary>
 	private void FitSideWallsToCamera()
 	{
@@ -91,8 +97,10 @@ public class StageScript : MonoBehaviour
 		float halfWidth = mainCamera.orthographicSize * mainCamera.aspect;
 		float cameraX = mainCamera.transform.position.x;
 		
-		PlaceWallFaceAt(leftWall, cameraX - halfWidth, -1.0f);
-		PlaceWallFaceAt(rightWall, cameraX + halfWidth, 1.0f);
+		float wallFaceDistance = halfWidth * (1.0f + SIDE_WALL_OUTSET_SHARE);
+		
+		PlaceWallFaceAt(leftWall, cameraX - wallFaceDistance, -1.0f);
+		PlaceWallFaceAt(rightWall, cameraX + wallFaceDistance, 1.0f);
 		
 		fittedHalfWidth = halfWidth;
 	}

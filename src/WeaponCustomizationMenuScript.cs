@@ -6,7 +6,9 @@ using System.Collections.Generic;
 /// The weapon customization menu that slides in beside the play area: the weapon in hand with its
 /// name, and its skins in four tabs (one per SkinCategory). A tap on a skin puts it on the weapon,
 /// which the weapon's manager picks up on its next action; a skin above the player's level shows
-/// at which level it unlocks.
+/// at which level it unlocks, and the narrator announces the skins a level-up unlocks. Below the
+/// skins are the parts the weapon is built from, with the counts the player owns; a part or the
+/// inventory button opens the parts inventory.
 /// </summary>
 public class WeaponCustomizationMenuScript : MonoBehaviour
 {
@@ -20,6 +22,12 @@ public class WeaponCustomizationMenuScript : MonoBehaviour
 	public UIScrollList skinScrollList;
 	public GameObject prefabSkinMenuItem;
 	public tk2dButton closeButton;
+	/// <summary>
+	/// One slot per recipe part (a tk2dButton, a tk2dSprite and a "Count" SpriteText child); the
+	/// slots beyond the current weapon's recipe are hidden.
+	/// </summary>
+	public EnumWeaponPart[] partSlots;
+	public tk2dButton inventoryButton;
 
 	private readonly Vector2 SKIN_TILE_SIZE = new Vector2(0.3f, 0.27f);
 
@@ -29,6 +37,7 @@ public class WeaponCustomizationMenuScript : MonoBehaviour
 
 	private Dictionary<tk2dButton, SkinInfo> skinTileInfos = new Dictionary<tk2dButton, SkinInfo>();
 	private Dictionary<SkinCategory, List<GameObject>> skinTiles = new Dictionary<SkinCategory, List<GameObject>>();
+	private SkinModel subscribedSkinModel;
 
 	#region Unity messages
 	void Start()
@@ -41,9 +50,31 @@ public class WeaponCustomizationMenuScript : MonoBehaviour
 		}
 		closeButton.viewCamera = lHUDCamera;
 		closeButton.ButtonPressedEvent += CloseButtonHandler;
+		foreach (EnumWeaponPart aPartSlot in partSlots)
+		{
+			tk2dButton aButton = aPartSlot.GetComponent<tk2dButton>();
+			aButton.viewCamera = lHUDCamera;
+			aButton.ButtonPressedEvent += PartSlotButtonHandler;
+		}
+		inventoryButton.viewCamera = lHUDCamera;
+		inventoryButton.ButtonPressedEvent += InventoryButtonHandler;
 
 		BuildSkinTiles();
 		SelectSkinCategory(selectedSkinCategory);
+		RefreshPartSlots();
+
+		subscribedSkinModel = GameModel.instance.skinModel;
+		subscribedSkinModel.skinUnlockedDelegate += SkinUnlockedHandler;
+		WeaponPartInfo.weaponPartCountChangedDelegate += WeaponPartCountChangedHandler;
+	}
+
+	void OnDestroy()
+	{
+		if (subscribedSkinModel != null)
+		{
+			subscribedSkinModel.skinUnlockedDelegate -= SkinUnlockedHandler;
+		}
+		WeaponPartInfo.weaponPartCountChangedDelegate -= WeaponPartCountChangedHandler;
 	}
 	#endregion
 
@@ -58,6 +89,7 @@ public class WeaponCustomizationMenuScript : MonoBehaviour
 		GHTool.ChangeSprite(weaponIcon, "weaponIcon" + iWeaponID);
 		weaponNameText.Text = lWeaponInfo != null ? Localization.GetLocalizedString(lWeaponInfo.GetWeaponEnglishName()) : string.Empty;
 		RefreshSkinTiles();
+		RefreshPartSlots();
 	}
 
 	#region Skin tiles
@@ -170,6 +202,61 @@ public class WeaponCustomizationMenuScript : MonoBehaviour
 		lWeaponInfo.SetSkinID(lSkinInfo.skinID);
 		GameModel.instance.saveModel.SetNeedToSaveWeaponModel();
 		RefreshSkinTiles();
+	}
+
+	/// <summary>
+	/// A level-up reached the level of these skins: the narrator names them and their tiles unlock.
+	/// </summary>
+	private void SkinUnlockedHandler(SkinID iSkinID)
+	{
+		// A skin model left over from an earlier world (not destroyed) still hears the level-ups.
+		if (subscribedSkinModel != GameModel.instance.skinModel)
+		{
+			return;
+		}
+		SkinInfo lSkinInfo = subscribedSkinModel.GetSkinInfo(iSkinID);
+		if (lSkinInfo.isSeventeenPlus && !GameModel.IsRatedR())
+		{
+			return;
+		}
+		HUD.instance.narrator.PlayMessage(Localization.GetLocalizedString("New skin unlocked:") + " " + Localization.GetLocalizedString(lSkinInfo.skinName) + "!");
+		RefreshSkinTiles();
+	}
+	#endregion
+
+	#region Parts
+	private void RefreshPartSlots()
+	{
+		for (int i = 0; i < partSlots.Length; i++)
+		{
+			WeaponPartID aWeaponPartID = currentWeaponID != WeaponID.None ? GameModel.instance.GetWeaponPartID(currentWeaponID, i) : WeaponPartID.NOT_USED;
+			EnumWeaponPart aPartSlot = partSlots[i];
+			aPartSlot.gameObject.SetActive(aWeaponPartID != WeaponPartID.NOT_USED);
+			if (aWeaponPartID == WeaponPartID.NOT_USED)
+			{
+				continue;
+			}
+			aPartSlot.weaponPartID = aWeaponPartID;
+			GHTool.ChangeSprite(aPartSlot.GetComponent<tk2dSprite>(), "inventory" + aWeaponPartID);
+			aPartSlot.transform.Find("Count").GetComponent<SpriteText>().Text = GameModel.instance.weaponModel.GetWeaponPartCount(aWeaponPartID) + string.Empty;
+		}
+	}
+
+	private void WeaponPartCountChangedHandler(WeaponPartID iWeaponPartID, int iCount)
+	{
+		RefreshPartSlots();
+	}
+
+	private void PartSlotButtonHandler(tk2dButton iButton)
+	{
+		SoundManager.instance.PlaySound(SoundEnum.soundButtonClick);
+		HUD.instance.panelModel.CreateInventoryPanel(iButton.GetComponent<EnumWeaponPart>().weaponPartID);
+	}
+
+	private void InventoryButtonHandler(tk2dButton iButton)
+	{
+		SoundManager.instance.PlaySound(SoundEnum.soundButtonClick);
+		HUD.instance.panelModel.CreateInventoryPanel(WeaponPartID.NOT_USED);
 	}
 	#endregion
 

@@ -156,10 +156,12 @@ public class WeaponLWFSprite : LWFSprite
 		// A looped clip goes on after its wrap and opens its window again on its next round.
 		SetWeaponActive(false);
 		
-		if (!isLoopingAnimation)
-		{
-			isAnimationRunning = false;
-		}
+		// Only a clip played once ends: a looped one (the hamster's walk, growl and bite) plays
+		// until its owner plays another.
+		if (isLoopingAnimation)
+			return;
+		
+		isAnimationRunning = false;
 		
 		if (weaponAnimationCompleteDelegate != null)
 		{

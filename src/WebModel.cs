@@ -17,7 +17,8 @@ using MiniJSON2;
 ///   POST reward                {"device_id", "reward_type"} -> {"remaining": rewards left today},
 ///                              status 403 when none is left
 ///   POST daily_freebies        {"device_id"} -> {"check_out_games", "free_scratch_card", "instant_battle"}
-///   POST player/sync           the player's stats (with "device_id") -> the server's record
+///   POST player/sync           the player's stats (with "device_id") -> the server's record, with
+///                              "server_vars": the values it tunes (ServerVars keys)
 ///   POST notifications/unread  {"device_id"} -> {"notifications": [{"id", "reward_type", "coins",
 ///                              "diamonds", "title", "message"}]}, each handed out once
 /// Every POST body also carries "app_version". An answer with a status other than 2xx ends in the

@@ -15,11 +15,15 @@ public static class GameStart
 
 	static string Folder(string name) { return Path.Combine(AppContext.BaseDirectory, name); }
 
+	// Where WebModel looks when the server stand-in (stubs/GameServer) is not running: nothing answers.
+	static readonly string noServerAddress = WebModel.serverAddress;
+
 	/// <summary>An empty world with both scenes registered and the loading scene loaded.</summary>
 	public static void Boot()
 	{
 		EngineHost.Reset();
 		EngineHost.ResourcesFolder = Folder("Resources");
+		WebModel.serverAddress = GameServer.address ?? noServerAddress;
 		EngineHost.RegisterScene(LoadingSceneName, () => UnityEngine.Object.Instantiate(Resources.Load("HUD/LoadingModel")).name = "LoadingModel");
 		EngineHost.RegisterScene(PlaySceneName, () => EngineHost.BuildScene(Folder(Path.Combine("Scenes", PlaySceneName))));
 		EngineHost.LoadScene(LoadingSceneName);

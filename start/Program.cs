@@ -21,9 +21,11 @@ public static class Program
 		}
 		if(input.Count == 0) input.Add("wait 3");
 
+		GameServer.Start();
 		GameStart.BootToPlayScene();
 		foreach(string line in input) GameStart.Command(line);
 		EngineHost.Quit();
+		GameServer.Stop();
 
 		Console.WriteLine(GameStart.Status());
 		return 0;

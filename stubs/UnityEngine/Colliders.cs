@@ -32,7 +32,8 @@ namespace UnityEngine
 			{
 				Vector3 h = Vector3.Scale(HalfSize, transform.lossyScale);
 				h = new Vector3(Mathf.Abs(h.x), Mathf.Abs(h.y), Mathf.Abs(h.z));
-				Quaternion q = transform.rotation;
+				// A sphere's box does not grow as it turns.
+				Quaternion q = this is SphereCollider ? Quaternion.identity : transform.rotation;
 				Vector3 ax = q * Vector3.right, ay = q * Vector3.up, az = q * Vector3.forward;
 				Vector3 e = new Vector3(
 					Mathf.Abs(ax.x) * h.x + Mathf.Abs(ay.x) * h.y + Mathf.Abs(az.x) * h.z,

@@ -44,6 +44,9 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
+			// The previous world ends as a scene does when another loads: its objects get OnDisable and
+			// OnDestroy (so they leave the plug-ins' events) and compare equal to null from then on.
+			foreach(GameObject go in SceneObjects().Where(g => g.transform.parent == null).ToList()) DestroyNow(go);
 			objects.Clear(); routines.Clear(); invokes.Clear(); pendingDestroy.Clear();
 			scenes.Clear(); sceneOrder.Clear(); exceptions.Clear();
 			pendingLevel = null; quitRequested = false; fixedAccumulator = 0f; loadingAsset = false;

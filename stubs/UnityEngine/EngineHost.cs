@@ -16,9 +16,11 @@ namespace UnityEngine
 		public static IReadOnlyList<Exception> Exceptions { get { return Engine.exceptions; } }
 		public static bool HasQuit { get { return Application.hasQuit; } }
 
-		/// <summary>An empty world: no objects, no scenes, the clock at zero, no input, Random seeded with 0.</summary>
+		/// <summary>An empty world: the old objects destroyed, no scenes, the clock at zero, no input, Random seeded with 0.</summary>
 		public static void Reset()
 		{
+			// The old world ends as a scene does: its scripts get OnDisable and OnDestroy.
+			foreach(GameObject root in Engine.SceneObjects().Where(g => g.transform.parent == null)) Engine.DestroyNow(root);
 			Engine.Reset();
 			Time.Reset();
 			Application.Reset();

@@ -310,6 +310,8 @@ namespace UnityEngine
 			touching = now;
 			foreach(var e in events)
 			{
+				// A collider switched off or removed by an earlier message of this step gets no more.
+				if(!Live(e.Item1) || !Live(e.Item2)) continue;
 				if(e.Item3)
 				{
 					Send(e.Item1, "OnTrigger" + e.Item4, e.Item2);

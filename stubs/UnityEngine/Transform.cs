@@ -61,7 +61,8 @@ namespace UnityEngine
 
 		#region Position, rotation and scale
 		public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
-		public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
+		// Unity normalizes a rotation it is given (2D code zeroes x and y of a look rotation and sets the rest).
+		public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = Quaternion.NormalizeSafe(value); } }
 		public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
 		public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { m_LocalRotation = Quaternion.Euler(value); } }
 
@@ -73,7 +74,7 @@ namespace UnityEngine
 		public Quaternion rotation
 		{
 			get { return m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
-			set { m_LocalRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
+			set { m_LocalRotation = m_Parent == null ? Quaternion.NormalizeSafe(value) : Quaternion.Inverse(m_Parent.rotation) * Quaternion.NormalizeSafe(value); }
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); } }

@@ -273,7 +273,7 @@ namespace UnityEngine
 
         // ---- helpers ----
 
-        private static Quaternion NormalizeSafe(Quaternion q)
+        internal static Quaternion NormalizeSafe(Quaternion q)
         {
             double mag = Math.Sqrt((double)q.x * q.x + (double)q.y * q.y + (double)q.z * q.z + (double)q.w * q.w);
             if (mag < 1E-06) return identity;
