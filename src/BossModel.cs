@@ -245,25 +245,8 @@ public class BossModel : MonoBehaviour
 			savedNewStates = iObjMap["newStates"] as Dictionary<string, object>;
 		}
 
-		TextAsset txt = Resources.Load(BOSS_CUSTOMIZATION_INFO_FILE, typeof(TextAsset)) as TextAsset;
-		if (txt == null)
+		foreach (string[] cols in GHTool.ReadDataRows(BOSS_CUSTOMIZATION_INFO_FILE, "Category", 6))
 		{
-			Debug.LogError("Can't load BossCustomizationInfo.txt");
-			return;
-		}
-
-		string[] rows = txt.text.Split('\n');
-		for (int i = 1; i < rows.Length; i++)
-		{
-			if (rows[i].Trim() == string.Empty)
-			{
-				continue;
-			}
-			string[] cols = GHTool.ParseRow(rows[i]);
-			if (cols.Length < 6 || cols[0].Trim() == "Category")
-			{
-				continue;
-			}
 			object o = GHTool.GetEnum(typeof(BossCustomizationCategory), cols[0].Trim());
 			if (o == null)
 			{

@@ -228,6 +228,37 @@ public class GHTool
 
 	#region Data
 	/// <summary>
+	/// The rows of a comma-separated data file under Resources, split into fields: the first
+	/// (header) row, blank rows, rows with fewer than iMinColumns fields and repeated header rows
+	/// (first field iHeader) are left out. A missing file is logged and gives no rows.
+	/// </summary>
+	public static List<string[]> ReadDataRows(string iPath, string iHeader, int iMinColumns)
+	{
+		List<string[]> aRows = new List<string[]>();
+		TextAsset aText = Resources.Load(iPath, typeof(TextAsset)) as TextAsset;
+		if (aText == null)
+		{
+			Debug.LogError("Can't load " + iPath);
+			return aRows;
+		}
+
+		string[] aLines = aText.text.Split('\n');
+		for (int i = 1; i < aLines.Length; i++)
+		{
+			if (aLines[i].Trim() == string.Empty)
+			{
+				continue;
+			}
+			string[] aCols = ParseRow(aLines[i]);
+			if (aCols.Length >= iMinColumns && aCols[0].Trim() != iHeader)
+			{
+				aRows.Add(aCols);
+			}
+		}
+		return aRows;
+	}
+
+	/// <summary>
 	/// Splits one row of a comma-separated data file into its fields. A field wrapped in double
 	/// quotes may hold commas ("" inside it stands for one "); the quotes are removed. The fields
 	/// are not trimmed, and a line end left on the row is dropped.

@@ -86,25 +86,8 @@ public class ObjectiveModel : MonoBehaviour
 		this.allObjectiveInfo.Clear();
 		this.objectiveList.Clear();
 
-		TextAsset txt = Resources.Load(OBJECTIVE_INFO_FILE, typeof(TextAsset)) as TextAsset;
-		if (txt == null)
+		foreach (string[] cols in GHTool.ReadDataRows(OBJECTIVE_INFO_FILE, "ObjectiveID", 5))
 		{
-			Debug.LogError("Can't load ObjectiveInfo.txt");
-			return;
-		}
-
-		string[] rows = txt.text.Split('\n');
-		for (int i = 1; i < rows.Length; i++)
-		{
-			if (rows[i].Trim() == string.Empty)
-			{
-				continue;
-			}
-			string[] cols = GHTool.ParseRow(rows[i]);
-			if (cols.Length < 5 || cols[0].Trim() == "ObjectiveID")
-			{
-				continue;
-			}
 			object o = GHTool.GetEnum(typeof(ObjectiveID), cols[0].Trim());
 			if (o == null)
 			{

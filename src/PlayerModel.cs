@@ -68,27 +68,11 @@ public class PlayerModel : MonoBehaviour
 	{
 		List<RankInfo> rankInfos = new List<RankInfo>();
 
-		TextAsset txt = Resources.Load(RANK_INFO_FILE, typeof(TextAsset)) as TextAsset;
-		if (txt == null)
-		{
-			Debug.LogError("Can't load RankInfo.txt");
-			return rankInfos.ToArray();
-		}
 
 		string previousTitle = null;
 		int placeInRank = 0;
-		string[] rows = txt.text.Split('\n');
-		for (int i = 1; i < rows.Length; i++)
+		foreach (string[] cols in GHTool.ReadDataRows(RANK_INFO_FILE, "Level", 4 + GHConst.LANGUAGE_COUNT))
 		{
-			if (rows[i].Trim() == string.Empty)
-			{
-				continue;
-			}
-			string[] cols = GHTool.ParseRow(rows[i]);
-			if (cols.Length < 4 + GHConst.LANGUAGE_COUNT || cols[0].Trim() == "Level")
-			{
-				continue;
-			}
 
 			int level = (int)ParseFloat(cols[0]);
 			float xpToLevelUp = ParseFloat(cols[1]);

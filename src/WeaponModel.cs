@@ -95,25 +95,8 @@ public class WeaponModel : MonoBehaviour
 	// Columns: WeaponPartID, English name, diamond cost, sell price in coins.
 	private void LoadAllWeaponPartInfo(Dictionary<string, object> iSavedPartCounts)
 	{
-		TextAsset txt = Resources.Load(WEAPON_PART_INFO_FILE, typeof(TextAsset)) as TextAsset;
-		if (txt == null)
+		foreach (string[] cols in GHTool.ReadDataRows(WEAPON_PART_INFO_FILE, "WeaponPartID", 4))
 		{
-			Debug.LogError("Can't load WeaponPartInfo.txt");
-			return;
-		}
-
-		string[] rows = txt.text.Split('\n');
-		for (int i = 1; i < rows.Length; i++)
-		{
-			if (rows[i].Trim() == string.Empty)
-			{
-				continue;
-			}
-			string[] cols = GHTool.ParseRow(rows[i]);
-			if (cols.Length < 4 || cols[0].Trim() == "WeaponPartID")
-			{
-				continue;
-			}
 			object o = GHTool.GetEnum(typeof(WeaponPartID), cols[0].Trim());
 			if (o == null)
 			{
@@ -143,25 +126,8 @@ public class WeaponModel : MonoBehaviour
 			this.weaponLists[category] = new List<WeaponInfo>();
 		}
 
-		TextAsset txt = Resources.Load(WEAPON_INFO_FILE, typeof(TextAsset)) as TextAsset;
-		if (txt == null)
+		foreach (string[] cols in GHTool.ReadDataRows(WEAPON_INFO_FILE, "WeaponID", 7))
 		{
-			Debug.LogError("Can't load WeaponInfo.txt");
-			return;
-		}
-
-		string[] rows = txt.text.Split('\n');
-		for (int i = 1; i < rows.Length; i++)
-		{
-			if (rows[i].Trim() == string.Empty)
-			{
-				continue;
-			}
-			string[] cols = GHTool.ParseRow(rows[i]);
-			if (cols.Length < 7 || cols[0].Trim() == "WeaponID")
-			{
-				continue;
-			}
 			object o = GHTool.GetEnum(typeof(WeaponID), cols[0].Trim());
 			if (o == null)
 			{
