@@ -129,6 +129,11 @@ public class ObjectiveModel : MonoBehaviour
 	#endregion
 
 	#region Objectives
+	public List<ObjectiveInfo> GetObjectiveList()
+	{
+		return this.objectiveList;
+	}
+
 	/// <summary>
 	/// Counts iAmount toward an objective; completing it pays its reward and announces it.
 	/// </summary>

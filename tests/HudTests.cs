@@ -32,16 +32,20 @@ public class HudTests
 	}
 
 	[Fact]
-	public void AfterAnUpdateWhatsNewShowsAndFromLevelTwoTheObjectiveButtonOpensItsPanel()
+	public void AfterAnUpdateWhatsNewShowsAndFromLevelTwoTheObjectivesPopUpListsTheObjectivesWithTheirProgress()
 	{
 		string version = GameModel.appVersion;
-		Play.NewFolder();
 		try
 		{
-			GameModel.appVersion = "1.9";
-			GameStart.BootToPlayScene();
+			Play.ReadyBoss();
+			// Holding the boss in the spinning blades for ten seconds is an objective.
+			PlayScene.instance.SelectWeapon(WeaponID.SpinningBlade);
+			Vector3 p = Play.OnScreen(PlayScene.instance.GetCurrentBoss().head.transform.position + Vector3.up * 0.5f);
+			GameStart.Tap(p.x, p.y);
+			EngineHost.Run(11f);
 			GameModel.instance.AddXP(Play.Player.GetXPToLevelUp());
 			Assert.Equal(2, Play.Player.GetLevel());
+			GameModel.appVersion = "1.9";
 			EngineHost.Quit();
 		}
 		finally { GameModel.appVersion = version; }
@@ -54,6 +58,11 @@ public class HudTests
 		EngineHost.Run(1f);
 
 		Play.TapOn(HUD.instance.objectiveButton);
-		Assert.NotNull(GameObject.Find("ObjectivePanel(Clone)"));
+		ObjectivePanelScript panel = Object.FindObjectOfType<ObjectivePanelScript>();
+		SpriteText[] bladeRow = panel.transform.Find("RowObjTrivia33").GetComponentsInChildren<SpriteText>();
+		Assert.Equal(new[] { "Keep the boss in the spinning blades for 10 seconds", "1/1", "5 diamonds", "Completed" }, bladeRow.Select(t => t.Text));
+		SpriteText[] slapRow = panel.transform.Find("RowObjTrivia17").GetComponentsInChildren<SpriteText>();
+		Assert.Equal(new[] { "Make the boss dizzy with a hand slap finisher", "0/10", "500 coins", "" }, slapRow.Select(t => t.Text));
+		Assert.Equal(9, panel.GetComponentsInChildren<SpriteText>().Count(t => t.name == "Progress"));
 	}
 }

@@ -1,10 +1,11 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class SettingsTests
 {
 	[Fact]
-	public void ANewGameTakesTheSystemLanguageAndAChangeIsAnnouncedAndKept()
+	public void ANewGameTakesTheSystemLanguage()
 	{
 		Play.NewFolder();
 		GameStart.Boot();
@@ -12,37 +13,50 @@ public class SettingsTests
 		GameStart.RunUntilLoaded();
 		EngineHost.Run(0.2f);
 		Assert.Equal(Language.German, GameModel.language);
-
-		Language? heard = null;
-		GameModel.changedLanguageDelegate += l => heard = l;
-		GameModel.instance.ChangeLanguage(Language.French);
-		Assert.Equal(Language.French, heard);
-		EngineHost.Quit();
-
-		GameStart.BootToPlayScene();
-		EngineHost.Run(0.2f);
-		Assert.Equal(Language.French, GameModel.language);
 	}
 
 	[Fact]
-	public void TheSettingsAreSavedAndRestored()
+	public void TheOptionsPopUpChangesEachSettingAndTheLanguageAndTheyAreKept()
 	{
 		Play.NewGame();
-		GameModel.SetGameMuted(true);
-		GameModel.SetBossVoiceVolume(0.1f);
-		GameModel.SetBossTalkBubble(false);
-		GameModel.SetAllowNotifications(false);
+		GameStart.Tap(480f, 320f);
+		EngineHost.Run(16f);
+		Play.TapOn(HUD.instance.openMenuButton);
+		EngineHost.Run(0.5f);
+		Play.TapOn(HUD.instance.optionButton);
+		OptionPanelScript panel = Object.FindObjectOfType<OptionPanelScript>();
+		SpriteText sound = panel.soundButton.GetComponentInChildren<SpriteText>();
+		Assert.Equal("Sound: On", sound.Text);
+
+		Play.TapOn(panel.soundButton);
+		Assert.True(GameModel.gameMuted);
+		Assert.Equal("Sound: Off", sound.Text);
+		// Off, then on again at the loudest allowed, a quarter.
+		Play.TapOn(panel.bossVoiceButton);
+		Assert.Equal(0f, GameModel.bossVoiceVolume);
+		Play.TapOn(panel.bossVoiceButton);
+		Assert.Equal(0.25f, GameModel.bossVoiceVolume);
+		Play.TapOn(panel.bossTalkBubbleButton);
+		Assert.False(GameModel.bossTalkBubbleIsOn);
+		Play.TapOn(panel.notificationButton);
+		Assert.False(GameModel.allowNotification);
+		Play.TapOn(panel.everyplayButton);
+		Assert.False(GameModel.allowEveryPlay);
+
+		Play.TapOn(panel.GetComponentsInChildren<EnumLanguage>().Single(l => l.language == Language.French));
+		Assert.Equal(Language.French, GameModel.language);
+		Assert.Equal("Son: Non", sound.Text);
+		Assert.True(panel != null);
 		EngineHost.Quit();
 
 		GameStart.BootToPlayScene();
 		Assert.True(GameModel.gameMuted);
-		Assert.Equal(0.1f, GameModel.bossVoiceVolume);
+		Assert.Equal(0.25f, GameModel.bossVoiceVolume);
 		Assert.False(GameModel.bossTalkBubbleIsOn);
 		Assert.False(GameModel.allowNotification);
-
-		// The voice volume is capped at a quarter.
-		GameModel.SetBossVoiceVolume(0.9f);
-		Assert.Equal(0.25f, GameModel.bossVoiceVolume);
+		Assert.False(GameModel.allowEveryPlay);
+		Assert.Equal(Language.French, GameModel.language);
+		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	[Fact]
