@@ -1,0 +1,156 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The catalogue weapons made of their family's generic manager and weapon classes: each family's
+/// weapons are picked in the menu and used on the boss of one game.
+/// </summary>
+public class WeaponsCatalogueTests
+{
+	static void TapAt(Vector3 iWorld)
+	{
+		Vector3 p = Play.OnScreen(iWorld);
+		GameStart.Tap(p.x, p.y);
+	}
+
+	static void Tap(Component iTarget)
+	{
+		Play.TapOn(iTarget);
+		EngineHost.Run(0.5f);
+	}
+
+	/// <summary>A drag of the first finger on the HUD, from one world point to another, a step a frame.</summary>
+	static void DragOnHud(Vector3 iFrom, Vector3 iTo)
+	{
+		Camera hud = HUD.instance.hudCamera;
+		EngineHost.TouchBegin(0, hud.WorldToScreenPoint(iFrom));
+		EngineHost.Step();
+		for (int i = 1; i <= 10; i++)
+		{
+			EngineHost.TouchMove(0, hud.WorldToScreenPoint(Vector3.Lerp(iFrom, iTo, i / 10f)));
+			EngineHost.Step();
+		}
+		EngineHost.TouchEnd(0);
+		EngineHost.Step();
+	}
+
+	/// <summary>
+	/// Takes an owned weapon into the game through the menu: its category, its list scrolled up
+	/// until its tile shows, a tap on the tile.
+	/// </summary>
+	static void Select(WeaponID iWeaponID)
+	{
+		WeaponInfo info = GameModel.instance.GetWeaponInfo(iWeaponID);
+		info.SetBought(true);
+		MainMenuScript menu = HUD.instance.mainMenu;
+		Tap(HUD.instance.openMenuButton);
+		Tap(menu.tabButtons.First(b => b.GetComponent<EnumHUDTab>().hudTab == HUDTab.Weapon));
+		Tap(menu.weaponCategoryButtons.First(c => c.weaponCategory == info.weaponCategory));
+		Transform list = menu.weaponScrollList.First(l => l.transform.Find("WeaponMenuItem" + iWeaponID) != null).transform;
+		GameObject tile = list.Find("WeaponMenuItem" + iWeaponID).gameObject;
+		for (int i = 0; i < 20 && !tile.activeSelf; i++)
+		{
+			DragOnHud(list.position + Vector3.down * 0.25f, list.position + Vector3.up * 0.25f);
+		}
+		Tap(tile.transform);
+		Assert.Equal(iWeaponID, PlayScene.instance.GetCurrentWeaponID());
+	}
+
+	/// <summary>Each weapon, picked in the menu and used on the boss as iUse does, hurts him.</summary>
+	static void EachHurtsTheBoss(WeaponID[] iWeaponIDs, Action<BossScript> iUse)
+	{
+		Play.ReadyBoss();
+		foreach (WeaponID weaponID in iWeaponIDs)
+		{
+			Select(weaponID);
+			BossScript boss = PlayScene.instance.GetCurrentBoss();
+			float hp = boss.GetBossHP();
+			iUse(boss);
+			Assert.True(boss.GetBossHP() < hp, weaponID + " did not hurt the boss");
+		}
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	static Vector3 Beside(BossScript iBoss, float iX, float iY)
+	{
+		return iBoss.body.transform.position + new Vector3(iX, iY, 0f);
+	}
+
+	[Fact]
+	public void TheGunsShootTheBossFromBesideHim()
+	{
+		EachHurtsTheBoss(new[] { WeaponID.Slingshot, WeaponID.SnowballGun, WeaponID.SauceGun, WeaponID.SpearGun, WeaponID.PotatoLauncher }, boss =>
+		{
+			TapAt(Beside(boss, -0.8f, 0f));
+			EngineHost.Run(1f);
+		});
+	}
+
+	[Fact]
+	public void TheAimedThrowsFlyAtTheBossAlongASwipeOrAtATap()
+	{
+		EachHurtsTheBoss(new[] { WeaponID.Toothpick, WeaponID.GlowingDisc, WeaponID.Card }, boss =>
+		{
+			Vector3 from = Play.OnScreen(Beside(boss, -1f, 0.1f)), to = Play.OnScreen(Beside(boss, -0.7f, 0.1f));
+			GameStart.Swipe(from.x, from.y, to.x, to.y);
+			EngineHost.Run(1f);
+		});
+	}
+
+	[Fact]
+	public void ThePlatesDroppedOnTheBossSmashOnHim()
+	{
+		EachHurtsTheBoss(new[] { WeaponID.MingVase, WeaponID.WoodenCrate }, boss =>
+		{
+			TapAt(boss.head.transform.position + Vector3.up * 0.4f);
+			EngineHost.Run(1f);
+		});
+	}
+
+	[Fact]
+	public void TheGrenadesAndTheNukeGoOffBesideTheBoss()
+	{
+		EachHurtsTheBoss(new[] { WeaponID.Grenade, WeaponID.Dessert, WeaponID.ForeignFood, WeaponID.PopcornGrenade, WeaponID.StickyBomb,
+			WeaponID.Dynamite, WeaponID.TimeBomb, WeaponID.ElectricGrenade, WeaponID.Nuclear }, boss =>
+		{
+			TapAt(Beside(boss, 0.45f, 0.1f));
+			EngineHost.Run(4.5f);
+		});
+	}
+
+	[Fact]
+	public void TheSlashWeaponsCutTheBossWhenSwipedAcrossHim()
+	{
+		EachHurtsTheBoss(new[] { WeaponID.Sharpy, WeaponID.FireExtinguisher, WeaponID.FlameThrowerGun, WeaponID.SamuraiSword,
+			WeaponID.Whip, WeaponID.Brander }, boss =>
+		{
+			Vector3 from = Play.OnScreen(Beside(boss, -0.7f, 0f)), to = Play.OnScreen(Beside(boss, 0.7f, 0f));
+			GameStart.Swipe(from.x, from.y, to.x, to.y);
+		});
+	}
+
+	[Fact]
+	public void TheMeleeWeaponsDroppedAndSwungIntoTheBossHitHim()
+	{
+		EachHurtsTheBoss(new[] { WeaponID.Shovel, WeaponID.SpikedBat, WeaponID.LanceSword, WeaponID.Nunchuk }, boss =>
+		{
+			TapAt(Beside(boss, -0.8f, 0f));
+			EngineHost.Run(1f);
+			MeleeWeaponScript weapon = UnityEngine.Object.FindObjectsOfType<MeleeWeaponScript>().Single(w => w.weaponID == PlayScene.instance.GetCurrentWeaponID());
+			Vector3 from = Play.OnScreen(weapon.transform.position), to = Play.OnScreen(Beside(boss, 0.6f, 0.1f));
+			GameStart.Swipe(from.x, from.y, to.x, to.y);
+		});
+	}
+
+	[Fact]
+	public void TheTapToCreateWeaponsGoAfterTheBossByThemselves()
+	{
+		EachHurtsTheBoss(new[] { WeaponID.Cactus, WeaponID.Snake, WeaponID.Zombie, WeaponID.HomingMissile }, boss =>
+		{
+			TapAt(boss.head.transform.position + new Vector3(-0.1f, 0.4f, 0f));
+			EngineHost.Run(3f);
+		});
+	}
+}
