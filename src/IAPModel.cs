@@ -437,6 +437,8 @@ public class IAPModel : MonoBehaviour
 				{
 					GameModel.instance.SpeedUpAssemblingWeapon((WeaponID)weaponID);
 				}
+				// The menu redraws its tiles after a purchase made there; this one was made by the pop-up.
+				HUD.instance.mainMenu.RefreshWeaponTiles();
 				break;
 			}
 			case IAPConvertType.WeaponPartBuy:

@@ -403,7 +403,7 @@ public class MainMenuScript : MonoBehaviour
 		SelectWeaponCategory(System.Array.IndexOf(weaponCategoryButtons, lCategoryButton));
 	}
 
-	private void RefreshWeaponTiles()
+	public void RefreshWeaponTiles()
 	{
 		foreach (WeaponID aWeaponID in weaponTiles.Keys)
 		{

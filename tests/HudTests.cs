@@ -7,9 +7,16 @@ public class HudTests
 	[Fact]
 	public void TheMenuOpensSwitchesTabsAndClosesAndTheOptionButtonOpensItsPanel()
 	{
+		BossScript.alreadyPlayedIntro = false;
 		Play.NewGame();
 		GameStart.Tap(480f, 320f);
-		EngineHost.Run(16f);
+		EngineHost.Run(1f);
+		// The intro parks the menu button off the screen, where no finger reaches it.
+		Vector3 parked = Play.OnHud(HUD.instance.openMenuButton);
+		Assert.True(parked.x > Screen.width);
+		GameStart.Tap(parked.x, parked.y);
+		Assert.False(HUD.isMainMenuOpen);
+		EngineHost.Run(15f);
 
 		Play.TapOn(HUD.instance.openMenuButton);
 		EngineHost.Run(0.5f);
@@ -28,6 +35,14 @@ public class HudTests
 		Play.TapOn(HUD.instance.closeMenuButton);
 		EngineHost.Run(0.5f);
 		Assert.False(HUD.isMainMenuOpen);
+
+		// The wrench hides itself when it opens its menu; its tap still reaches no weapon.
+		BossScript boss = PlayScene.instance.GetCurrentBoss();
+		float hp = boss.GetBossHP();
+		Play.TapOn(HUD.instance.openWeaponCustomizationMenuButton);
+		EngineHost.Run(1f);
+		Assert.True(HUD.isWeaponCustomizationMenuOpen);
+		Assert.Equal(hp, boss.GetBossHP());
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

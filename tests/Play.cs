@@ -26,9 +26,17 @@ static class Play
 		return HUD.instance.hudCamera.WorldToScreenPoint(iTarget.transform.position);
 	}
 
+	/// <summary>Taps the HUD object once it stands on the screen: one parked off it or sliding in is waited for.</summary>
 	public static void TapOn(Component iTarget)
 	{
-		Vector3 p = OnHud(iTarget);
+		Vector3 p = OnHud(iTarget), last = p;
+		Rect screen = new Rect(0f, 0f, Screen.width, Screen.height);
+		for (int i = 0; i < 1800 && (!screen.Contains(p) || p != last); i++)
+		{
+			last = p;
+			EngineHost.Step();
+			p = OnHud(iTarget);
+		}
 		GameStart.Tap(p.x, p.y);
 	}
 

@@ -126,8 +126,7 @@ public class ServicesTests
 			EngineHost.Run(0.5f);
 			Assert.True(Shown(HUD.instance.freeCoinButton));
 
-			// The video network reports the finished view to the game's server, which hands the reward out.
-			GameServer.QueueNotification(Play.Player.deviceID, "tapjoy", 20, 0, string.Empty, string.Empty);
+			// Tapjoy reports the finished view to the game's server, which hands the reward out.
 			float coins = Play.Player.GetCoins();
 			Play.TapOn(HUD.instance.freeCoinButton);
 			Assert.True(Until(() => Play.Player.GetCoins() == coins + 20f));

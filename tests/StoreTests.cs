@@ -223,6 +223,14 @@ public class StoreTests
 		Assert.Equal(coins - 1800f, Play.Player.GetCoins());
 		Play.TapOn(HUD.instance.mainMenu.upgradeWeaponButton);
 
+		// Short of coins, the funding pop-up's pack completes the purchase, and the tile shows it.
+		GameObject mp5 = GameObject.Find("WeaponMenuItemMP55D3");
+		Play.TapOn(mp5.transform);
+		EngineHost.Run(1f);
+		PayingTap(Object.FindObjectOfType<FundingPanelScript>().cheapestButton);
+		Assert.True(GameModel.instance.GetWeaponInfo(WeaponID.MP55D3).isBought);
+		Assert.Equal(string.Empty, mp5.transform.Find("Price").GetComponent<SpriteText>().Text);
+
 		Play.TapOn(HUD.instance.mainMenu.weaponCategoryButtons.First(c => c.weaponCategory == WeaponCategory.Melee));
 		GameModel.instance.BuyWeaponPart(WeaponPartID.Blade);
 		GameModel.instance.BuyWeaponPart(WeaponPartID.Handle);

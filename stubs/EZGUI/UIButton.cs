@@ -1,8 +1,10 @@
-// Stand-in for the EZ GUI plug-in's UIButton: when a tap begins (mouse button 0 or a touch) and the
-// ray through a camera at the tap's screen position hits this button's collider before the collider
-// of any other UIButton (EZ GUI gives a pointer to one control only), it calls each input delegate
-// with a POINTER_INFO whose evt is TAP and targetObj this button. No camera is set on it by the
-// callers, so every camera (Camera.allCameras, which holds Camera.main and the HUD camera) casts.
+// Stand-in for the EZ GUI plug-in's UIButton: when a tap begins (mouse button 0 or a touch) on the
+// screen and the ray through a camera at the tap's screen position hits this button's collider
+// before the collider of any other UIButton (EZ GUI gives a pointer to one control only), it calls
+// each input delegate with a POINTER_INFO whose evt is TAP and targetObj this button. No camera is
+// set on it by the callers, so every camera (Camera.allCameras, which holds Camera.main and the HUD
+// camera) casts. The plug-in's TAP comes on the release, a later frame; here it comes in LateUpdate,
+// so the scene's own touch handling of that frame (Update) still sees the button where it was touched.
 // No pressed/disabled states, no sounds.
 using System;
 using UnityEngine;
@@ -16,7 +18,7 @@ public class UIButton : MonoBehaviour
 		inputDelegate += del;
 	}
 
-	void Update()
+	void LateUpdate()
 	{
 		if (inputDelegate == null)
 			return;
@@ -48,6 +50,8 @@ public class UIButton : MonoBehaviour
 	static UIButton NearestButtonAt(Vector3 iScreenPosition)
 	{
 		UIButton nearest = null;
+		if (!new Rect(0f, 0f, Screen.width, Screen.height).Contains(iScreenPosition))
+			return null;
 		float nearestDistance = float.MaxValue;
 		UnityEngine.Object[] buttons = FindObjectsOfType(typeof(UIButton));
 		foreach (Camera aCamera in Camera.allCameras)

@@ -3,19 +3,25 @@
 // ShowFullScreenAd answer with the FullScreenAdError message, sent (synchronously, like the
 // plug-in's UnitySendMessage) to the GameObject named in SetCallbackHandler. The offer wall has no
 // failure message, so ShowOffers then does nothing. Only a test can make an ad available, by
-// setting testAdAvailable.
+// setting testAdAvailable. Tapjoy's server side pays a completed view: it queues the reward on the
+// game's server (the stand-in in stubs/GameServer, when it runs) for the user id the game set.
 using UnityEngine;
 
 public static class TapjoyPlugin
 {
 	/// <summary>
 	/// Host side: only tests set this. When true, GetFullScreenAdWithCurrencyID loads an ad
-	/// (FullScreenAdLoaded), ShowFullScreenAd shows the loaded ad to its end (ViewOpened, then
-	/// ViewClosed) and ShowOffers shows the offer wall and closes it (ViewOpened, then ViewClosed).
+	/// (FullScreenAdLoaded), ShowFullScreenAd shows the loaded ad to its end (ViewOpened, the
+	/// reward queued on the server, then ViewClosed) and ShowOffers shows the offer wall and closes
+	/// it (ViewOpened, then ViewClosed).
 	/// </summary>
 	public static bool testAdAvailable;
 
+	/// <summary>The coins a completed view pays (the game's own offer shows 20 by default).</summary>
+	public const int viewRewardCoins = 20;
+
 	static string callbackHandlerName;
+	static string userID;
 	static bool isFullScreenAdLoaded;
 
 	public static void RequestTapjoyConnect(string appID, string secretKey)
@@ -33,6 +39,7 @@ public static class TapjoyPlugin
 
 	public static void SetUserID(string userID)
 	{
+		TapjoyPlugin.userID = userID;
 	}
 
 	public static void GetFullScreenAdWithCurrencyID(string currencyID)
@@ -54,6 +61,8 @@ public static class TapjoyPlugin
 
 		isFullScreenAdLoaded = false;
 		Send("ViewOpened", "full screen ad");
+		if (GameServer.address != null)
+			GameServer.QueueNotification(userID, "tapjoy", viewRewardCoins, 0, string.Empty, string.Empty);
 		Send("ViewClosed", "full screen ad");
 	}
 

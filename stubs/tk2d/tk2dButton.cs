@@ -1,6 +1,8 @@
 // Stand-in for the 2D Toolkit plug-in's tk2dButton: when a tap begins (mouse button 0 or a touch)
-// and the ray through viewCamera (Camera.main when none is set) at the tap's screen position hits
-// this object's collider before any other, it raises ButtonPressedEvent, as the plug-in does on a press.
+// on the screen and the ray through viewCamera (Camera.main when none is set) at the tap's screen
+// position hits this object's collider before any other, it raises ButtonPressedEvent. The plug-in
+// raises it on the release, a later frame; here it comes in LateUpdate, so the scene's own touch
+// handling of that frame (Update) still sees the button where it was touched.
 // No pressed/released sprites, no sounds.
 using System;
 using UnityEngine;
@@ -14,7 +16,7 @@ public class tk2dButton : MonoBehaviour
 	[field: NonSerialized]
 	public event ButtonHandler ButtonPressedEvent;
 
-	void Update()
+	void LateUpdate()
 	{
 		Camera aCamera = viewCamera != null ? viewCamera : Camera.main;
 		if (aCamera == null)
@@ -46,6 +48,8 @@ public class tk2dButton : MonoBehaviour
 	/// <summary>The nearest collider that the camera sees wins, so a button behind a panel's button stays still.</summary>
 	static bool HitsCollider(Camera iCamera, Collider iCollider, Vector3 iScreenPosition)
 	{
+		if (!new Rect(0f, 0f, Screen.width, Screen.height).Contains(iScreenPosition))
+			return false;
 		Ray aRay = iCamera.ScreenPointToRay(iScreenPosition);
 		RaycastHit aHit;
 		return Physics.Raycast(aRay, out aHit, float.MaxValue, iCamera.cullingMask) && aHit.collider == iCollider;
