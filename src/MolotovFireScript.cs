@@ -115,6 +115,6 @@ public class MolotovFireScript : MonoBehaviour
 		nextBurnTime = Time.time + burnInterval;
 		
 		int weaponLevel = GameModel.instance != null ? (int)GameModel.instance.GetWeaponLevel(weaponID) : 0;
-		boss.AttackBoss(burnDamage[Mathf.Min(weaponLevel, burnDamage.Length - 1)], burnCoins[Mathf.Min(weaponLevel, burnCoins.Length - 1)], WoundID.None, weaponID, bodyPart);
+		boss.AttackBoss(burnDamage[Mathf.Min(weaponLevel, burnDamage.Length - 1)], burnCoins[Mathf.Min(weaponLevel, burnCoins.Length - 1)], WoundID.Burn, weaponID, bodyPart);
 	}
 }

@@ -406,6 +406,14 @@ public class WeaponManager : MonoBehaviour
 		
 		LaunchWeapon(weaponScript, iEndedPos - iBeganPos, iLaunchForce, tapToAutoAim);
 		
+		// The kamikaze's hamster shows, and squeaks, once it is under way.
+		KamikazeWeaponScript kamikaze = weaponScript as KamikazeWeaponScript;
+		
+		if (kamikaze != null)
+		{
+			kamikaze.sendHamster();
+		}
+		
 		return weaponScript;
 	}
 	

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>Starts the game as the start does, in a fresh working folder (saves land there).</summary>
@@ -39,6 +40,25 @@ static class Play
 		GameStart.Tap(480f, 320f);
 		EngineHost.Run(16f);
 		return PlayScene.instance.GetCurrentBoss();
+	}
+
+	/// <summary>
+	/// Opens the menu's Weapon tab at the weapon's category and taps its tile: once to buy it when
+	/// it is not yet bought, then to take it into the game, which closes the menu.
+	/// </summary>
+	public static void TakeWeaponFromMenu(WeaponID iWeaponID)
+	{
+		WeaponInfo info = GameModel.instance.GetWeaponInfo(iWeaponID);
+		TapOn(HUD.instance.openMenuButton);
+		EngineHost.Run(0.5f);
+		TapOn(HUD.instance.mainMenu.tabButtons.First(b => b.GetComponent<EnumHUDTab>().hudTab == HUDTab.Weapon));
+		EngineHost.Run(0.5f);
+		TapOn(HUD.instance.mainMenu.weaponCategoryButtons.First(c => c.weaponCategory == info.weaponCategory));
+		Transform tile = GameObject.Find("WeaponMenuItem" + iWeaponID).transform;
+		if (!info.isBought)
+			TapOn(tile);
+		TapOn(tile);
+		EngineHost.Run(0.5f);
 	}
 
 	/// <summary>Where a world point shows on the screen, through the main camera.</summary>

@@ -226,6 +226,7 @@ public class WeaponsExplosivesTests
 
 		TapAt(Beside(boss, -0.6f, 0.3f));
 		Assert.Equal(10, Object.FindObjectsOfType<MosquitoWeaponScript>().Length);
+		Assert.All(Object.FindObjectsOfType<MosquitoWeaponScript>(), m => Assert.Equal(WeaponID.Virus, m.weaponID));
 		EngineHost.Run(1f);
 		Assert.Equal(hp, boss.GetBossHP());
 		EngineHost.Run(2f);

@@ -100,12 +100,20 @@ public class WeaponsHelpersTests
 	}
 
 	[Fact]
-	public void AKamikazeFliesIntoTheBossAndBlowsUp()
+	public void AKamikazeBoughtInTheMenuFliesIntoTheBossWithItsHamsterAboardAndBlowsUp()
 	{
-		Ready(WeaponID.Kamikaze);
+		boss = Play.ReadyBoss();
+		GameModel.instance.AddCoins(4000, IncomeType.None);
+		Play.TakeWeaponFromMenu(WeaponID.Kamikaze);
+		Assert.Equal(WeaponID.Kamikaze, PlayScene.instance.GetCurrentWeaponID());
+		hp = boss.GetBossHP();
+		coins = Play.Player.GetCoins();
+
 		TapAt(-1.1f, -0.45f);
 		KamikazeWeaponScript kamikaze = Only<KamikazeWeaponScript>();
 		Assert.True(kamikaze.rigidbody.velocity.x > 0f, "it does not fly at the boss");
+		Assert.True(kamikaze.hamster.activeInHierarchy, "no hamster aboard");
+		Assert.Contains(Object.FindObjectsOfType<AudioSource>(), s => s.clip == kamikaze.hamsterSound && s.isPlaying);
 
 		EngineHost.Run(1f);
 		Assert.True(kamikaze == null, "it did not blow up");

@@ -142,6 +142,7 @@ public class WeaponsProjectilesTests
 		BossScript boss = Ready(WeaponID.TadPole, out float hp, out float coins);
 		Hold(Near(boss.body, -1.15f, 0.35f), 1.2f);
 		Assert.True(Object.FindObjectsOfType<TadPoleWeaponScript>().Length >= 2);
+		Assert.All(Object.FindObjectsOfType<TadPoleWeaponScript>(), t => Assert.Equal(WeaponID.TadPole, t.weaponID));
 		Assert.Equal(GHConst.POS_OFF_SCREEN, Object.FindObjectOfType<TadPoleWeaponManager>().transform.position);
 		EngineHost.Run(0.5f);
 		AssertHurtAndPaid(boss, hp, coins);
