@@ -51,22 +51,45 @@ static class Play
 	}
 
 	/// <summary>
-	/// Opens the menu's Weapon tab at the weapon's category and taps its tile: once to buy it when
-	/// it is not yet bought, then to take it into the game, which closes the menu.
+	/// Opens the menu's Weapon tab at the weapon's category, scrolls its list until its tile shows
+	/// and taps the tile: once to buy it when it is not yet bought, then to take it into the game,
+	/// which closes the menu.
 	/// </summary>
 	public static void TakeWeaponFromMenu(WeaponID iWeaponID)
 	{
 		WeaponInfo info = GameModel.instance.GetWeaponInfo(iWeaponID);
+		MainMenuScript menu = HUD.instance.mainMenu;
 		TapOn(HUD.instance.openMenuButton);
 		EngineHost.Run(0.5f);
-		TapOn(HUD.instance.mainMenu.tabButtons.First(b => b.GetComponent<EnumHUDTab>().hudTab == HUDTab.Weapon));
+		TapOn(menu.tabButtons.First(b => b.GetComponent<EnumHUDTab>().hudTab == HUDTab.Weapon));
 		EngineHost.Run(0.5f);
-		TapOn(HUD.instance.mainMenu.weaponCategoryButtons.First(c => c.weaponCategory == info.weaponCategory));
-		Transform tile = GameObject.Find("WeaponMenuItem" + iWeaponID).transform;
+		TapOn(menu.weaponCategoryButtons.First(c => c.weaponCategory == info.weaponCategory));
+		EngineHost.Run(0.5f);
+		Transform list = menu.weaponScrollList.First(l => l.transform.Find("WeaponMenuItem" + iWeaponID) != null).transform;
+		Transform tile = list.Find("WeaponMenuItem" + iWeaponID);
+		for (int i = 0; i < 20 && !tile.gameObject.activeSelf; i++)
+		{
+			DragOnHud(list.position + Vector3.down * 0.25f, list.position + Vector3.up * 0.25f);
+		}
 		if (!info.isBought)
 			TapOn(tile);
 		TapOn(tile);
 		EngineHost.Run(0.5f);
+	}
+
+	/// <summary>A drag of the first finger on the HUD, from one world point to another, a step a frame.</summary>
+	static void DragOnHud(Vector3 iFrom, Vector3 iTo)
+	{
+		Camera hud = HUD.instance.hudCamera;
+		EngineHost.TouchBegin(0, hud.WorldToScreenPoint(iFrom));
+		EngineHost.Step();
+		for (int i = 1; i <= 10; i++)
+		{
+			EngineHost.TouchMove(0, hud.WorldToScreenPoint(Vector3.Lerp(iFrom, iTo, i / 10f)));
+			EngineHost.Step();
+		}
+		EngineHost.TouchEnd(0);
+		EngineHost.Step();
 	}
 
 	/// <summary>Where a world point shows on the screen, through the main camera.</summary>

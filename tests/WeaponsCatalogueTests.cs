@@ -15,46 +15,11 @@ public class WeaponsCatalogueTests
 		GameStart.Tap(p.x, p.y);
 	}
 
-	static void Tap(Component iTarget)
-	{
-		Play.TapOn(iTarget);
-		EngineHost.Run(0.5f);
-	}
-
-	/// <summary>A drag of the first finger on the HUD, from one world point to another, a step a frame.</summary>
-	static void DragOnHud(Vector3 iFrom, Vector3 iTo)
-	{
-		Camera hud = HUD.instance.hudCamera;
-		EngineHost.TouchBegin(0, hud.WorldToScreenPoint(iFrom));
-		EngineHost.Step();
-		for (int i = 1; i <= 10; i++)
-		{
-			EngineHost.TouchMove(0, hud.WorldToScreenPoint(Vector3.Lerp(iFrom, iTo, i / 10f)));
-			EngineHost.Step();
-		}
-		EngineHost.TouchEnd(0);
-		EngineHost.Step();
-	}
-
-	/// <summary>
-	/// Takes an owned weapon into the game through the menu: its category, its list scrolled up
-	/// until its tile shows, a tap on the tile.
-	/// </summary>
+	/// <summary>Takes an owned weapon into the game through the menu.</summary>
 	static void Select(WeaponID iWeaponID)
 	{
-		WeaponInfo info = GameModel.instance.GetWeaponInfo(iWeaponID);
-		info.SetBought(true);
-		MainMenuScript menu = HUD.instance.mainMenu;
-		Tap(HUD.instance.openMenuButton);
-		Tap(menu.tabButtons.First(b => b.GetComponent<EnumHUDTab>().hudTab == HUDTab.Weapon));
-		Tap(menu.weaponCategoryButtons.First(c => c.weaponCategory == info.weaponCategory));
-		Transform list = menu.weaponScrollList.First(l => l.transform.Find("WeaponMenuItem" + iWeaponID) != null).transform;
-		GameObject tile = list.Find("WeaponMenuItem" + iWeaponID).gameObject;
-		for (int i = 0; i < 20 && !tile.activeSelf; i++)
-		{
-			DragOnHud(list.position + Vector3.down * 0.25f, list.position + Vector3.up * 0.25f);
-		}
-		Tap(tile.transform);
+		GameModel.instance.GetWeaponInfo(iWeaponID).SetBought(true);
+		Play.TakeWeaponFromMenu(iWeaponID);
 		Assert.Equal(iWeaponID, PlayScene.instance.GetCurrentWeaponID());
 	}
 
