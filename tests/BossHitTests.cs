@@ -62,20 +62,6 @@ public class BossHitTests
 		return iWound.renderer.material.GetTexture("_MainTex").name;
 	}
 
-	/// <summary>The held finger slides to a world point in iSeconds, a step a frame.</summary>
-	static void Slide(ref Vector2 ioFinger, Vector3 iWorld, float iSeconds)
-	{
-		Vector3 to = Play.OnScreen(iWorld);
-		Vector2 from = ioFinger;
-		int frames = Mathf.RoundToInt(iSeconds * 60f);
-		for (int i = 1; i <= frames; i++)
-		{
-			ioFinger = Vector2.Lerp(from, new Vector2(to.x, to.y), i / (float)frames);
-			EngineHost.TouchMove(0, ioFinger);
-			EngineHost.Step();
-		}
-	}
-
 	[Fact]
 	public void BulletsWoundTheHeadMoreWithEachHitACrowbarBruiseTakesTheOtherSlotAndBothHeal()
 	{
@@ -84,31 +70,26 @@ public class BossHitTests
 		WoundScript first = head.wound1Script, second = head.wound2Script;
 
 		// The AK-47 of a new game fires at the boss while the finger is held beside him.
-		Vector3 p = Play.OnScreen(boss.body.transform.position + Vector3.left * 0.8f);
-		EngineHost.TouchBegin(0, new Vector2(p.x, p.y));
+		Play.Press(boss.body.transform.position + Vector3.left * 0.8f);
 		for (int i = 0; i < 60 && first.woundID == WoundID.None; i++)
 			EngineHost.Step();
 		Assert.Equal(WoundID.Bullet, first.woundID);
 		Assert.Equal(0, first.woundLevel);
 		Assert.Equal("LWFSprites/Boss/Wounds/Bullet/Bullet_Head_0", WoundImage(first));
 		EngineHost.Run(0.4f);
-		EngineHost.TouchEnd(0);
+		Play.Release();
 		EngineHost.Run(0.3f);
 		Assert.True(first.woundLevel > 0, "a repeat hit did not raise the wound");
 		Assert.Equal("LWFSprites/Boss/Wounds/Bullet/Bullet_Head_" + first.woundLevel, WoundImage(first));
 
 		// The crowbar, taken from the menu, is dropped beside the boss and swung through his head.
 		Play.TakeWeaponFromMenu(WeaponID.Crowbar);
-		p = Play.OnScreen(boss.body.transform.position + Vector3.left * 0.8f);
-		GameStart.Tap(p.x, p.y);
+		Play.TapAt(boss.body.transform.position + Vector3.left * 0.8f);
 		EngineHost.Run(1f);
-		p = Play.OnScreen(Object.FindObjectOfType<CrowbarMeleeWeaponScript>().transform.position);
-		Vector2 finger = new Vector2(p.x, p.y);
-		EngineHost.TouchBegin(0, finger);
-		Slide(ref finger, boss.head.transform.position + new Vector3(-0.6f, 0.1f, 0f), 0.2f);
-		Slide(ref finger, boss.head.transform.position + new Vector3(0.6f, 0.1f, 0f), 0.1f);
-		EngineHost.TouchEnd(0);
-		EngineHost.Step();
+		Play.Press(Object.FindObjectOfType<CrowbarMeleeWeaponScript>().transform.position);
+		Play.Move(boss.head.transform.position + new Vector3(-0.6f, 0.1f, 0f), 0.2f);
+		Play.Move(boss.head.transform.position + new Vector3(0.6f, 0.1f, 0f), 0.1f);
+		Play.Release();
 		Assert.Equal(WoundID.Bruise, second.woundID);
 		Assert.Equal(WoundID.Bullet, first.woundID);
 

@@ -55,8 +55,7 @@ public class HudTests
 			Play.ReadyBoss();
 			// Holding the boss in the spinning blades for ten seconds is an objective.
 			PlayScene.instance.SelectWeapon(WeaponID.SpinningBlade);
-			Vector3 p = Play.OnScreen(PlayScene.instance.GetCurrentBoss().head.transform.position + Vector3.up * 0.5f);
-			GameStart.Tap(p.x, p.y);
+			Play.TapAt(PlayScene.instance.GetCurrentBoss().head.transform.position + Vector3.up * 0.5f);
 			EngineHost.Run(11f);
 			GameModel.instance.AddXP(Play.Player.GetXPToLevelUp());
 			Assert.Equal(2, Play.Player.GetLevel());

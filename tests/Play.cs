@@ -92,6 +92,44 @@ static class Play
 		EngineHost.Step();
 	}
 
+	static Vector2 finger;
+
+	/// <summary>A finger goes down on a world point, seen through the main camera.</summary>
+	public static void Press(Vector3 iWorld)
+	{
+		Vector3 s = OnScreen(iWorld);
+		finger = new Vector2(s.x, s.y);
+		EngineHost.TouchBegin(0, finger);
+		EngineHost.Step();
+	}
+
+	/// <summary>The finger slides to a world point in iSeconds, a step a frame.</summary>
+	public static void Move(Vector3 iWorld, float iSeconds)
+	{
+		Vector3 s = OnScreen(iWorld);
+		Vector2 from = finger;
+		int frames = Mathf.Max(1, Mathf.RoundToInt(iSeconds * 60f));
+		for (int i = 1; i <= frames; i++)
+		{
+			finger = Vector2.Lerp(from, new Vector2(s.x, s.y), i / (float)frames);
+			EngineHost.TouchMove(0, finger);
+			EngineHost.Step();
+		}
+	}
+
+	public static void Release()
+	{
+		EngineHost.TouchEnd(0);
+		EngineHost.Step();
+	}
+
+	/// <summary>A tap on a world point, seen through the main camera.</summary>
+	public static void TapAt(Vector3 iWorld)
+	{
+		Vector3 p = OnScreen(iWorld);
+		GameStart.Tap(p.x, p.y);
+	}
+
 	/// <summary>Where a world point shows on the screen, through the main camera.</summary>
 	public static Vector3 OnScreen(Vector3 iWorld)
 	{

@@ -18,9 +18,7 @@ public class SettingsTests
 	[Fact]
 	public void TheOptionsPopUpChangesEachSettingAndTheLanguageAndTheyAreKept()
 	{
-		Play.NewGame();
-		GameStart.Tap(480f, 320f);
-		EngineHost.Run(16f);
+		Play.ReadyBoss();
 		Play.TapOn(HUD.instance.openMenuButton);
 		EngineHost.Run(0.5f);
 		Play.TapOn(HUD.instance.optionButton);

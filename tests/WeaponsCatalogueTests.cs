@@ -9,12 +9,6 @@ using Xunit;
 /// </summary>
 public class WeaponsCatalogueTests
 {
-	static void TapAt(Vector3 iWorld)
-	{
-		Vector3 p = Play.OnScreen(iWorld);
-		GameStart.Tap(p.x, p.y);
-	}
-
 	/// <summary>Takes an owned weapon into the game through the menu.</summary>
 	static void Select(WeaponID iWeaponID)
 	{
@@ -48,7 +42,7 @@ public class WeaponsCatalogueTests
 	{
 		EachHurtsTheBoss(new[] { WeaponID.Slingshot, WeaponID.SnowballGun, WeaponID.SauceGun, WeaponID.SpearGun, WeaponID.PotatoLauncher }, boss =>
 		{
-			TapAt(Beside(boss, -0.8f, 0f));
+			Play.TapAt(Beside(boss, -0.8f, 0f));
 			EngineHost.Run(1f);
 		});
 	}
@@ -69,7 +63,7 @@ public class WeaponsCatalogueTests
 	{
 		EachHurtsTheBoss(new[] { WeaponID.MingVase, WeaponID.WoodenCrate }, boss =>
 		{
-			TapAt(boss.head.transform.position + Vector3.up * 0.4f);
+			Play.TapAt(boss.head.transform.position + Vector3.up * 0.4f);
 			EngineHost.Run(1f);
 		});
 	}
@@ -80,7 +74,7 @@ public class WeaponsCatalogueTests
 		EachHurtsTheBoss(new[] { WeaponID.Grenade, WeaponID.Dessert, WeaponID.ForeignFood, WeaponID.PopcornGrenade, WeaponID.StickyBomb,
 			WeaponID.Dynamite, WeaponID.TimeBomb, WeaponID.ElectricGrenade, WeaponID.Nuclear }, boss =>
 		{
-			TapAt(Beside(boss, 0.45f, 0.1f));
+			Play.TapAt(Beside(boss, 0.45f, 0.1f));
 			EngineHost.Run(4.5f);
 		});
 	}
@@ -101,7 +95,7 @@ public class WeaponsCatalogueTests
 	{
 		EachHurtsTheBoss(new[] { WeaponID.Shovel, WeaponID.SpikedBat, WeaponID.LanceSword, WeaponID.Nunchuk }, boss =>
 		{
-			TapAt(Beside(boss, -0.8f, 0f));
+			Play.TapAt(Beside(boss, -0.8f, 0f));
 			EngineHost.Run(1f);
 			MeleeWeaponScript weapon = UnityEngine.Object.FindObjectsOfType<MeleeWeaponScript>().Single(w => w.weaponID == PlayScene.instance.GetCurrentWeaponID());
 			Vector3 from = Play.OnScreen(weapon.transform.position), to = Play.OnScreen(Beside(boss, 0.6f, 0.1f));
@@ -114,7 +108,7 @@ public class WeaponsCatalogueTests
 	{
 		EachHurtsTheBoss(new[] { WeaponID.Cactus, WeaponID.Snake, WeaponID.Zombie, WeaponID.HomingMissile }, boss =>
 		{
-			TapAt(boss.head.transform.position + new Vector3(-0.1f, 0.4f, 0f));
+			Play.TapAt(boss.head.transform.position + new Vector3(-0.1f, 0.4f, 0f));
 			EngineHost.Run(3f);
 		});
 	}

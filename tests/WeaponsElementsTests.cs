@@ -10,8 +10,7 @@ public class WeaponsElementsTests
 		PlayScene.instance.SelectWeapon(iWeaponID);
 		oHP = boss.GetBossHP();
 		oCoins = Play.Player.GetCoins();
-		Vector3 p = Play.OnScreen(boss.head.transform.position + Vector3.up * 0.5f);
-		GameStart.Tap(p.x, p.y);
+		Play.TapAt(boss.head.transform.position + Vector3.up * 0.5f);
 		return boss;
 	}
 

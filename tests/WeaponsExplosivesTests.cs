@@ -11,12 +11,6 @@ public class WeaponsExplosivesTests
 		return boss;
 	}
 
-	static void TapAt(Vector3 iWorld)
-	{
-		Vector3 p = Play.OnScreen(iWorld);
-		GameStart.Tap(p.x, p.y);
-	}
-
 	static Vector3 Beside(BossScript iBoss, float iX, float iY)
 	{
 		return iBoss.body.transform.position + new Vector3(iX, iY, 0f);
@@ -48,7 +42,7 @@ public class WeaponsExplosivesTests
 		BossScript boss = Ready(WeaponID.Flashbang);
 		float hp = boss.GetBossHP(), coins = Play.Player.GetCoins();
 
-		TapAt(Beside(boss, 0.45f, 0.1f));
+		Play.TapAt(Beside(boss, 0.45f, 0.1f));
 		FlashbangWeaponScript bang = Object.FindObjectOfType<FlashbangWeaponScript>();
 		EngineHost.Run(1.5f);
 		Assert.True(bang != null);
@@ -64,7 +58,7 @@ public class WeaponsExplosivesTests
 		BossScript boss = Ready(WeaponID.Landmine);
 		float hp = boss.GetBossHP(), coins = Play.Player.GetCoins();
 
-		TapAt(Beside(boss, -0.8f, 0f));
+		Play.TapAt(Beside(boss, -0.8f, 0f));
 		LandmineWeaponScript mine = Object.FindObjectOfType<LandmineWeaponScript>();
 		EngineHost.Run(3f);
 		Assert.True(mine != null);
@@ -87,7 +81,7 @@ public class WeaponsExplosivesTests
 		BossScript boss = Ready(WeaponID.RatExplosive);
 		float hp = boss.GetBossHP(), coins = Play.Player.GetCoins();
 
-		TapAt(Beside(boss, -0.9f, 0.3f));
+		Play.TapAt(Beside(boss, -0.9f, 0.3f));
 		RatExplosiveWeaponScript rat = Object.FindObjectOfType<RatExplosiveWeaponScript>();
 		EngineHost.Run(0.6f);
 		Assert.True(rat.transform.position.x > Beside(boss, -0.85f, 0f).x, "runs at the boss");
@@ -103,7 +97,7 @@ public class WeaponsExplosivesTests
 		BossScript boss = Ready(WeaponID.Bazooka);
 		float hp = boss.GetBossHP(), coins = Play.Player.GetCoins();
 
-		TapAt(Beside(boss, -1.0f, 0.2f));
+		Play.TapAt(Beside(boss, -1.0f, 0.2f));
 		RPGWeaponScript rpg = Object.FindObjectOfType<RPGWeaponScript>();
 		Assert.True(rpg.rigidbody.velocity.x > 0f, "flies at the boss");
 		EngineHost.Run(1f);
@@ -117,7 +111,7 @@ public class WeaponsExplosivesTests
 		BossScript boss = Ready(WeaponID.SeedBomb);
 		float hp = boss.GetBossHP(), coins = Play.Player.GetCoins();
 
-		TapAt(Beside(boss, -0.9f, 0.5f));
+		Play.TapAt(Beside(boss, -0.9f, 0.5f));
 		SeedBombWeaponScript bomb = Object.FindObjectOfType<SeedBombWeaponScript>();
 		Assert.True(Mathf.Abs(bomb.transform.position.x) > 1.4f && bomb.transform.position.x * bomb.rigidbody.velocity.x < 0f, "comes in from the edge of the screen");
 		for (int i = 0; i < 120 && bomb != null; i++)
@@ -156,18 +150,18 @@ public class WeaponsExplosivesTests
 	public void AMolotovSetsAMineOnFireThatSpreadsToTheNextAndBothBlowUp()
 	{
 		BossScript boss = Ready(WeaponID.Landmine);
-		TapAt(Beside(boss, -1.1f, -0.1f));
+		Play.TapAt(Beside(boss, -1.1f, -0.1f));
 		EngineHost.Run(1f);
 		FlammableScript first = Object.FindObjectOfType<FlammableScript>();
 		PlayScene.instance.SelectWeapon(WeaponID.Molotov);
-		TapAt(first.transform.position + Vector3.up * 0.4f);
+		Play.TapAt(first.transform.position + Vector3.up * 0.4f);
 		EngineHost.Run(0.5f);
 		Assert.True(first.isOnFire);
 		Assert.NotEmpty(first.GetComponentsInChildren<MolotovFireScript>());
 
 		EngineHost.Run(2f);
 		PlayScene.instance.SelectWeapon(WeaponID.Landmine);
-		TapAt(first.transform.position + new Vector3(0.45f, 0.1f, 0f));
+		Play.TapAt(first.transform.position + new Vector3(0.45f, 0.1f, 0f));
 		FlammableScript second = System.Array.Find(Object.FindObjectsOfType<FlammableScript>(), f => f != first);
 		EngineHost.Run(0.3f);
 		Assert.False(second.isOnFire);
@@ -187,7 +181,7 @@ public class WeaponsExplosivesTests
 		GameModel.instance.AddXP(400f);
 		for (int i = 0; i < 5; i++)
 		{
-			TapAt(new Vector3(-0.6f - 0.2f * i, -0.55f, 0f));
+			Play.TapAt(new Vector3(-0.6f - 0.2f * i, -0.55f, 0f));
 		}
 		EngineHost.Run(0.5f);
 		CoffeeWeaponScript[] cups = Object.FindObjectsOfType<CoffeeWeaponScript>();
@@ -224,7 +218,7 @@ public class WeaponsExplosivesTests
 		BossScript boss = Ready(WeaponID.Virus);
 		float hp = boss.GetBossHP(), coins = Play.Player.GetCoins();
 
-		TapAt(Beside(boss, -0.6f, 0.3f));
+		Play.TapAt(Beside(boss, -0.6f, 0.3f));
 		Assert.Equal(10, Object.FindObjectsOfType<MosquitoWeaponScript>().Length);
 		Assert.All(Object.FindObjectsOfType<MosquitoWeaponScript>(), m => Assert.Equal(WeaponID.Virus, m.weaponID));
 		EngineHost.Run(1f);

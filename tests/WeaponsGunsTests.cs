@@ -12,12 +12,6 @@ public class WeaponsGunsTests
 		EngineHost.Step();
 	}
 
-	static void Tap(Vector3 iWorld)
-	{
-		Vector3 p = Play.OnScreen(iWorld);
-		GameStart.Tap(p.x, p.y);
-	}
-
 	/// <summary>A point beside the boss, where a finger fires at it without grabbing it.</summary>
 	static Vector3 Beside(BossScript iBoss, float iDistance)
 	{
@@ -101,8 +95,8 @@ public class WeaponsGunsTests
 		PlayScene.instance.SelectWeapon(WeaponID.TaserGun);
 		float hp = boss.GetBossHP(), coins = Play.Player.GetCoins();
 
-		Tap(Beside(boss, 0.8f));
-		Tap(Beside(boss, 0.8f));
+		Play.TapAt(Beside(boss, 0.8f));
+		Play.TapAt(Beside(boss, 0.8f));
 		EngineHost.Run(0.3f);
 		TaserGunWeaponScript dart = Assert.Single(Object.FindObjectsOfType<TaserGunWeaponScript>());
 		Assert.NotNull(dart.transform.parent.GetComponent<BodyPart>());
@@ -111,7 +105,7 @@ public class WeaponsGunsTests
 		Assert.Equal(BossExpression.Dazzled, boss.head.GetComponent<BossBodyPartHeadLWF>().currentExpression);
 
 		EngineHost.Run(1.5f);
-		Tap(Beside(boss, 0.8f));
+		Play.TapAt(Beside(boss, 0.8f));
 		Assert.Equal(2, Object.FindObjectsOfType<TaserGunWeaponScript>().Length);
 		Assert.Empty(EngineHost.Exceptions);
 	}
@@ -172,7 +166,7 @@ public class WeaponsGunsTests
 		PlayScene.instance.SelectWeapon(WeaponID.SardineGun);
 		Vector3 bodyAt = boss.body.transform.position;
 
-		Tap(Beside(boss, 0.7f));
+		Play.TapAt(Beside(boss, 0.7f));
 		EngineHost.Run(0.3f);
 		Vector3 splash = GameObject.Find("SardineSplash(Clone)").transform.position;
 		Assert.InRange(splash.x, bodyAt.x - 0.25f, bodyAt.x + 0.25f);

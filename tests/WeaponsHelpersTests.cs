@@ -20,8 +20,7 @@ public class WeaponsHelpersTests
 
 	static void TapAt(float iX, float iY)
 	{
-		Vector3 p = Play.OnScreen(new Vector3(iX, iY, -0.5f));
-		GameStart.Tap(p.x, p.y);
+		Play.TapAt(new Vector3(iX, iY, -0.5f));
 	}
 
 	static T Only<T>() where T : Object

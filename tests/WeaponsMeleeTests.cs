@@ -1,48 +1,18 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 /// <summary>The melee, slash and held weapons, used on the boss as a player uses them.</summary>
 public class WeaponsMeleeTests
 {
-	static Vector2 finger;
-
 	static Vector3 Body(BossScript iBoss) { return iBoss.body.transform.position; }
-
-	static void Press(Vector3 iWorld)
-	{
-		Vector3 s = Play.OnScreen(iWorld);
-		finger = new Vector2(s.x, s.y);
-		EngineHost.TouchBegin(0, finger);
-		EngineHost.Step();
-	}
-
-	/// <summary>The finger slides to a world point in iSeconds, a step a frame.</summary>
-	static void Move(Vector3 iWorld, float iSeconds)
-	{
-		Vector3 s = Play.OnScreen(iWorld);
-		Vector2 from = finger;
-		int frames = Mathf.Max(1, Mathf.RoundToInt(iSeconds * 60f));
-		for (int i = 1; i <= frames; i++)
-		{
-			finger = Vector2.Lerp(from, new Vector2(s.x, s.y), i / (float)frames);
-			EngineHost.TouchMove(0, finger);
-			EngineHost.Step();
-		}
-	}
-
-	static void Release()
-	{
-		EngineHost.TouchEnd(0);
-		EngineHost.Step();
-	}
 
 	/// <summary>Selects a dragged weapon and taps where it is dropped; it falls to the floor.</summary>
 	static T Drop<T>(WeaponID iWeaponID, Vector3 iWorld) where T : Component
 	{
 		PlayScene.instance.SelectWeapon(iWeaponID);
-		Vector3 s = Play.OnScreen(iWorld);
-		GameStart.Tap(s.x, s.y);
+		Play.TapAt(iWorld);
 		EngineHost.Run(1f);
 		return Object.FindObjectOfType<T>();
 	}
