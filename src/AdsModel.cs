@@ -140,6 +140,13 @@ public class AdsModel : MonoBehaviour
 		FlurryAndroidManager.adNotAvailableForSpaceEvent -= adNotAvailableForSpaceEvent;
 	}
 	
+	void OnDestroy()
+	{
+		BossScript.bossDeathDelegate -= BossDeathHandler;
+		HUD.mainMenuStateChangedDelegate -= MainMenuStateChangedHandler;
+		PlayerModel.playerSyncedDelegate -= PlayerSyncedHandler;
+	}
+	
 	IEnumerator ShowResumeGameAdsSoon()
 	{
 		yield return new WaitForSeconds(3f);

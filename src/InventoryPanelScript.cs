@@ -102,7 +102,7 @@ public class InventoryPanelScript:PanelScript
 		// The template is hidden only after cloning, so the clones start active.
 		inventoryWeaponPartGO.SetActive(false);
 		
-		// This subscription is never removed in OnDestroy, unlike the language delegate.
+		// This static delegate outlives the panel; OnDestroy removes the same handler.
 		WeaponPartInfo.weaponPartCountChangedDelegate += WeaponPartCountChangedHandler;	
 		
 	}
@@ -174,6 +174,7 @@ public class InventoryPanelScript:PanelScript
 	private void OnDestroy()
 	{
 		GameModel.changedLanguageDelegate -= UpdateLanguage;
+		WeaponPartInfo.weaponPartCountChangedDelegate -= WeaponPartCountChangedHandler;
 	}
 	
 	
@@ -244,7 +245,10 @@ public class InventoryPanelScript:PanelScript
 	{
 		// This assumes every ID that raises the event has a tile stored in the array.
 		inventoryWeaponPart[(int)iWeaponPartID].partCountText.Text = iCount + string.Empty;
-		currentPartOwnCountText.Text = iCount + string.Empty;
+		if (iWeaponPartID == currentSelectedWeaponPartID)
+		{
+			currentPartOwnCountText.Text = iCount + string.Empty;
+		}
 	}
 	
 	

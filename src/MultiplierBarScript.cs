@@ -15,7 +15,7 @@ public class MultiplierBarScript:MonoBehaviour
 	
 	public Color bluegray = new Color(0f, 0f, 0f);
 	public Color green = new Color(0f,1f,0f);
-	public Color orange = new Color(1f,0f,0f);
+	public Color orange = new Color(1f,0.5f,0f);
 	public Color red = new Color(1f,0f,0f);
 	
 	public float maxBarWidth = 100f;
@@ -35,6 +35,12 @@ public class MultiplierBarScript:MonoBehaviour
 		
 		UpdateDescriptionText(GameModel.language);
 		GameModel.changedLanguageDelegate += UpdateDescriptionText;
+	}
+	
+	private void OnDestroy()
+	{
+		PlayerInfo.updateMultiplierDelegate -= UpdateMultiplierHandler;
+		GameModel.changedLanguageDelegate -= UpdateDescriptionText;
 	}
 
     private void UpdateMultiplierHandler(double newMultiplier, int percentage)

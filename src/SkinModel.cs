@@ -27,11 +27,13 @@ public class SkinModel : MonoBehaviour
     public SkinUnlockedDelegate skinUnlockedDelegate;
 	
 	public Dictionary<SkinID, SkinInfo> allSkinInfo = new Dictionary<SkinID, SkinInfo>();
+	private int announcedLevel;
 		
 	// Use this for initialization
 	public void Initialize(SaveFile iSaveFile) 
 	{
         LoadAllSkinInfo();
+        announcedLevel = GameModel.instance.playerModel.playerInfo.GetLevel();
         // Adds to a static delegate, so each call to Initialize subscribes the handler again and
         // repeats unlock notices.
         PlayerInfo.updateXPDelegate += HandlePlayerXPChange;
@@ -43,8 +45,8 @@ public class SkinModel : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs only on a level-up. It announces skins whose unlock level equals the new level exactly,
-    /// so skipping several levels at once misses the ones in between.
+    /// Runs only on a level-up. It announces the skins whose unlock level was reached since the
+    /// last level-up, so a jump of several levels names the ones in between too.
     /// </summary>
     protected void HandlePlayerXPChange(float iXP, string OldRank, bool iHasLeveledUp, bool iHasNewRank)
     {
@@ -53,12 +55,13 @@ public class SkinModel : MonoBehaviour
         // Iterate through all skin
         foreach (KeyValuePair<SkinID, SkinInfo> tmp in allSkinInfo)
         {
-            if (tmp.Value.levelToUnlock == GameModel.instance.playerModel.playerInfo.GetLevel())
+            if (tmp.Value.levelToUnlock > announcedLevel && tmp.Value.levelToUnlock <= GameModel.instance.playerModel.playerInfo.GetLevel())
             {
                 if (skinUnlockedDelegate != null)
                     skinUnlockedDelegate(tmp.Value.skinID);
             }
         }
+        announcedLevel = GameModel.instance.playerModel.playerInfo.GetLevel();
     }
 
     private void LoadAllSkinInfo()

@@ -186,6 +186,7 @@ public class StageModel : MonoBehaviour
         bool speedupSucess = stage.UnlockStageWithSpeedUp();
         if (speedupSucess && stage.stageState == StageState.Unlocked)
         {
+            allArrivingStages.Remove(stage);
             if (doneArrivingStageDelegate != null)
                 doneArrivingStageDelegate(stage);
         }
@@ -214,8 +215,7 @@ public class StageModel : MonoBehaviour
                 break;
             }
             StageInfo stage = allArrivingStages[i];
-            // Stages unlocked by a speed-up are also removed here. Their done callback fires again
-            // after the one from SpeedUpStage.
+            // A stage already unlocked is removed here too.
             if (stage.IsDoneArriving() || stage.stageState == StageState.Unlocked)
             {
                 stage.UnlockAfterConstruction();

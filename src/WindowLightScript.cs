@@ -56,7 +56,7 @@ public class WindowLightScript: MonoBehaviour
 	{
 		float DUR = 2.0f;
 		float IN = 1.0f;
-		float OUT = 1.0f;
+		float OUT = 0.0f;
 		
 		GHTool.FadeTo(gameObject, IN, DUR);
 		yield return new WaitForSeconds(DUR);
@@ -68,7 +68,7 @@ public class WindowLightScript: MonoBehaviour
 	{
 		float DUR = 2.0f;
 		float IN = 1.0f;
-		float OUT = 1.0f;
+		float OUT = 0.0f;
 		
 		GHTool.FadeTo(gameObject, IN, DUR);
 		yield return new WaitForSeconds(DUR + 0.05f);

@@ -27,7 +27,7 @@ public class StagesTests
 			EngineHost.Step();
 			Thread.Sleep(2);
 		}
-		// StageModel polls each second; a stage unlocked by a speed-up can hold the next one back a poll.
+		// StageModel polls each second; a stage done in the same poll as the one before it in its list waits a poll.
 		EngineHost.Run(2.1f);
 	}
 
@@ -221,7 +221,19 @@ public class StagesTests
 		Assert.NotEmpty(rockets);
 		Assert.All(rockets, r => Assert.InRange(r.transform.position.x, -1f, 1f));
 		Assert.True(boom);
-		Assert.Equal(1f, windowLight.color.a);
 		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void TheOfficeWindowLightsFadeUpAndDownAgainEveryFourSeconds()
+	{
+		Play.NewGame();
+		tk2dSprite windowLight = GameObject.Find("WindowLight1").GetComponent<tk2dSprite>();
+		EngineHost.Run(1.9f);
+		Assert.True(windowLight.color.a > 0.9f);
+		EngineHost.Run(2f);
+		Assert.True(windowLight.color.a < 0.1f);
+		EngineHost.Run(2f);
+		Assert.True(windowLight.color.a > 0.9f);
 	}
 }

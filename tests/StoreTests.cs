@@ -157,6 +157,23 @@ public class StoreTests
 	}
 
 	[Fact]
+	public void AfterTheSceneIsLoadedAgainABoughtPartIsNoLongerCountedOnTheOldInventory()
+	{
+		Play.ReadyBoss();
+		Play.TapOn(HUD.instance.openWeaponCustomizationMenuButton);
+		EngineHost.Run(0.5f);
+		Play.TapOn(HUD.instance.weaponCustomizationMenuGO.GetComponent<WeaponCustomizationMenuScript>().inventoryButton);
+		InventoryPanelScript panel = Object.FindObjectOfType<InventoryPanelScript>();
+		SpriteText scopeCount = panel.GetComponentsInChildren<InventoryWeaponPart>().First(t => t.weaponPartID == WeaponPartID.Scope).partCountText;
+		Application.LoadLevel(GameStart.PlaySceneName);
+		EngineHost.Step();
+		GameStart.RunUntilLoaded();
+		GameModel.instance.AddDiamonds(6, IncomeType.None);
+		Assert.True(GameModel.instance.weaponModel.BuyWeaponPart(WeaponPartID.Scope));
+		Assert.Equal("0", scopeCount.Text);
+	}
+
+	[Fact]
 	public void ANewRankOpensOneLevelUpPanelThatCreditsItsRewardAndTheUnlockedSkinIsAnnounced()
 	{
 		Play.ReadyBoss();
@@ -167,6 +184,9 @@ public class StoreTests
 		Assert.Equal("ASSISTANT", panel.NewRankText.GetComponent<SpriteText>().Text);
 		Assert.Equal("10", panel.RewardText.GetComponent<SpriteText>().Text);
 		Assert.Equal(10f, Play.Player.GetDiamonds());
+		// The skins of the levels passed on the way are named first.
+		for (int i = 0; i < 40 && !HUD.instance.narrator.messageText.Text.Contains("Zebra"); i++)
+			EngineHost.Run(0.5f);
 		Assert.Contains("Zebra", HUD.instance.narrator.messageText.Text);
 	}
 
@@ -203,6 +223,19 @@ public class StoreTests
 		Assert.Equal("104%", bar.percentageText.Text);
 		Assert.Equal(bar.orange, bar.frontBar.color);
 		Assert.Equal(bar.green, bar.backBar.color);
+	}
+
+	[Fact]
+	public void AfterTheSceneIsLoadedAgainARisingMultiplierSparklesOnlyOnTheNewBar()
+	{
+		Play.NewGame();
+		Application.LoadLevel(GameStart.PlaySceneName);
+		EngineHost.Step();
+		GameStart.RunUntilLoaded();
+		GameModel.instance.AddXP(Play.Player.GetXPToLevelUp());
+		GameModel.instance.AddXP(Play.Player.GetXPToLevelUp());
+		Assert.Equal(3, Play.Player.GetLevel());
+		Assert.Single(Object.FindObjectsOfType<ParticleSystem>(), p => p.name == "IncreaseMultiplierEffect(Clone)");
 	}
 
 	[Fact]
