@@ -384,6 +384,10 @@ public class CoffeeWeaponScript : ShardMakerWeaponScript
         // Shards are spawned only when CanDoBlood allows it.
         if (GameModel.instance.CanDoBlood())
         {
+            if (shotByGun)
+            {
+                ObjectiveModel.instance.AddToObjective(ObjectiveID.ObjTrivia16, 1);
+            }
             for (int i = 0; i < allShards.Length; i++)
             {
                 if (allShards[i] == null)
@@ -403,7 +407,6 @@ public class CoffeeWeaponScript : ShardMakerWeaponScript
                 allShards[i].transform.position = shardPosition;
                 if (shotByGun)
                 {
-                    ObjectiveModel.instance.AddToObjective(ObjectiveID.ObjTrivia16, 1);
                     // Gun hits throw shards with 500 to 1000 force; other hits use 50 to 100.
                     allShards[i].rigidbody.AddExplosionForce(1000 * (UnityEngine.Random.value * 0.5f + 0.5f), iPosition, 2.5f);
                 }

@@ -41,7 +41,7 @@ public class FartWeaponManager : WeaponManager {
 				// retries creation.
 				slashWeaponScript = CreateWeapon(iTouchedGO, iBeganPos, iEndedPos, launchForce, iTouchType) as SlashWeaponScript;
 			}
-			else if(slashWeaponScript != null) {
+			if(slashWeaponScript != null) {
 				if(slashWeaponScript.creationSounds != null) {
 					SoundManager.instance.PlaySound(slashWeaponScript.creationSounds, iEndedPos);
 				}

@@ -63,9 +63,11 @@ public class FlammableScript : MonoBehaviour
 			fireMolotov.transform.localPosition = circleArea;
 			
 			MolotovFireScript script = fireMolotov.GetComponent<MolotovFireScript>();
-			// Needs a WeaponScript on this object and MolotovFireScript on the prefab.
+			// Needs MolotovFireScript on the prefab; an object that is no weapon keeps the
+			// flame's own weaponID.
+			WeaponScript weaponScript = gameObject.GetComponent<WeaponScript>();
 			script.Init(burnTimeUntilDestroy, burnTimeUntilDestroy, 
-			gameObject.GetComponent<WeaponScript>().weaponID);
+			weaponScript != null ? weaponScript.weaponID : script.weaponID);
 		}
 		
 		if(onFireDelegate != null)
@@ -91,8 +93,12 @@ public class FlammableScript : MonoBehaviour
 				Debug.Log("Audio Souce #: " + AudiosourceNum);
 			}
 			
-			// The counter is released either here on weapon destruction or in PutOutFire.
-			gameObject.GetComponent<WeaponScript>().destroyWeaponDelegate += new WeaponScript.DestroyWeaponDelegate(DestroyWeaponHandler);
+			// The counter is released either here on weapon destruction, in DestroyObject for an
+			// object that is no weapon, or in PutOutFire.
+			if(gameObject.GetComponent<WeaponScript>() != null)
+			{
+				gameObject.GetComponent<WeaponScript>().destroyWeaponDelegate += new WeaponScript.DestroyWeaponDelegate(DestroyWeaponHandler);
+			}
 		}
 	}
 	
@@ -175,6 +181,10 @@ public class FlammableScript : MonoBehaviour
 	private void DestroyObject()
 	{
 		WeaponScript script = gameObject.GetComponent<WeaponScript>();
+		if(script == null)
+		{
+			DestroyWeaponHandler(null);
+		}
 		
 		if(DoExplosionInsteadOfDestroy)
 		{

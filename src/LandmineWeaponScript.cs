@@ -47,7 +47,7 @@ public class LandmineWeaponScript : GrenadeWeaponScript
 				FixedJoint fj = gameObject.AddComponent<FixedJoint>();
 				Vector3 anchorLoc = transform.position;
 				anchorLoc.y += 0.11f;
-				fj.anchor = anchorLoc;
+				fj.anchor = transform.InverseTransformPoint(anchorLoc);
 				// A push above 20 breaks the joint and the stack comes apart.
 				fj.breakForce = 20;
 				fj.connectedBody = collision.contacts[0].otherCollider.rigidbody;
@@ -102,9 +102,9 @@ public class LandmineWeaponScript : GrenadeWeaponScript
 		}
 		if (towerComplete) {
 			float farthestDist = 0;
-			for (int i = 0; i < theTower.Length-2; i++) {
+			for (int i = 0; i < theTower.Length-1; i++) {
 				int k=i+1;
-				for (; i < theTower.Length-1; i++) {
+				for (; k < theTower.Length; k++) {
 					float curDist = Vector3.Distance(theTower[i].gameObject.transform.position, theTower[k].gameObject.transform.position);
 					if (curDist > farthestDist)
 						farthestDist = curDist;

@@ -66,7 +66,9 @@ public class SardineGunWeaponScript : GrenadeWeaponScript
     {
         if(CounterJump == 2)
         {
+            floppable = false;
             DestroyWeapon();
+            return;
         }
         var distToFloor = Mathf.Abs(PlayScene.instance.getStageFloorY() - theTransform.position.y);
         // A failed 70% roll is retried on every later frame while the fish stays near the floor
@@ -163,19 +165,20 @@ public class SardineGunWeaponScript : GrenadeWeaponScript
                 gameObject.rigidbody.isKinematic = true;
                 Vector3 iPosition = PlayScene.instance.GetBoss().transform.localPosition;
 
-                // Each condition draws a new random value; when none matches, the fish sits on the
-                // boss position with no offset.
-                if (Random.value <= .25f)
+                // One draw picks one of three offsets or, in the last quarter, the boss position
+                // with no offset.
+                float offsetRoll = Random.value;
+                if (offsetRoll <= .25f)
                 {
                     iPosition.x += .1f;
                     iPosition.y -= .1f;
                 }
-                else if (Random.value > .25f && Random.value <= .5f)
+                else if (offsetRoll <= .5f)
                 {
                     iPosition.x -= .1f;
                     iPosition.y += .1f;
                 }
-                else if (Random.value > .50f && Random.value <= .75f)
+                else if (offsetRoll <= .75f)
                 {
                     iPosition.x += .1f;
                     iPosition.y += .1f;

@@ -88,8 +88,14 @@ public class SeedBombWeaponScript : GrenadeWeaponScript
 			boss = PlayScene.instance.GetBoss();
 		}
 		
-		// Only horizontal distance to the boss head counts; the flag makes the break start once.
-		if(Mathf.Abs(theTransform.position.x - boss.head.transform.position.x) <= minBossDistance && !moveBombStarted)
+		// Only horizontal distance to the boss head counts, or to the world origin, where the
+		// manager aims without a boss; the flag makes the break start once.
+		float tempBossX = 0;
+		if(boss != null)
+		{
+			tempBossX = boss.head.transform.position.x;
+		}
+		if(Mathf.Abs(theTransform.position.x - tempBossX) <= minBossDistance && !moveBombStarted)
 		{
 			moveBombStarted = true;
 			StartCoroutine(MoveBomb());

@@ -31,6 +31,8 @@ public class TadPoleWeaponManager : WeaponManager
 		if (iTouchType == TouchType.OnBegan || iTouchType == TouchType.OnMoved)
 		{
 			gameObject.gameObject.transform.position = iEndedPos;
+			if(boss == null)
+				return;
 
 			// The image is mirrored on Y when the launcher is on the left of the boss body, so the
 			// sprite stays upright while the Z rotation turns it to face the target.
@@ -74,6 +76,11 @@ public class TadPoleWeaponManager : WeaponManager
 
 		GameObject weaponGO = null;
 
+		if (boss == null)
+			boss = PlayScene.instance.GetBoss ();
+		if(boss == null)
+			return null;
+
 		if (registerWeapon)
 		{
 			weaponGO = WeaponManagerHandler.InstantiateWeapon(weaponPrefab);
@@ -88,12 +95,6 @@ public class TadPoleWeaponManager : WeaponManager
 			weaponScript = weaponGO.GetComponent<WeaponScript>();
 			weaponScript.destroyWeaponDelegate += DestroyWeaponHandler;
 			currentWeaponCount++;
-			if (boss == null)
-				boss = PlayScene.instance.GetBoss ();
-			// The weapon has already been instantiated and counted by this point, so returning
-			// null here leaves it alive without a launch.
-			if(boss == null)
-				return null;
 			Vector3 start = boss.head.transform.position;
 			Vector3 end = mouth.position;
 			// The projectile starts at the mouth. The head position in start is not passed on.

@@ -93,9 +93,7 @@ public class UnicornFartWeaponManager : GunWeaponManager
 			if (newWeaponScript == null)
 			{ return; }
 			
-			// Random.Range with ints excludes the upper bound, so the last clip in fartSounds is
-			// never chosen.
-			SoundManager.instance.PlaySound(fartSounds[UnityEngine.Random.Range(0, fartSounds.Length-1)]);
+			SoundManager.instance.PlaySound(fartSounds[UnityEngine.Random.Range(0, fartSounds.Length)]);
 			
 			// Random.Range(1, 3) gives 1 or 2, then divides by the level divisor; e.g. 2 / 4 = 0.5
 			// s at maxed level with a divisor of 4.
@@ -132,7 +130,7 @@ public class UnicornFartWeaponManager : GunWeaponManager
 
 		Shake.Do(unicornImage, new Vector3(0.02f, 0.0f, 0.0f), 1.0f, MIN_SWIPE_SPEED, 0.0f, null, null);
 
-		SoundManager.instance.PlaySound(fartSounds[UnityEngine.Random.Range(0, fartSounds.Length-1)]);
+		SoundManager.instance.PlaySound(fartSounds[UnityEngine.Random.Range(0, fartSounds.Length)]);
 
 		GameObject thePS = Instantiate(rainbowFartPS) as GameObject;
 		thePS.transform.position = muzzleTransform.position;

@@ -49,6 +49,7 @@ public class VirusWeaponManager : WeaponManager {
 		//    (without being hit by any virus) to complete the objective.
 		if(weaponID == WeaponID.Virus && currentWeaponCount >= OBJECTIVE_DODGE_WEAPON_COUNT)
 		{
+			CancelInvoke("CheckWeaponCount");
 			Invoke("CheckWeaponCount", OBJECTIVE_DODGE_TIME);
 		}
 		

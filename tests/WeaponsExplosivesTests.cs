@@ -127,6 +127,29 @@ public class WeaponsExplosivesTests
 	}
 
 	[Fact]
+	public void ASeedBombThrownWhileNoBossStandsBreaksOverTheMiddleOfTheScreen()
+	{
+		// The scene's boss is taken away; no player step leaves the scene without one.
+		BossScript boss = Ready(WeaponID.SeedBomb);
+		Object.Destroy(boss.gameObject);
+		typeof(PlayScene).GetField("currentBoss", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(PlayScene.instance, null);
+		EngineHost.Step();
+
+		Play.TapAt(new Vector3(-0.9f, 0.5f, 0f));
+		SeedBombWeaponScript bomb = Object.FindObjectOfType<SeedBombWeaponScript>();
+		float x = bomb.transform.position.x;
+		for (int i = 0; i < 120 && bomb != null; i++)
+		{
+			x = bomb.transform.position.x;
+			EngineHost.Step();
+		}
+		Assert.True(bomb == null);
+		Assert.True(Mathf.Abs(x) < 0.5f, "breaks over the middle, at " + x);
+		Assert.Equal(3, Object.FindObjectsOfType<SeedBombSeedWeaponScript>().Length);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
 	public void AMolotovThrownAtTheBossBreaksOnHimIntoBurningShards()
 	{
 		BossScript boss = Ready(WeaponID.Molotov);
@@ -172,6 +195,33 @@ public class WeaponsExplosivesTests
 		EngineHost.Run(1.5f);
 		Assert.True(first == null && second == null);
 		AssertHurtAndPaid(boss, hp, coins);
+	}
+
+	[Fact]
+	public void FireSpreadsFromABurningMineToAFlammableObjectThatIsNoWeapon()
+	{
+		BossScript boss = Ready(WeaponID.Landmine);
+		Play.TapAt(Beside(boss, -1.1f, -0.1f));
+		EngineHost.Run(1f);
+		FlammableScript mine = Object.FindObjectOfType<FlammableScript>();
+		GameObject crate = new GameObject("Crate");
+		crate.transform.position = mine.transform.position + new Vector3(0.3f, 0.05f, 0f);
+		crate.AddComponent<BoxCollider>().size = new Vector3(0.1f, 0.1f, 0.1f);
+		FlammableScript flammable = crate.AddComponent<FlammableScript>();
+		flammable.FirePrefab = mine.FirePrefab;
+		flammable.FireBurningSound = mine.FireBurningSound;
+		flammable.fireAmount = 3;
+		flammable.burnTimeUntilDestroy = 3f;
+
+		PlayScene.instance.SelectWeapon(WeaponID.Molotov);
+		Play.TapAt(mine.transform.position + Vector3.up * 0.4f);
+		EngineHost.Run(2.5f);
+		Assert.True(flammable.isOnFire);
+		Assert.Equal(3, crate.GetComponentsInChildren<MolotovFireScript>().Length);
+		Assert.NotNull(crate.GetComponent<AudioSource>());
+		EngineHost.Run(3f);
+		Assert.True(crate == null);
+		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	[Fact]
