@@ -203,16 +203,16 @@ public class DraggableObject : MonoBehaviour
 			float FORCE_MULTIPLIER = 30f;
 			
 			float forceX = FORCE_MULTIPLIER * diffPosition.x;
-			// Only the positive side is capped; for example a 50 pixel rightward swipe gives 1500,
-			// cut to 1000, while a leftward swipe of any size is not limited.
-			if(forceX > MAX_FORCE)
+			// Both sides are capped; for example a 50 pixel swipe either way gives 1500, cut to
+			// 1000.
+			if(Mathf.Abs(forceX) > MAX_FORCE)
 			{
-				forceX = MAX_FORCE;
+				forceX = Mathf.Sign(forceX) * MAX_FORCE;
 			}
 			float forceY = FORCE_MULTIPLIER * diffPosition.y;
-			if(forceY > MAX_FORCE)
+			if(Mathf.Abs(forceY) > MAX_FORCE)
 			{
-				forceY = MAX_FORCE;	
+				forceY = Mathf.Sign(forceY) * MAX_FORCE;	
 			}
 			
 			// Force is scaled by mass, so the capped value acts as an acceleration.

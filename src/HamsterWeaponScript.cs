@@ -41,7 +41,7 @@ public class HamsterWeaponScript : LWFWeaponScript {
 	protected static int hamstersDragged = 0;
 	/// <summary>
 	/// The count is static, so it is shared by every hamster. It goes up and down in
-	/// DraggingObjectHandler.
+	/// DraggingObjectHandler, once for each hamster that is being dragged (canAttack).
 	/// </summary>
 	protected override void Awake() {
 		base.Awake();
@@ -142,11 +142,11 @@ public class HamsterWeaponScript : LWFWeaponScript {
 		if(isMoving) {
 			rigidbody.AddForce(Vector3.right * 1000f * direction * Time.deltaTime, ForceMode.VelocityChange);
 			Vector3 vel = rigidbody.velocity;
-			// This caps x with the x component of the whole normalized velocity. Any vertical
-			// speed shrinks it further: vel (3, 4, 0) gives x = 0.6 * 0.5 = 0.3.
+			// This caps x at maxWalkSpeed and leaves the vertical speed as it is: vel (3, 4, 0)
+			// gives x = 0.5.
 			if(Mathf.Abs(vel.x) > maxWalkSpeed) {
 				Vector3 fish = vel;
-				fish.x = vel.normalized.x * maxWalkSpeed;
+				fish.x = Mathf.Sign(vel.x) * maxWalkSpeed;
 				vel = fish;
 			}
 			rigidbody.velocity = vel;
@@ -177,11 +177,12 @@ public class HamsterWeaponScript : LWFWeaponScript {
 		if(canAttack) {
 			if(!alreadyHit) {
 				alreadyHit = true;
-				// Clamped to 1..3, which also keeps the division below off zero.
-				if(hamstersDragged <= 0) hamstersDragged = 1;
-				else if(hamstersDragged > 3) hamstersDragged = 3;
+				// A copy clamped to 1..3, which also keeps the division below off zero.
+				int dragged = hamstersDragged;
+				if(dragged <= 0) dragged = 1;
+				else if(dragged > 3) dragged = 3;
 				// 1 dragged gives 1.0, 2 give 0.5 + 0.05 = 0.55, 3 give 0.333 + 0.1 ≈ 0.433.
-				float multMult = 1f/hamstersDragged + (hamstersDragged - 1)*0.05f; // multiplier to multiply the multipliers so one hamster gets 100% damage and less if more hamsters get dragged
+				float multMult = 1f/dragged + (dragged - 1)*0.05f; // multiplier to multiply the multipliers so one hamster gets 100% damage and less if more hamsters get dragged
 				SendBossDamage(collider, multMult, multMult, true);
 				DoExplosion(null, explosionForce, explosionTorque, explosionRadius, explosionUpwardMult, collider.transform.position);
 				if(collider.rigidbody != null) {
@@ -303,7 +304,7 @@ public class HamsterWeaponScript : LWFWeaponScript {
 	
 	protected void DraggingObjectHandler(bool iIsBeingDragged) {
 		if(iIsBeingDragged) {
-			hamstersDragged++;
+			if(!canAttack) hamstersDragged++;
 			
 			attackCollider.SetActive(true);
 			proximityCollider.SetActive(false);
@@ -318,7 +319,7 @@ public class HamsterWeaponScript : LWFWeaponScript {
 			}
 			
 		} else {
-			hamstersDragged--;
+			if(canAttack) hamstersDragged--;
 			
 			attackCollider.SetActive(false);
 			proximityCollider.SetActive(true);
@@ -330,6 +331,13 @@ public class HamsterWeaponScript : LWFWeaponScript {
 				hamsterAttackPS.enableEmission = false;
 			}
 		}
+	}
+	
+	/// <summary>
+	/// A hamster destroyed while held (replaced by a newer one, say) is counted off as well.
+	/// </summary>
+	protected void OnDestroy() {
+		if(canAttack) hamstersDragged--;
 	}
 	
 	protected void PlayAttackSound() {

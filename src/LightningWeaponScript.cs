@@ -46,6 +46,7 @@ public class LightningWeaponScript : WeaponScript
 		
 			SendBossDamage(iCollider);
 			PlayScene.instance.GetBoss().PlayElectrifiedAction(electrifiedTime[weaponLevelInInt]);
+			hasHitBoss=true;
 		}
 		else if (iCollider.gameObject.name=="Floor") {
 			explosionPrefab=GetExplosionPrefabOnWall();

@@ -253,16 +253,13 @@ IEnumerator StartGlowing()
         Vector3 afterGlow = BladeAfterGlow.transform.localScale;
         afterGlow.y = i;
         yield return new WaitForSeconds((i * grapplRevTime) / 3);
+        // If the weapon is released mid-growth, each pending step is dropped, so no late step
+        // extends the collapsed blade.
+        if (!isHolding)
+            yield break;
         BladeScale.transform.localScale = scaleBlade;
 
         BladeAfterGlow.transform.localScale = afterGlow;
-
-        // If the weapon is released mid-growth, each pending step collapses the blade again, so no
-        // late step leaves it extended.
-        if (!isHolding)
-        {
-            OnDragEnd();
-        }
     }
 
     IEnumerator makeItGlow()
@@ -310,7 +307,9 @@ IEnumerator StartGlowing()
             // full size after about 0.6 s.
             StartCoroutine(revUpGrappleEnum(i));
         }
-        StartCoroutine(this.StartGlowing());
+        // Restarted, so each pickup keeps a single glow loop.
+        StopCoroutine("StartGlowing");
+        StartCoroutine("StartGlowing");
         GetComponent<AudioRepeatScript>().StartLoop();
 
         // Rotation is frozen while held. On release OnDragEnd frees Z rotation so torque can tip
@@ -362,7 +361,8 @@ IEnumerator StartGlowing()
 
         // Put the sword into a tipped state
 
-        if (theTransform.rotation.eulerAngles.z <= neutralAngle)
+        // It tips the way it leans from the neutral angle.
+        if (Mathf.DeltaAngle(neutralAngle, theTransform.rotation.eulerAngles.z) >= 0)
             rigidbody.AddTorque(Vector3.forward * 10);
         else
             rigidbody.AddTorque(Vector3.back * 10);

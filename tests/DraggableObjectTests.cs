@@ -68,6 +68,19 @@ public class DraggableObjectTests
 	}
 
 	[Fact]
+	public void ALongLeftwardAndDownwardFlickIsCappedToo()
+	{
+		DraggableObject drag = Box();
+		drag.canFlick = true;
+		drag.GetComponent<Rigidbody>().useGravity = false;
+
+		drag.touchBegan(Screen(0f, 0f));
+		drag.touchEnded(Screen(0f, 0f) + new Vector3(-100f, -100f, 0f), true);
+		Assert.Equal(-20f, drag.rigidbody.velocity.x, 3);
+		Assert.Equal(-20f, drag.rigidbody.velocity.y, 3);
+	}
+
+	[Fact]
 	public void ASwipeThatEndsTooLateOrForcedDoesNotFlick()
 	{
 		DraggableObject drag = Box();

@@ -41,6 +41,16 @@ public class WeaponsElementsTests
 	}
 
 	[Fact]
+	public void ALightningBoltShocksTheBossOnceOnItsWayThroughHisParts()
+	{
+		BossScript boss = TapAboveBoss(WeaponID.Lightning, out float hp, out float coins);
+		EngineHost.Run(0.5f);
+
+		// One hit of the bolt's level 0 damage (3, its prefab), however many parts it passes.
+		Assert.Equal(hp - 3f, boss.GetBossHP(), 3);
+	}
+
+	[Fact]
 	public void ForceLightningRainsBoltsAlongTheSweepingFinger()
 	{
 		BossScript boss = Play.ReadyBoss();

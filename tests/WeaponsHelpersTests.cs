@@ -99,6 +99,44 @@ public class WeaponsHelpersTests
 	}
 
 	[Fact]
+	public void AHamsterThatLeavesWithoutBeingHeldIsNotCountedOffTheHeldOnes()
+	{
+		System.Reflection.FieldInfo held = typeof(HamsterWeaponScript).GetField("hamstersDragged", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+		Ready(WeaponID.Hamster);
+		int before = (int)held.GetValue(null);
+		TapAt(-1.1f, -0.6f);
+		// Its lifetime ends after a minute and it jumps off.
+		EngineHost.Run(63f);
+		Assert.Empty(Object.FindObjectsOfType<HamsterWeaponScript>());
+		Assert.Equal(before, (int)held.GetValue(null));
+	}
+
+	[Fact]
+	public void AHeldHamsterReplacedByANewOneIsCountedOffTheHeldOnes()
+	{
+		System.Reflection.FieldInfo held = typeof(HamsterWeaponScript).GetField("hamstersDragged", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+		Ready(WeaponID.Hamster);
+		int before = (int)held.GetValue(null);
+		TapAt(-1.1f, -0.6f);
+		HamsterWeaponScript hamster = Only<HamsterWeaponScript>();
+		EngineHost.Run(0.5f);
+		EngineHost.TouchBegin(0, Play.OnScreen(hamster.transform.position));
+		EngineHost.Step();
+		// A second finger sets down three more; at most three live, so the held one goes.
+		for (int i = 0; i < 3; i++)
+		{
+			EngineHost.TouchBegin(1, Play.OnScreen(new Vector3(-1.5f + 0.2f * i, -0.6f, -0.5f)));
+			EngineHost.Step();
+			EngineHost.TouchEnd(1);
+			EngineHost.Run(0.3f);
+		}
+		Assert.True(hamster == null, "the held hamster is still there");
+		EngineHost.TouchEnd(0);
+		EngineHost.Step();
+		Assert.Equal(before, (int)held.GetValue(null));
+	}
+
+	[Fact]
 	public void AKamikazeBoughtInTheMenuFliesIntoTheBossWithItsHamsterAboardAndBlowsUp()
 	{
 		boss = Play.ReadyBoss();

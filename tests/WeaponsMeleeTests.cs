@@ -92,6 +92,23 @@ public class WeaponsMeleeTests
 	}
 
 	[Fact]
+	public void LightsaberLetGoBeforeItsBladeIsOutTipsOverOnlyOnce()
+	{
+		BossScript boss = Play.ReadyBoss();
+		LightsaberWeaponScript saber = Drop<LightsaberWeaponScript>(WeaponID.Lightsaber, Body(boss) + Vector3.left * 0.8f);
+
+		Press(saber.transform.position);
+		Move(saber.transform.position + Vector3.up * 0.3f, 0.1f);
+		Release();
+		EngineHost.Step();
+		float tip = Mathf.Abs(saber.rigidbody.angularVelocity.z);
+		EngineHost.Run(1f);
+		Assert.Equal(0f, saber.BladeScale.transform.localScale.y);
+		Assert.True(Mathf.Abs(saber.rigidbody.angularVelocity.z) <= tip, "the late blade steps pushed it again");
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
 	public void TennisRacketHitsTheHeadAndThrowsTennisBalls()
 	{
 		BossScript boss = Play.ReadyBoss();
