@@ -45,9 +45,7 @@ public class FollowTransformScript : MonoBehaviour
 				newPos.y = followTransform.position.y + originalDiff.y;	
 			}
 			
-			// When needToSlerp is true the position is set directly; the slerp runs only when it
-			// is false.
-			if(needToSlerp)
+			if(!needToSlerp)
 			{
 				this.transform.position = newPos;
 			}

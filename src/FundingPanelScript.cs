@@ -234,12 +234,13 @@ public class FundingPanelScript : UnityEngine.MonoBehaviour
         {
             a = IAPItem.diamonds1;
             b = IAPItem.diamonds6;
+            this.cheapPackage = IAPItem.diamonds1;
         }
 
         // Scans the packs from a to b in enum order and takes the first whose amount is strictly
         // greater than the need. This relies on the enum values between those bounds being
         // contiguous and rising in amount. With packs of 100 and 250, a need of 100 picks 250. If
-        // no pack exceeds the need, cheapPackage keeps the value assigned above.
+        // no pack exceeds the need, cheapPackage keeps the first pack of the needed currency.
         for (var i = (int)a; i <= (int)b; i++)
         {
             if (iAmountNeeded < IAPModel.GetIAPAmount((IAPItem)i))
@@ -574,8 +575,9 @@ public class FundingPanelScript : UnityEngine.MonoBehaviour
             return;
         }
 
-        // When a sale ends, the panel slides out and the rewards return to their regular size and
-        // position.
+        // When a sale ends, a pending slide-in is stopped, the panel slides out and the rewards
+        // return to their regular size and position.
+        this.StopCoroutine("WaitAndSlideBonusSalePanel");
         GHTool.MoveTo(this.bonusSalePanelGO, this.BONUS_SALE_OUT_POS, 0.3f);
         this.RemoveBonusSale();
     }

@@ -166,12 +166,12 @@ public class GameModel : MonoBehaviour
 
             if (GameModel.IsRatedR())// First time installed from ratedR
             {
-                this.AddHearts(867725562, IncomeType.None);
+                this.AddHearts(5, IncomeType.None);
                 this.AddCoins(3500, IncomeType.None);
             }
             else
             {
-                this.AddHearts(867725562, IncomeType.None);
+                this.AddHearts(5, IncomeType.None);
                 this.AddCoins(1000, IncomeType.None);
             }
         }
@@ -339,9 +339,9 @@ this.StartCoroutine(this.CheckBannerSoon());
         int numEachSection = count / section;
         int startingI = numEachSection * iSection;
         int upperBound = numEachSection * (iSection + 1);
-        if (upperBound >= count)
+        if (upperBound >= count || iSection == section - 1)
         {
-            upperBound = count - 1;
+            upperBound = count;
         }
 
         for (int weaponI = startingI; weaponI < upperBound; weaponI++)
@@ -698,7 +698,7 @@ this.StartCoroutine(this.CheckBannerSoon());
         }
         else
         {
-            bool isIPad = GameObject.Find("0HUDCamera").GetComponent<Camera>().aspect <= 4f / 3f;
+            bool isIPad = GameObject.Find("0HUDCamera").GetComponent<Camera>().aspect <= 4f / 3f && deviceType == DeviceType.iOS;
             return isIPad;
 
         }
@@ -818,7 +818,7 @@ this.StartCoroutine(this.CheckBannerSoon());
 
     private IEnumerator UnloadUnusedAssetSoonAction(float iDur)
     {
-        yield return new WaitForSeconds(1);
+        yield return new WaitForSeconds(iDur);
         Resources.UnloadUnusedAssets();
         willUnloadUnusedAssetSoon = false;
     }

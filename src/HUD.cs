@@ -444,7 +444,7 @@ public class HUD : MonoBehaviour
 
 			// A dead boss gets full health before the switch and is set back to dead afterwards,
 			// with the initial expression turned off for that switch.
-			if (PlayScene.instance.GetCurrentBoss().IsBossDead())
+			if (PlayScene.instance.GetCurrentBoss() != null && PlayScene.instance.GetCurrentBoss().IsBossDead())
 			{
 				PlayScene.instance.setInitExpression = false;
                 PlayScene.instance.GetCurrentBoss().SetBossHeathTo(PlayScene.instance.GetBossMaxHP());

@@ -112,6 +112,20 @@ public class StoreTests
 	}
 
 	[Fact]
+	public void ANeedBeyondEveryDiamondPackIsOfferedAndPaidInDiamonds()
+	{
+		Play.ReadyBoss();
+		float coins = Play.Player.GetCoins();
+		Assert.False(IAPModel.instance.CheckIfHaveEnoughToSpend(true, 800f, IAPConvertType.None, string.Empty));
+		FundingPanelScript panel = Object.FindObjectOfType<FundingPanelScript>();
+		Assert.Equal(IAPItem.diamonds1, panel.cheapPackage);
+		EngineHost.Run(1f);
+		PayingTap(panel.cheapestButton);
+		Assert.Equal(15f, Play.Player.GetDiamonds());
+		Assert.Equal(coins, Play.Player.GetCoins());
+	}
+
+	[Fact]
 	public void ASaleStillOnAtTheNextStartIsAnnouncedAndShowsTheBonusAmounts()
 	{
 		Play.ReadyBoss();
@@ -193,7 +207,6 @@ public class StoreTests
 		EngineHost.Run(0.5f);
 		Assert.Equal(Play.Player.GetCoins().ToString(), HUD.instance.coinText.Text);
 		Assert.Equal("7", HUD.instance.diamondText.Text);
-		// The counter counts in floats, which round the start grant of hearts.
 		Assert.Equal((float)Play.Player.GetRevives(), float.Parse(HUD.instance.heartText.Text));
 
 		MultiplierBarScript bar = HUD.instance.multiplierBar.GetComponent<MultiplierBarScript>();
