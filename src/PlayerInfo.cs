@@ -217,7 +217,7 @@ public class PlayerInfo
 	}
 
 	/// <summary>
-	/// Summed as a long and clamped, so the large start grant of hearts cannot overflow.
+	/// Summed as a long and clamped, so a large grant of hearts cannot overflow.
 	/// </summary>
 	public void ChangeHearts(int iAmount)
 	{
