@@ -7,6 +7,8 @@ public class WeaponsHelpersTests
 {
 	static BossScript boss;
 	static float hp, coins;
+	/// <summary>The hamsters' shared count of held ones, which nothing on screen shows.</summary>
+	static readonly System.Reflection.FieldInfo held = typeof(HamsterWeaponScript).GetField("hamstersDragged", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
 
 	/// <summary>A new game with the boss standing and the weapon in hand.</summary>
 	static BossScript Ready(WeaponID iWeaponID)
@@ -101,7 +103,6 @@ public class WeaponsHelpersTests
 	[Fact]
 	public void AHamsterThatLeavesWithoutBeingHeldIsNotCountedOffTheHeldOnes()
 	{
-		System.Reflection.FieldInfo held = typeof(HamsterWeaponScript).GetField("hamstersDragged", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
 		Ready(WeaponID.Hamster);
 		int before = (int)held.GetValue(null);
 		TapAt(-1.1f, -0.6f);
@@ -114,7 +115,6 @@ public class WeaponsHelpersTests
 	[Fact]
 	public void AHeldHamsterReplacedByANewOneIsCountedOffTheHeldOnes()
 	{
-		System.Reflection.FieldInfo held = typeof(HamsterWeaponScript).GetField("hamstersDragged", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
 		Ready(WeaponID.Hamster);
 		int before = (int)held.GetValue(null);
 		TapAt(-1.1f, -0.6f);
