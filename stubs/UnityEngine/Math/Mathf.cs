@@ -102,9 +102,9 @@ namespace UnityEngine
 
         public static float LerpAngle(float a, float b, float t)
         {
-            float num = Repeat(b - a, 360f);
-            if (num > 180f) num -= 360f;
-            return a + num * Clamp01(t);
+            float delta = Repeat(b - a, 360f);
+            if (delta > 180f) delta -= 360f;
+            return a + delta * Clamp01(t);
         }
 
         public static float MoveTowards(float current, float target, float maxDelta)
@@ -139,23 +139,23 @@ namespace UnityEngine
         public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
         {
             smoothTime = Max(0.0001f, smoothTime);
-            float num = 2f / smoothTime;
-            float num2 = num * deltaTime;
-            float num3 = 1f / (1f + num2 + 0.48f * num2 * num2 + 0.235f * num2 * num2 * num2);
-            float num4 = current - target;
-            float num5 = target;
-            float num6 = maxSpeed * smoothTime;
-            num4 = Clamp(num4, -num6, num6);
-            target = current - num4;
-            float num7 = (currentVelocity + num * num4) * deltaTime;
-            currentVelocity = (currentVelocity - num * num7) * num3;
-            float num8 = target + (num4 + num7) * num3;
-            if (num5 - current > 0f == num8 > num5)
+            float omega = 2f / smoothTime;
+            float omegaDelta = omega * deltaTime;
+            float decay = 1f / (1f + omegaDelta + 0.48f * omegaDelta * omegaDelta + 0.235f * omegaDelta * omegaDelta * omegaDelta);
+            float change = current - target;
+            float originalTarget = target;
+            float maxChange = maxSpeed * smoothTime;
+            change = Clamp(change, -maxChange, maxChange);
+            target = current - change;
+            float velocityStep = (currentVelocity + omega * change) * deltaTime;
+            currentVelocity = (currentVelocity - omega * velocityStep) * decay;
+            float result = target + (change + velocityStep) * decay;
+            if (originalTarget - current > 0f == result > originalTarget)
             {
-                num8 = num5;
-                currentVelocity = (num8 - num5) / deltaTime;
+                result = originalTarget;
+                currentVelocity = (result - originalTarget) / deltaTime;
             }
-            return num8;
+            return result;
         }
 
         public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime)
@@ -198,9 +198,9 @@ namespace UnityEngine
 
         public static float DeltaAngle(float current, float target)
         {
-            float num = Repeat(target - current, 360f);
-            if (num > 180f) num -= 360f;
-            return num;
+            float delta = Repeat(target - current, 360f);
+            if (delta > 180f) delta -= 360f;
+            return delta;
         }
 
         public static bool Approximately(float a, float b)

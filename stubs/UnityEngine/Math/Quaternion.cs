@@ -226,22 +226,22 @@ namespace UnityEngine
 
         public static Vector3 operator *(Quaternion rotation, Vector3 point)
         {
-            float num = rotation.x * 2f;
-            float num2 = rotation.y * 2f;
-            float num3 = rotation.z * 2f;
-            float num4 = rotation.x * num;
-            float num5 = rotation.y * num2;
-            float num6 = rotation.z * num3;
-            float num7 = rotation.x * num2;
-            float num8 = rotation.x * num3;
-            float num9 = rotation.y * num3;
-            float num10 = rotation.w * num;
-            float num11 = rotation.w * num2;
-            float num12 = rotation.w * num3;
+            float x2 = rotation.x * 2f;
+            float y2 = rotation.y * 2f;
+            float z2 = rotation.z * 2f;
+            float xx2 = rotation.x * x2;
+            float yy2 = rotation.y * y2;
+            float zz2 = rotation.z * z2;
+            float xy2 = rotation.x * y2;
+            float xz2 = rotation.x * z2;
+            float yz2 = rotation.y * z2;
+            float wx2 = rotation.w * x2;
+            float wy2 = rotation.w * y2;
+            float wz2 = rotation.w * z2;
             Vector3 result;
-            result.x = (1f - (num5 + num6)) * point.x + (num7 - num12) * point.y + (num8 + num11) * point.z;
-            result.y = (num7 + num12) * point.x + (1f - (num4 + num6)) * point.y + (num9 - num10) * point.z;
-            result.z = (num8 - num11) * point.x + (num9 + num10) * point.y + (1f - (num4 + num5)) * point.z;
+            result.x = (1f - (yy2 + zz2)) * point.x + (xy2 - wz2) * point.y + (xz2 + wy2) * point.z;
+            result.y = (xy2 + wz2) * point.x + (1f - (xx2 + zz2)) * point.y + (yz2 - wx2) * point.z;
+            result.z = (xz2 - wy2) * point.x + (yz2 + wx2) * point.y + (1f - (xx2 + yy2)) * point.z;
             return result;
         }
 

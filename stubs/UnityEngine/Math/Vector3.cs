@@ -152,9 +152,9 @@ namespace UnityEngine
 
         public static Vector3 Project(Vector3 vector, Vector3 onNormal)
         {
-            float num = Dot(onNormal, onNormal);
-            if (num < float.Epsilon) return zero;
-            return onNormal * Dot(vector, onNormal) / num;
+            float sqrMag = Dot(onNormal, onNormal);
+            if (sqrMag < float.Epsilon) return zero;
+            return onNormal * Dot(vector, onNormal) / sqrMag;
         }
 
         public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal)
