@@ -19,8 +19,7 @@ namespace UnityEngine
 
         public static float Range(float min, float max)
         {
-            float t = value;
-            return min + (max - min) * t;
+            return min + (max - min) * value;
         }
 
         // max exclusive; min == max returns min; min > max gives a value in (max, min] like Unity.
