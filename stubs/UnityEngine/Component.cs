@@ -106,7 +106,7 @@ namespace UnityEngine
 		internal string methodName;
 		internal IEnumerator root;
 		internal System.Collections.Generic.Stack<IEnumerator> stack = new System.Collections.Generic.Stack<IEnumerator>();
-		internal object waitingFor;
+		internal Coroutine waitingFor;
 		internal float resumeAt;
 	}
 	public sealed class WaitForSeconds : YieldInstruction

@@ -286,9 +286,9 @@ namespace UnityEngine
 					if(co.stack.Count == 0) { Finish(r); return; }
 					continue;
 				}
-				object y = top.Current;
+				object yielded = top.Current;
 				r.frame = Time.frameCount;
-				switch(y)
+				switch(yielded)
 				{
 					case IEnumerator nested: co.stack.Push(nested); continue;
 					case WaitForSeconds w: r.wait = Wait.Seconds; co.resumeAt = Time.time + w.seconds; return;
@@ -377,7 +377,7 @@ namespace UnityEngine
 			RunInvokes();
 			ResumeRoutines(r => (r.wait == Wait.Frame && r.frame < Time.frameCount)
 				|| (r.wait == Wait.Seconds && r.co.resumeAt <= Time.time + 1e-6f)
-				|| (r.wait == Wait.Routine && ((Coroutine)r.co.waitingFor).done));
+				|| (r.wait == Wait.Routine && r.co.waitingFor.done));
 			RunUpdates("LateUpdate");
 			ResumeRoutines(r => r.wait == Wait.EndOfFrame);
 			RunDestroys(false);
