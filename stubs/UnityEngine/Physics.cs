@@ -132,7 +132,7 @@ namespace UnityEngine
 
 		static HashSet<(int, int)> ignoredPairs = new HashSet<(int, int)>();
 		static HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
-		static Dictionary<(int, int), (Collider, Collider, bool)> touching = new Dictionary<(int, int), (Collider, Collider, bool)>();
+		static Dictionary<(int, int), (Collider first, Collider second, bool trigger)> touching = new Dictionary<(int, int), (Collider first, Collider second, bool trigger)>();
 
 		internal static void Reset()
 		{
@@ -214,9 +214,9 @@ namespace UnityEngine
 		/// <summary>A live collider as this step sees it: its bounds and its body, worked out once.</summary>
 		class Shape
 		{
-			public Collider c;
-			public Bounds b;
-			public Rigidbody r;
+			public Collider collider;
+			public Bounds bounds;
+			public Rigidbody body;
 		}
 
 		internal static void Step(float dt)
@@ -231,11 +231,11 @@ namespace UnityEngine
 
 			Dictionary<Rigidbody, Vector3> before = bodies.ToDictionary(b => b, b => b.velocity);
 			List<Shape> shapes = scene.SelectMany(g => g.components.OfType<Collider>()).Where(Live)
-				.Select(c => new Shape { c = c, b = c.bounds, r = c.attachedRigidbody }).ToList();
-			List<Shape> statics = shapes.Where(x => x.r == null && !x.c.isTrigger).ToList();
-			foreach(Shape x in shapes.Where(x => x.r != null && !x.r.isKinematic && !x.c.isTrigger))
+				.Select(c => new Shape { collider = c, bounds = c.bounds, body = c.attachedRigidbody }).ToList();
+			List<Shape> statics = shapes.Where(x => x.body == null && !x.collider.isTrigger).ToList();
+			foreach(Shape x in shapes.Where(x => x.body != null && !x.body.isKinematic && !x.collider.isTrigger))
 				foreach(Shape s in statics)
-					if(Collides(x, s)) { PushOut(x, s); x.b = x.c.bounds; }
+					if(Collides(x, s)) { PushOut(x, s); x.bounds = x.collider.bounds; }
 
 			Contacts(shapes, before);
 		}
@@ -261,16 +261,16 @@ namespace UnityEngine
 
 		static bool Collides(Shape a, Shape b)
 		{
-			if(a.r != null && a.r == b.r) return false;
-			if(ignoredPairs.Contains(Key(a.c, b.c)) || ignoredLayers.Contains(LayerKey(a.c.gameObject.layer, b.c.gameObject.layer))) return false;
-			return a.b.Intersects(b.b);
+			if(a.body != null && a.body == b.body) return false;
+			if(ignoredPairs.Contains(Key(a.collider, b.collider)) || ignoredLayers.Contains(LayerKey(a.collider.gameObject.layer, b.collider.gameObject.layer))) return false;
+			return a.bounds.Intersects(b.bounds);
 		}
 
 		/// <summary>Moves a body out of a static collider along the shallowest axis and stops it there.</summary>
 		static void PushOut(Shape c, Shape s)
 		{
-			Vector3 normal = Normal(c.b, s.b, out float depth);
-			Rigidbody body = c.r;
+			Vector3 normal = Normal(c.bounds, s.bounds, out float depth);
+			Rigidbody body = c.body;
 			body.transform.position += normal * depth;
 			float into = Vector3.Dot(body.velocity, normal);
 			if(into < 0f) body.velocity -= normal * into;
@@ -288,39 +288,39 @@ namespace UnityEngine
 
 		static void Contacts(List<Shape> shapes, Dictionary<Rigidbody, Vector3> before)
 		{
-			Dictionary<(int, int), (Collider, Collider, bool)> now = new Dictionary<(int, int), (Collider, Collider, bool)>();
+			Dictionary<(int, int), (Collider first, Collider second, bool trigger)> now = new Dictionary<(int, int), (Collider first, Collider second, bool trigger)>();
 			for(int i = 0; i < shapes.Count; i++)
 			{
 				Shape a = shapes[i];
-				if(a.r == null) continue;
+				if(a.body == null) continue;
 				for(int j = 0; j < shapes.Count; j++)
 				{
 					Shape b = shapes[j];
-					if(i == j || b.r != null && j < i) continue;
-					bool trigger = a.c.isTrigger || b.c.isTrigger;
-					if(!trigger && a.r.isKinematic && (b.r == null || b.r.isKinematic)) continue;
+					if(i == j || b.body != null && j < i) continue;
+					bool trigger = a.collider.isTrigger || b.collider.isTrigger;
+					if(!trigger && a.body.isKinematic && (b.body == null || b.body.isKinematic)) continue;
 					if(!Collides(a, b) && !Touching(a, b)) continue;
-					now[Key(a.c, b.c)] = (a.c, b.c, trigger);
+					now[Key(a.collider, b.collider)] = (a.collider, b.collider, trigger);
 				}
 			}
-			List<(Collider, Collider, bool, string)> events = new List<(Collider, Collider, bool, string)>();
-			foreach(var kv in now) events.Add((kv.Value.Item1, kv.Value.Item2, kv.Value.Item3, touching.ContainsKey(kv.Key) ? "Stay" : "Enter"));
+			List<(Collider first, Collider second, bool trigger, string phase)> events = new List<(Collider first, Collider second, bool trigger, string phase)>();
+			foreach(var kv in now) events.Add((kv.Value.first, kv.Value.second, kv.Value.trigger, touching.ContainsKey(kv.Key) ? "Stay" : "Enter"));
 			foreach(var kv in touching)
-				if(!now.ContainsKey(kv.Key) && Live(kv.Value.Item1) && Live(kv.Value.Item2)) events.Add((kv.Value.Item1, kv.Value.Item2, kv.Value.Item3, "Exit"));
+				if(!now.ContainsKey(kv.Key) && Live(kv.Value.first) && Live(kv.Value.second)) events.Add((kv.Value.first, kv.Value.second, kv.Value.trigger, "Exit"));
 			touching = now;
 			foreach(var e in events)
 			{
 				// A collider switched off or removed by an earlier message of this step gets no more.
-				if(!Live(e.Item1) || !Live(e.Item2)) continue;
-				if(e.Item3)
+				if(!Live(e.first) || !Live(e.second)) continue;
+				if(e.trigger)
 				{
-					Send(e.Item1, "OnTrigger" + e.Item4, e.Item2);
-					Send(e.Item2, "OnTrigger" + e.Item4, e.Item1);
+					Send(e.first, "OnTrigger" + e.phase, e.second);
+					Send(e.second, "OnTrigger" + e.phase, e.first);
 				}
 				else
 				{
-					Send(e.Item1, "OnCollision" + e.Item4, MakeCollision(e.Item1, e.Item2, before));
-					Send(e.Item2, "OnCollision" + e.Item4, MakeCollision(e.Item2, e.Item1, before));
+					Send(e.first, "OnCollision" + e.phase, MakeCollision(e.first, e.second, before));
+					Send(e.second, "OnCollision" + e.phase, MakeCollision(e.second, e.first, before));
 				}
 			}
 		}
@@ -328,10 +328,10 @@ namespace UnityEngine
 		/// <summary>Bodies resting on a static collider were pushed just out of it; they still touch it.</summary>
 		static bool Touching(Shape a, Shape b)
 		{
-			if(!touching.ContainsKey(Key(a.c, b.c))) return false;
-			Bounds x = a.b;
+			if(!touching.ContainsKey(Key(a.collider, b.collider))) return false;
+			Bounds x = a.bounds;
 			x.Expand(0.01f);
-			return x.Intersects(b.b);
+			return x.Intersects(b.bounds);
 		}
 
 		static Collision MakeCollision(Collider self, Collider other, Dictionary<Rigidbody, Vector3> before)
