@@ -31,8 +31,7 @@ public class UIButton : MonoBehaviour
 			if (aTouch.phase != TouchPhase.Began)
 				continue;
 			hadTouch = true;
-			Vector3 aPosition = aTouch.position;
-			isTapped = NearestButtonAt(aPosition) == this;
+			isTapped = NearestButtonAt(aTouch.position) == this;
 		}
 		if (!hadTouch && Input.GetMouseButtonDown(0))
 			isTapped = NearestButtonAt(Input.mousePosition) == this;

@@ -35,8 +35,7 @@ public class tk2dButton : MonoBehaviour
 			if (aTouch.phase != TouchPhase.Began)
 				continue;
 			hadTouch = true;
-			Vector3 aPosition = aTouch.position;
-			isPressed = HitsCollider(aCamera, aCollider, aPosition);
+			isPressed = HitsCollider(aCamera, aCollider, aTouch.position);
 		}
 		if (!hadTouch && Input.GetMouseButtonDown(0))
 			isPressed = HitsCollider(aCamera, aCollider, Input.mousePosition);
