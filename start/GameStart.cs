@@ -94,15 +94,15 @@ public static class GameStart
 	/// <summary>Runs one line of device input: tap X Y, swipe X1 Y1 X2 Y2, key NAME or wait SECONDS.</summary>
 	public static void Command(string line)
 	{
-		string[] p = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-		if(p.Length == 0 || p[0].StartsWith("#")) return;
-		Func<int, float> f = i => float.Parse(p[i], CultureInfo.InvariantCulture);
-		switch(p[0])
+		string[] words = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+		if(words.Length == 0 || words[0].StartsWith("#")) return;
+		Func<int, float> number = i => float.Parse(words[i], CultureInfo.InvariantCulture);
+		switch(words[0])
 		{
-			case "tap": Tap(f(1), f(2)); break;
-			case "swipe": Swipe(f(1), f(2), f(3), f(4)); break;
-			case "key": Key(p[1]); break;
-			case "wait": EngineHost.Run(f(1)); break;
+			case "tap": Tap(number(1), number(2)); break;
+			case "swipe": Swipe(number(1), number(2), number(3), number(4)); break;
+			case "key": Key(words[1]); break;
+			case "wait": EngineHost.Run(number(1)); break;
 			default: throw new ArgumentException("Unknown input: " + line);
 		}
 	}
