@@ -15,11 +15,11 @@ public class BossBodyPartHeadLWF : BossBodyPartLWF
 		public int startFrame;
 		public int frameCount;
 		
-		public LWFAnimationInfo(ExpressionAnimation ani, int strt, int cnt)
+		public LWFAnimationInfo(ExpressionAnimation iAnimation, int iStartFrame, int iFrameCount)
 		{
-			animation = ani;
-			startFrame = strt;
-			frameCount = cnt;
+			animation = iAnimation;
+			startFrame = iStartFrame;
+			frameCount = iFrameCount;
 		}
 	}
 
@@ -108,22 +108,22 @@ public class BossBodyPartHeadLWF : BossBodyPartLWF
 
 	protected override void Start()
 	{
-		Vector3 temp = Vector3.zero;
+		Vector3 depthOffset = Vector3.zero;
 		// Every layer is first snapped to the body's x and y at the beard's depth, then given its
 		// own local z below.
-		temp.z = beardLWFSprite.transform.position.z;
+		depthOffset.z = beardLWFSprite.transform.position.z;
 
-		bodyPartLWFSprite.transform.position = body.transform.position + temp;
-		hairLWFSprite.transform.position = body.transform.position + temp;
-		beardLWFSprite.transform.position = body.transform.position + temp;
-		eyeLWFSprite.transform.position = body.transform.position + temp;
-		mouthLWFSprite.transform.position = body.transform.position + temp;
-		eyeBrowLWFSprite.transform.position = body.transform.position + temp;
-		noseLWFSprite.transform.position = body.transform.position + temp;
-		hatLWFSprite.transform.position = body.transform.position + temp;
-		glassesLWFSprite.transform.position = body.transform.position + temp;
-		wound1LWFSprite.transform.position = body.transform.position + temp;
-		wound2LWFSprite.transform.position = body.transform.position + temp;
+		bodyPartLWFSprite.transform.position = body.transform.position + depthOffset;
+		hairLWFSprite.transform.position = body.transform.position + depthOffset;
+		beardLWFSprite.transform.position = body.transform.position + depthOffset;
+		eyeLWFSprite.transform.position = body.transform.position + depthOffset;
+		mouthLWFSprite.transform.position = body.transform.position + depthOffset;
+		eyeBrowLWFSprite.transform.position = body.transform.position + depthOffset;
+		noseLWFSprite.transform.position = body.transform.position + depthOffset;
+		hatLWFSprite.transform.position = body.transform.position + depthOffset;
+		glassesLWFSprite.transform.position = body.transform.position + depthOffset;
+		wound1LWFSprite.transform.position = body.transform.position + depthOffset;
+		wound2LWFSprite.transform.position = body.transform.position + depthOffset;
 
 		// Lower z draws in front here, so the stacking front to back is glasses, hat, eyebrows,
 		// beard and nose, eyes, mouth, wound2, wound1, hair, skin; 0.09 shifts the whole stack
@@ -334,7 +334,7 @@ public class BossBodyPartHeadLWF : BossBodyPartLWF
 
 	#endregion
 
-	#region Expression Methodd
+	#region Expression Methods
 	
 
 	public bool SetExpression(BossExpression iExpression, int iExpressionLevel)
@@ -345,7 +345,7 @@ public class BossBodyPartHeadLWF : BossBodyPartLWF
 			return false;
 		
 		currentExpression = iExpression;
-		ExpressionAnimation animation = GetExpressionAniamtionFromExpression(iExpression, true);
+		ExpressionAnimation animation = GetExpressionAnimationFromExpression(iExpression, true);
 		PlayExpressionClipOnce(animation);
 		currentAnimation = animation;
 		// The mouth sprite's completion drives the switch to the loop for all four face layers, so
@@ -360,20 +360,20 @@ public class BossBodyPartHeadLWF : BossBodyPartLWF
 		// Unsubscribed first so the handler runs once per start clip and later loop completions do
 		// not re-trigger it.
 		mouthLWFSprite.animationCompleteDelegate -= PlayLoopExpressionAfterStart;
-		ExpressionAnimation animation = GetExpressionAniamtionFromExpression(currentExpression, false);
+		ExpressionAnimation animation = GetExpressionAnimationFromExpression(currentExpression, false);
 		PlayExpressionClipLooped(animation);
 		currentAnimation = animation;
 	}
 	
-	private ExpressionAnimation GetExpressionAniamtionFromExpression(BossExpression expression, bool isStart)
+	private ExpressionAnimation GetExpressionAnimationFromExpression(BossExpression expression, bool isStart)
 	{
-		int num = (int)expression;
+		int animationIndex = (int)expression;
 		// For example expression 2 gives start 4 and loop 5.
-		num *= 2;
+		animationIndex *= 2;
 		if(!isStart)
-			num++;
+			animationIndex++;
 		
-		return (ExpressionAnimation)num;
+		return (ExpressionAnimation)animationIndex;
 	}
 
 	private void PlayExpressionClipOnce(ExpressionAnimation anim)
@@ -445,37 +445,35 @@ public class BossBodyPartHeadLWF : BossBodyPartLWF
 			// frame count; names must match the enum exactly including case.
 			string animationName = csvArray[0].Trim();
 			
-			object type = GetEnum(typeof(ExpressionAnimation), animationName);
+			object animationValue = GetEnum(typeof(ExpressionAnimation), animationName);
 			
 			// Unknown names are skipped, with a warning only in test mode.
-			if (type == null)
+			if (animationValue == null)
 			{
 				if (GameModel.isTestMode) Debug.LogWarning(animationName + " is not found in CharacterAnimations");
 				continue;
 			}
-			ExpressionAnimation anim = (ExpressionAnimation)(int)type;
+			ExpressionAnimation anim = (ExpressionAnimation)animationValue;
 			// A non-numeric or missing frame field throws and stops the load, leaving
 			// infoInitialized false.
 			int start = Convert.ToInt32(csvArray[1]);
 			int count = Convert.ToInt32(csvArray[2]);
 			LWFAnimationInfo animInfo = new LWFAnimationInfo(anim, start, count);
 			
-			ExpressionAnimation key = anim;
-			
 			// On duplicate names the first row wins.
-			if(!animations.ContainsKey(key))
-				animations.Add(key, animInfo);
+			if(!animations.ContainsKey(anim))
+				animations.Add(anim, animInfo);
 		}
 		
 		infoInitialized = true;
 	}
 	
-	public static object GetEnum(Type enumType, string value1)
+	public static object GetEnum(Type enumType, string iName)
 	{
 		// IsDefined also accepts names only, so numeric strings in the file are rejected as
 		// unknown.
-		if (Enum.IsDefined(enumType, value1))
-			return Enum.Parse(enumType, value1);
+		if (Enum.IsDefined(enumType, iName))
+			return Enum.Parse(enumType, iName);
 		else
 			return null;
 	}
