@@ -178,16 +178,16 @@ public class BossBodyPartLWF : MonoBehaviour
 	
 	public WoundScript GetWoundScriptByType(WoundID iWoundID)
 	{
-		WoundScript temp;
+		WoundScript woundScript;
 		
 		if (wound1Script.woundID == iWoundID)
-			temp = wound1Script;
+			woundScript = wound1Script;
 		else if (wound2Script.woundID == iWoundID)
-			temp = wound2Script;
+			woundScript = wound2Script;
 		else
 			return null;
 		
-		return temp;
+		return woundScript;
 	}
 	
 	/// <summary>
@@ -195,49 +195,49 @@ public class BossBodyPartLWF : MonoBehaviour
 	/// </summary>
 	public int GetWoundLevelByType(WoundID iWoundID)
 	{
-		WoundScript temp;
+		WoundScript woundScript;
 		
 		if (wound1Script.woundID == iWoundID)
-			temp = wound1Script;
+			woundScript = wound1Script;
 		else if (wound2Script.woundID == iWoundID)
-			temp = wound2Script;
+			woundScript = wound2Script;
 		else
 			return -1;
 		
 		int level = -1;
-		level = temp.woundLevel;
+		level = woundScript.woundLevel;
 		
 		return level;
 	}
 	
 	public bool CheckIfWoundHasMoreLevel(WoundID iWoundID)
 	{
-		WoundScript temp;
+		WoundScript woundScript;
 		
 		if (wound1Script.woundID == iWoundID)
-			temp = wound1Script;
+			woundScript = wound1Script;
 		else if (wound2Script.woundID == iWoundID)
-			temp = wound2Script;
+			woundScript = wound2Script;
 		else
 			return false;
 		
-		bool bl = false;
-		bl = temp.CheckIfWoundHasMoreLevel();
+		bool hasMoreLevel = false;
+		hasMoreLevel = woundScript.CheckIfWoundHasMoreLevel();
 		
-		return bl;
+		return hasMoreLevel;
 	}
 	
 	public void ResetWoundDestroyTimer(WoundID iWoundID)
 	{
-		WoundScript temp;
+		WoundScript woundScript;
 		
 		if (wound1Script.woundID == iWoundID)
-			temp = wound1Script;
+			woundScript = wound1Script;
 		else if (wound2Script.woundID == iWoundID)
-			temp = wound2Script;
+			woundScript = wound2Script;
 		else
 			return;
 		
-		temp.ResetWoundDestroyTimer();
+		woundScript.ResetWoundDestroyTimer();
 	}
 }
