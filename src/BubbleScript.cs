@@ -8,13 +8,13 @@ using System.Collections.Generic;
 /// </summary>
 public class BubbleScript : MonoBehaviour {
 	
-	private float Y_OFFSSET = 0.6f;
+	private float Y_OFFSET = 0.6f;
 	public SpriteText bubbleText;
 	private bool followBoss = false;
 	public Transform bossTransform;
-	private float X_OFFSSET = 0f;
-	private bool isFadeingOut = false;
-	private bool isFadeingIn = false;
+	private float X_OFFSET = 0f;
+	private bool isFadingOut = false;
+	private bool isFadingIn = false;
 	
 	// Use this for initialization
 	void Start () {
@@ -50,13 +50,12 @@ public class BubbleScript : MonoBehaviour {
 			}
 			else{
 				float delta = 2f;
-				Vector3 destination = new Vector3( bossTransform.position.x + X_OFFSSET, 
-				bossTransform.position.y + Y_OFFSSET, -2f);
+				Vector3 destination = new Vector3( bossTransform.position.x + X_OFFSET, 
+				bossTransform.position.y + Y_OFFSET, -2f);
 				
 				// Slerp by deltaTime * 2 closes a fraction of the gap each frame, so the bubble
 				// trails the head rather than snapping to it.
-				Vector3 pos = Vector3.Slerp( this.transform.position,destination, Time.deltaTime * delta);
-				this.transform.position = pos;
+				this.transform.position = Vector3.Slerp( this.transform.position,destination, Time.deltaTime * delta);
 			}
 			
 			
@@ -70,20 +69,20 @@ public class BubbleScript : MonoBehaviour {
 	void CheckForTouches() {
 		
 		bool isInputed = false;
-		Vector3 tempPos = Vector3.zero;
+		Vector3 touchPos = Vector3.zero;
 		
 		// Only the last touch that began this frame is used; a mouse click below overrides it.
 		for( int i = 0; i < Input.touches.Length; ++i ) {
 			Touch touch = Input.GetTouch(i);
 			if( touch.phase == TouchPhase.Began ) {
 				isInputed = true;
-				tempPos = GHTool.GetWorldPos(touch.position);
+				touchPos = GHTool.GetWorldPos(touch.position);
 			}
 		}
 		
 		if( Input.GetMouseButtonDown(0) ) {
 			isInputed = true;
-			tempPos = GHTool.GetWorldPos( Input.mousePosition );
+			touchPos = GHTool.GetWorldPos( Input.mousePosition );
 		}
 		
 		if(isInputed == true){
@@ -91,8 +90,8 @@ public class BubbleScript : MonoBehaviour {
 			float touchHeight = 0.25f;
 			
 			// Hit box is 0.8 wide and 0.5 tall in world units, centred on the bubble.
-			if( Mathf.Abs( this.transform.position.x - tempPos.x) < touchWidth){
-				if(Mathf.Abs( this.transform.position.y - tempPos.y) < touchHeight){
+			if( Mathf.Abs( this.transform.position.x - touchPos.x) < touchWidth){
+				if(Mathf.Abs( this.transform.position.y - touchPos.y) < touchHeight){
 					FadeOutText();
 				}
 			}
@@ -131,7 +130,7 @@ public class BubbleScript : MonoBehaviour {
 	
 	public void FadeInText(float iDur){
 		
-		if(isFadeingIn == true){
+		if(isFadingIn == true){
 			return;
 		}
 		
@@ -156,7 +155,7 @@ public class BubbleScript : MonoBehaviour {
 			return;
 		}
 		
-		isFadeingIn = true;
+		isFadingIn = true;
 		GHTool.FadeTo(this.gameObject,1f,iDur);
 		if(bubbleText != null){
 			GHTool.FadeText(bubbleText,1f,iDur);
@@ -167,7 +166,7 @@ public class BubbleScript : MonoBehaviour {
 	IEnumerator DoneFadeInText(float iDur) {
 		// The extra millisecond lets the fade finish before the collider is re-enabled.
 		yield return new WaitForSeconds(iDur + 0.001f);
-		isFadeingIn = false;
+		isFadingIn = false;
 		this.collider.enabled = true;
 	}
 	
@@ -179,7 +178,7 @@ public class BubbleScript : MonoBehaviour {
 	}
 	
 	public void FadeOutText(float iDur){
-		if(isFadeingOut == true){
+		if(isFadingOut == true){
 			return;
 		}
 			
@@ -209,7 +208,7 @@ public class BubbleScript : MonoBehaviour {
 			GHTool.FadeText(bubbleText,0f,iDur);
 			// The flag is set only when the text exists, so a bubble without text can start a new
 			// fade-out on every call.
-			isFadeingOut = true;
+			isFadingOut = true;
 
 			StartCoroutine(DoneFadeOutText(iDur));
 		}
@@ -219,7 +218,7 @@ public class BubbleScript : MonoBehaviour {
 	IEnumerator DoneFadeOutText(float iDur) {
 		yield return new WaitForSeconds(iDur + 0.001f);
 		this.collider.enabled = false;
-		isFadeingOut = false;
+		isFadingOut = false;
    	}
 	
 }
