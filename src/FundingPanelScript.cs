@@ -227,21 +227,21 @@ public class FundingPanelScript : UnityEngine.MonoBehaviour
     {
         SoundManager.instance.PlaySound(SoundEnum.soundFail);
         this.cheapPackage = IAPItem.coins1;
-        var a = IAPItem.coins1;
-        var b = IAPItem.coins6;
+        var firstPack = IAPItem.coins1;
+        var lastPack = IAPItem.coins6;
         this.isDiamond = iIsDiamond;
         if (iIsDiamond)
         {
-            a = IAPItem.diamonds1;
-            b = IAPItem.diamonds6;
+            firstPack = IAPItem.diamonds1;
+            lastPack = IAPItem.diamonds6;
             this.cheapPackage = IAPItem.diamonds1;
         }
 
-        // Scans the packs from a to b in enum order and takes the first whose amount is strictly
+        // Scans firstPack to lastPack in enum order and takes the first whose amount is strictly
         // greater than the need. This relies on the enum values between those bounds being
         // contiguous and rising in amount. With packs of 100 and 250, a need of 100 picks 250. If
         // no pack exceeds the need, cheapPackage keeps the first pack of the needed currency.
-        for (var i = (int)a; i <= (int)b; i++)
+        for (var i = (int)firstPack; i <= (int)lastPack; i++)
         {
             if (iAmountNeeded < IAPModel.GetIAPAmount((IAPItem)i))
             {
@@ -252,7 +252,7 @@ public class FundingPanelScript : UnityEngine.MonoBehaviour
 
         // The value pack is drawn at random. Below 0.35 it is pack 5 (35%), from 0.35 to below
         // 0.65 it is pack 6 (30%), and otherwise it stays pack 4 (35%).
-        var num2 = UnityEngine.Random.value;
+        var valueRoll = UnityEngine.Random.value;
         if (iIsDiamond)
         {
             this.valuePackage = IAPItem.diamonds4;
@@ -262,7 +262,7 @@ public class FundingPanelScript : UnityEngine.MonoBehaviour
             this.valuePackage = IAPItem.coins4;
         }
 
-        if (num2 < 0.35f)
+        if (valueRoll < 0.35f)
         {
             if (iIsDiamond)
             {
@@ -275,7 +275,7 @@ public class FundingPanelScript : UnityEngine.MonoBehaviour
         }
         else
         {
-            if (num2 < 0.65f)
+            if (valueRoll < 0.65f)
             {
                 if (iIsDiamond)
                 {
@@ -515,30 +515,30 @@ public class FundingPanelScript : UnityEngine.MonoBehaviour
         // both passes.
         for (var i = 0; i < 2; i++)
         {
-            UnityEngine.GameObject gameObject = null;
+            UnityEngine.GameObject rewardLabel = null;
             var iAPItem = IAPItem.coins6;
             if (i == 0)
             {
-                gameObject = this.valueReward.gameObject;
+                rewardLabel = this.valueReward.gameObject;
                 iAPItem = this.valuePackage;
             }
             else
             {
                 if (i == 1)
                 {
-                    gameObject = this.cheapestReward.gameObject;
+                    rewardLabel = this.cheapestReward.gameObject;
                     iAPItem = this.cheapPackage;
                 }
             }
 
             // If the prefab cannot be loaded, Resources.Load returns null and no bonus labels are
             // added.
-            var original =
+            var bonusTextPrefab =
                 UnityEngine.Resources.Load("Misc/IapBonusRewardTextPrefab") as UnityEngine.GameObject;
-            if (original != null)
+            if (bonusTextPrefab != null)
             {
                 var spriteText =
-                    (UnityEngine.Object.Instantiate(original) as UnityEngine.GameObject).GetComponent<SpriteText>();
+                    (UnityEngine.Object.Instantiate(bonusTextPrefab) as UnityEngine.GameObject).GetComponent<SpriteText>();
                 if (spriteText != null)
                 {
                     // The label shows only the extra amount, never the total. A pack of 100 with a
@@ -548,7 +548,7 @@ public class FundingPanelScript : UnityEngine.MonoBehaviour
                                       + IAPModel.GetIAPAmount(iAPItem)
                                       * (IAPModel.instance.GetIAPPromotionMultiplier() - 1f);
                     // Parenting to the reward label makes BONUS_REWARD_POS relative to that label.
-                    spriteText.transform.parent = gameObject.transform;
+                    spriteText.transform.parent = rewardLabel.transform;
                     spriteText.transform.localPosition = this.BONUS_REWARD_POS;
                 }
             }
@@ -587,8 +587,7 @@ public class FundingPanelScript : UnityEngine.MonoBehaviour
     /// </summary>
     private void IAPSalesTickHandler(System.TimeSpan iTimeLeft)
     {
-        var text = GHTool.ShowTimeSpanHoursMinutesSeconds(iTimeLeft);
-        this.bonusSaleTimerText.Text = text;
+        this.bonusSaleTimerText.Text = GHTool.ShowTimeSpanHoursMinutesSeconds(iTimeLeft);
     }
 
     private System.Collections.IEnumerator WaitAndSlideBonusSalePanel()
