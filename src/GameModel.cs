@@ -236,10 +236,10 @@ this.StartCoroutine(this.CheckBannerSoon());
     {
         yield return new WaitForSeconds(0.5f);
         HUD hud = null;
-        GameObject tempGO = GameObject.Find("HUD");
-        if (tempGO != null)
+        GameObject hudGO = GameObject.Find("HUD");
+        if (hudGO != null)
         {
-            hud = tempGO.GetComponent<HUD>();
+            hud = hudGO.GetComponent<HUD>();
         }
     }
 
@@ -327,7 +327,7 @@ this.StartCoroutine(this.CheckBannerSoon());
     private void TestAllWeapons(int iSection)
     {
         float diameter = 0.2f;
-        int num = 15;
+        int weaponsPerRow = 15;
         int i = 0;
         int j = 0;
 
@@ -360,7 +360,7 @@ this.StartCoroutine(this.CheckBannerSoon());
                     {
                         weaponID = script.weaponID;
                     }
-                    Vector3 localPos = new Vector3((i - num / 2) * diameter, j * diameter, -0.5f);
+                    Vector3 localPos = new Vector3((i - weaponsPerRow / 2) * diameter, j * diameter, -0.5f);
 
                     if (weaponID == WeaponID.FireExtinguisher)
                     {
@@ -373,7 +373,7 @@ this.StartCoroutine(this.CheckBannerSoon());
 
                     weaponInstanceGO.transform.localPosition = localPos;
 
-                    if (i >= num)
+                    if (i >= weaponsPerRow)
                     {
                         i = 0;
                         j++;
@@ -474,8 +474,7 @@ this.StartCoroutine(this.CheckBannerSoon());
             whatsNewGO.transform.localPosition = new Vector3(0f, 0f, -3f);
 
             WhatsNewPanelScript whatsNewPanelScript = whatsNewGO.GetComponent<WhatsNewPanelScript>();
-            String title = Localization.GetLocalizedString(234) + " (v" + appVersion + ")";
-            whatsNewPanelScript.SetTitle(title);
+            whatsNewPanelScript.SetTitle(Localization.GetLocalizedString(234) + " (v" + appVersion + ")");
             whatsNewPanelScript.AddNewItem(WeaponID.Telekinisis);
             whatsNewPanelScript.AddNewItem(WeaponID.Missile);
             whatsNewPanelScript.AddNewItem(WeaponID.ToySoldier);
@@ -693,13 +692,11 @@ this.StartCoroutine(this.CheckBannerSoon());
     {
         if (HUD.instance != null)
         {
-            bool isIPad = Camera.allCameras[0].aspect <= 4f / 3f && deviceType == DeviceType.iOS;
-            return isIPad;
+            return Camera.allCameras[0].aspect <= 4f / 3f && deviceType == DeviceType.iOS;
         }
         else
         {
-            bool isIPad = GameObject.Find("0HUDCamera").GetComponent<Camera>().aspect <= 4f / 3f && deviceType == DeviceType.iOS;
-            return isIPad;
+            return GameObject.Find("0HUDCamera").GetComponent<Camera>().aspect <= 4f / 3f && deviceType == DeviceType.iOS;
 
         }
     }
@@ -713,8 +710,7 @@ this.StartCoroutine(this.CheckBannerSoon());
 
     public DateTime GetCurrentUTCDateTime()
     {
-        DateTime dateTime = System.DateTime.UtcNow + playerModel.playerInfo.deviceTimeOffset;
-        return dateTime;
+        return System.DateTime.UtcNow + playerModel.playerInfo.deviceTimeOffset;
     }
 
     public DateTime GetCurrentLocalDateTime()
@@ -735,7 +731,7 @@ this.StartCoroutine(this.CheckBannerSoon());
     {
         serverTimeRequestTime = DateTime.UtcNow;
         serverTimeRequestCount ++;
-        WebModel.instance.GetServerTime(this.SyncServerTimeOffsetSuccessfulHanlder, this.SyncServerTimeOffsetFailedHanlder);
+        WebModel.instance.GetServerTime(this.SyncServerTimeOffsetSuccessfulHandler, this.SyncServerTimeOffsetFailedHandler);
     }
 
     public void SetIsConnectedToGHServer(bool iIsConnected)
@@ -754,14 +750,14 @@ this.StartCoroutine(this.CheckBannerSoon());
         }
     }
 
-    private void SyncServerTimeOffsetSuccessfulHanlder(Dictionary<string, object> iResult, object iSenderID)
+    private void SyncServerTimeOffsetSuccessfulHandler(Dictionary<string, object> iResult, object iSenderID)
     {
         if (isTestMode) Debug.Log("GetServerTimeOffsetSuccessfulHanlder:(" + iSenderID + ")" + Json.Serialize (iResult));
 
-        double second = (DateTime.UtcNow - serverTimeRequestTime).TotalSeconds;
-        if (second > MAX_SERVER_TIME_REQUEST_LATENCY && serverTimeRequestCount <= MAX_SERVER_TIME_REQUEST_COUNT)
+        double roundTripSeconds = (DateTime.UtcNow - serverTimeRequestTime).TotalSeconds;
+        if (roundTripSeconds > MAX_SERVER_TIME_REQUEST_LATENCY && serverTimeRequestCount <= MAX_SERVER_TIME_REQUEST_COUNT)
         {
-            if (isTestMode) Debug.Log("Getting server time delay is too long:" + second);
+            if (isTestMode) Debug.Log("Getting server time delay is too long:" + roundTripSeconds);
             this.SyncServerTimeOffset();
         }
         else
@@ -769,18 +765,18 @@ this.StartCoroutine(this.CheckBannerSoon());
             serverTimeRequestCount = 0;
 
             DateTime dateTime = GHTool.GetDateTimeFromDict("server_time", iResult);
-			dateTime += System.TimeSpan.FromSeconds(second/2);
+			dateTime += System.TimeSpan.FromSeconds(roundTripSeconds/2);
             TimeSpan timeOffset = dateTime - DateTime.UtcNow;
 
             playerModel.playerInfo.UpdateDeviceTimeOffset(timeOffset);
             this.lastTimeElapsedUpdateTime = GameModel.instance.GetCurrentUTCDateTime();
-            if (isTestMode) Debug.Log("Got new time offset from server:" + timeOffset + ". Latency was:" + second);
+            if (isTestMode) Debug.Log("Got new time offset from server:" + timeOffset + ". Latency was:" + roundTripSeconds);
 
             SetIsConnectedToGHServer(true);
         }
     }
 
-    private void SyncServerTimeOffsetFailedHanlder(String iErrorCode, String iErrorMessage, Dictionary<string, object> iResult, object iSenderID)
+    private void SyncServerTimeOffsetFailedHandler(String iErrorCode, String iErrorMessage, Dictionary<string, object> iResult, object iSenderID)
     {
         if (isTestMode) Debug.Log("GetServerTimeOffsetFailedHanlder:(" + iErrorCode + ")" + iErrorMessage);
 
