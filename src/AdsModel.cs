@@ -243,9 +243,9 @@ public class AdsModel : MonoBehaviour
 			
 			// These go through the same setter the server replies use. Unknown type strings are
 			// ignored there.
-			SetDailyFreebieCountByServer("check_out_games",GHTool.GetIntFromDict("dailyCheckOutGamesCount",data));
-			SetDailyFreebieCountByServer("free_scratch_card",GHTool.GetIntFromDict("dailyScratchCardCount",data));
-			SetDailyFreebieCountByServer("instant_battle",GHTool.GetIntFromDict("dailyInstantBattleCount",data));
+			SetDailyFreebieCountByServer(EvtaZoRewardType.CheckOutGames,GHTool.GetIntFromDict("dailyCheckOutGamesCount",data));
+			SetDailyFreebieCountByServer(EvtaZoRewardType.FreeScratchCard,GHTool.GetIntFromDict("dailyScratchCardCount",data));
+			SetDailyFreebieCountByServer(EvtaZoRewardType.InstantBattle,GHTool.GetIntFromDict("dailyInstantBattleCount",data));
 			lastDailyFreebiesSyncTime = GHTool.GetDateTimeFromDict("lastDailyFreebiesSyncTime",data);
 		}
 	}
@@ -382,8 +382,8 @@ public class AdsModel : MonoBehaviour
 	
 	void ShowTapjoyCom()
 	{
-		GameObject aPrefab = HUD.instance.panelModel.CreatePanel(TapjoyComPrefab);
-		PanelScript aPanelScript = aPrefab.GetComponent<PanelScript>();
+		GameObject aPanelGO = HUD.instance.panelModel.CreatePanel(TapjoyComPrefab);
+		PanelScript aPanelScript = aPanelGO.GetComponent<PanelScript>();
 		aPanelScript.yesButtonDelegate 	+= TapjoyComYesHandler;
 		aPanelScript.noButtonDelegate 	+= TapjoyComNoHandler;
 		
@@ -600,7 +600,7 @@ public class AdsModel : MonoBehaviour
 	IEnumerator RewardChartboostSoon()
 	{
 		yield return new WaitForSeconds(3f);
-		RequestReward("check_out_games");
+		RequestReward(EvtaZoRewardType.CheckOutGames);
 	}
 	
 	
@@ -728,16 +728,16 @@ public class AdsModel : MonoBehaviour
 		bool isGettingReward = false;
 		
 		//Facebook
-		if (!isGettingReward && EvtaZoAdsDoneCount("like_facebook")<1)
+		if (!isGettingReward && EvtaZoAdsDoneCount(EvtaZoRewardType.LikeFacebook)<1)
 		{
-			ShowEvtaZoAds("like_facebook");
+			ShowEvtaZoAds(EvtaZoRewardType.LikeFacebook);
 			isGettingReward = true;
 		}
 		
 		//Twitter
-		if (!isGettingReward && EvtaZoAdsDoneCount("follow_twitter")<1)
+		if (!isGettingReward && EvtaZoAdsDoneCount(EvtaZoRewardType.FollowTwitter)<1)
 		{
-			ShowEvtaZoAds("follow_twitter");
+			ShowEvtaZoAds(EvtaZoRewardType.FollowTwitter);
 			isGettingReward = true;
 		}
 		
@@ -747,7 +747,7 @@ public class AdsModel : MonoBehaviour
 			// Set so the menu-close handler checks notifications once the ad flow returns.
 			needToCheckNotificationOnMenuClosed = true;
 			LoadingModel.instance.ShowBusySpinForDuration(1f);
-			ShowEvtaZoAds("check_out_games");
+			ShowEvtaZoAds(EvtaZoRewardType.CheckOutGames);
 			isGettingReward = true;
 		}
 	}
@@ -766,13 +766,13 @@ public class AdsModel : MonoBehaviour
 		yield return new WaitForSeconds(1);
 		bool showingGHAds = false;
 		//Show rate game ads after 20 kills
-		if (EvtaZoAdsDoneCount("rate_game")<=0 &&
+		if (EvtaZoAdsDoneCount(EvtaZoRewardType.RateGame)<=0 &&
 			GameModel.instance.playerModel.playerInfo.ratePromtCountLeft>0 &&
 			GameModel.instance.playerModel.playerInfo.totalKillCount>=20 &&
 			GameModel.instance.playerModel.playerInfo.totalKillCount%10==0
 			)
 		{
-			ShowEvtaZoAds("rate_game");
+			ShowEvtaZoAds(EvtaZoRewardType.RateGame);
 			showingGHAds = true;
 		}
 		if (!showingGHAds && GameModel.instance.playerModel.playerInfo.IsACheapPlayer())
@@ -817,23 +817,23 @@ public class AdsModel : MonoBehaviour
 		return 0;
 	}
 	
-	public void SetDailyFreebieCountByServer(string iEvtaZoRewradType, int iNewCount)
+	public void SetDailyFreebieCountByServer(string iEvtaZoRewardType, int iNewCount)
 	{
-		if (iEvtaZoRewradType == "check_out_games")
+		if (iEvtaZoRewardType == EvtaZoRewardType.CheckOutGames)
 			dailyCheckOutGamesCount = iNewCount;
-		else if (iEvtaZoRewradType == "instant_battle")
+		else if (iEvtaZoRewardType == EvtaZoRewardType.InstantBattle)
 			dailyInstantBattleCount = iNewCount;
-		else if (iEvtaZoRewradType == "free_scratch_card")
+		else if (iEvtaZoRewardType == EvtaZoRewardType.FreeScratchCard)
 			dailyScratchCardCount = iNewCount;
 	}
 	
 	public void ShowEvtaZoAds(string iEvtaZoRewardType)
 	{
-		if (iEvtaZoRewardType == "none")
+		if (iEvtaZoRewardType == EvtaZoRewardType.None)
 		{
 		        //Do nothing
 		}
-        else if (iEvtaZoRewardType == "like_facebook")
+        else if (iEvtaZoRewardType == EvtaZoRewardType.LikeFacebook)
 		{
 			string tTitle = "FACEBOOK";
 			string tDescription = Localization.GetLocalizedString(4) + GameModel.instance.serverVars.freeCoinTaskRewardAmount + " " + Localization.GetLocalizedString(7) + "?";
@@ -865,7 +865,7 @@ public class AdsModel : MonoBehaviour
 			aPanelScript.SetDescription(tDescription);
 			aPanelScript.SetYesButtonText(Localization.GetLocalizedString(91));
 		}
-        else if (iEvtaZoRewardType == "rate_game")
+        else if (iEvtaZoRewardType == EvtaZoRewardType.RateGame)
 		{
 			string tTitle = Localization.GetLocalizedString(26);
 			string tDescription = Localization.GetLocalizedString(27);
@@ -893,7 +893,7 @@ public class AdsModel : MonoBehaviour
 			aPanelScript.SetDescription(Localization.GetLocalizedString(27));
 			aPanelScript.SetYesButtonText(Localization.GetLocalizedString(91));
 		}
-        else if (iEvtaZoRewardType == "follow_twitter")
+        else if (iEvtaZoRewardType == EvtaZoRewardType.FollowTwitter)
 		{
 			string tTitle = "Twitter";
 			string tDescription = Localization.GetLocalizedString(Localization.GetLocalizedString(5)  + GameModel.instance.serverVars.freeCoinTaskRewardAmount + " " + Localization.GetLocalizedString(7) + "?");
@@ -923,7 +923,7 @@ public class AdsModel : MonoBehaviour
 			aPanelScript.SetDescription(tDescription);
 			aPanelScript.SetYesButtonText(Localization.GetLocalizedString(91));
 		}
-        else if (iEvtaZoRewardType == "check_out_games")
+        else if (iEvtaZoRewardType == EvtaZoRewardType.CheckOutGames)
 		{
 			// Amazon builds use Tapjoy video for "check out games". The others use a Chartboost
 			// interstitial, which arms the click reward.
@@ -945,8 +945,8 @@ public class AdsModel : MonoBehaviour
 	
 	public void ResetRateGameCount()
 	{
-		if (evtaZoAdsDoneCount.ContainsKey("rate_game"))
-			evtaZoAdsDoneCount["rate_game"] = 0;
+		if (evtaZoAdsDoneCount.ContainsKey(EvtaZoRewardType.RateGame))
+			evtaZoAdsDoneCount[EvtaZoRewardType.RateGame] = 0;
 		// This restores three rate prompts and clears the done count, so the rate offer can show
 		// again.
 		GameModel.instance.playerModel.playerInfo.ratePromtCountLeft = 3;
@@ -954,26 +954,25 @@ public class AdsModel : MonoBehaviour
 	
 	public void ShowFacebookPage()
 	{
-		Application.OpenURL(GetAdsURL("like_facebook"));
+		Application.OpenURL(GetAdsURL(EvtaZoRewardType.LikeFacebook));
 	}
 	
 	public void ShowEvtaZoWebsite()
 	{
-		string tString = "https://social.example/studio-page";
-		Application.OpenURL(tString);
+		Application.OpenURL("https://social.example/studio-page");
 	}
 	
 	string GetAdsURL(string iEvtaZoRewardType)
 	{
 		string returnValue = string.Empty;
 
-		if (iEvtaZoRewardType == "like_facebook")
+		if (iEvtaZoRewardType == EvtaZoRewardType.LikeFacebook)
 			returnValue = "https://social.example/studio-page";
-		else if (iEvtaZoRewardType == "rate_game")
+		else if (iEvtaZoRewardType == EvtaZoRewardType.RateGame)
 		{
 			returnValue = GetRateGameURL();
 		}
-		else if (iEvtaZoRewardType == "follow_twitter")
+		else if (iEvtaZoRewardType == EvtaZoRewardType.FollowTwitter)
 			returnValue = "https://microblog.example/studio";
 		
 		return returnValue;
@@ -989,7 +988,7 @@ public class AdsModel : MonoBehaviour
 	 	Application.OpenURL(tExternalURL);
 
 		// Rating the game gives no coins, while the other accepted tasks are paid 2 seconds later.
-		if (tEvtaZoRewardType!= "rate_game")
+		if (tEvtaZoRewardType!= EvtaZoRewardType.RateGame)
 			StartCoroutine(RewardPlayerEvtaZoAdsSoon(tEvtaZoRewardType));
 	}	
 	
@@ -1008,14 +1007,14 @@ public class AdsModel : MonoBehaviour
 		SoundManager.instance.PlaySound(SoundEnum.soundPurchase);
 		string aTitle = Localization.GetLocalizedString(168);
 		string aDescription = string.Empty;
-		if (iEvtaZoRewardType == "tapjoy")
+		if (iEvtaZoRewardType == EvtaZoRewardType.Tapjoy)
 		{
 			if (iCoinAmount>0 && iDiamondsAmount<=0)
 				aDescription = Localization.GetLocalizedString(18);
 			else
 				aDescription = Localization.GetLocalizedString(24);
 		}
-		else if (iEvtaZoRewardType == "check_out_games")
+		else if (iEvtaZoRewardType == EvtaZoRewardType.CheckOutGames)
 		{
 			aDescription = Localization.GetLocalizedString(18);
 		}
@@ -1073,8 +1072,8 @@ public class AdsModel : MonoBehaviour
 		// count to update.
 		WebModel.instance.RequestReward(
 			iEvtaZoRewardType,
-			RequestRewardSuccessfulHander,
-			RequestRewardFailedfulHander,
+			RequestRewardSuccessfulHandler,
+			RequestRewardFailedHandler,
 			iEvtaZoRewardType
 				);
 	}
@@ -1082,7 +1081,7 @@ public class AdsModel : MonoBehaviour
 	
 	
 	
-	void RequestRewardSuccessfulHander(Dictionary<string,object> iResult, object iSenderID)
+	void RequestRewardSuccessfulHandler(Dictionary<string,object> iResult, object iSenderID)
 	{
 		Debug.Log("GH: RequestRewardSuccessfulHander:"+
 				  MiniJSON2.Json.Serialize(iResult));
@@ -1093,13 +1092,13 @@ public class AdsModel : MonoBehaviour
 		// The server's "remaining" value overwrites the local count for this reward type, whatever
 		// was counted locally.
 		SetDailyFreebieCountByServer(tRewardType,tRemaining);
-		if (tRewardType == "check_out_games")
+		if (tRewardType == EvtaZoRewardType.CheckOutGames)
 		{
 			RewardPlayer(tRewardType,GameModel.instance.serverVars.checkOutGameClickRewardAmount,0);
 		}
 	}
 	
-	void RequestRewardFailedfulHander(string iErrorCode, string iErrorMessage, Dictionary<string,object> iResult, object iSenderID)
+	void RequestRewardFailedHandler(string iErrorCode, string iErrorMessage, Dictionary<string,object> iResult, object iSenderID)
 	{
 		Debug.Log("GH: RequestRewardFailedfulHander("+iErrorCode+")"+iErrorMessage);
 		
@@ -1113,7 +1112,7 @@ public class AdsModel : MonoBehaviour
 			SetDailyFreebieCountByServer(tRewardType,0);
 		}
 		
-		if (iSenderID.ToString() == "check_out_games")
+		if (iSenderID.ToString() == EvtaZoRewardType.CheckOutGames)
 		{
 			PanelScript aPanelScript = HUD.instance.panelModel.CreateAlertPanel(string.Empty,string.Empty);
 			
@@ -1232,12 +1231,12 @@ public class AdsModel : MonoBehaviour
 		// soon as that happens.
 		if (doUpdate && GameModel.instance.playerModel.playerInfoSynced)
 		{
-			WebModel.instance.UpdateDailyFreebieCounts(UpdateDailyFreebieCountsSuccessfulHander, UpdateDailyFreebieCountsFailedfulHander, null);
+			WebModel.instance.UpdateDailyFreebieCounts(UpdateDailyFreebieCountsSuccessfulHandler, UpdateDailyFreebieCountsFailedHandler, null);
 		}
 	}
 	
 	
-	void UpdateDailyFreebieCountsSuccessfulHander(Dictionary<string,object> iResult, object iSenderID)
+	void UpdateDailyFreebieCountsSuccessfulHandler(Dictionary<string,object> iResult, object iSenderID)
 	{
 		if (GameModel.isTestMode)
 			Debug.Log("GH: UpdateDailyFreebieCountsSuccessfulHander:"+MiniJSON2.Json.Serialize(iResult));
@@ -1261,7 +1260,7 @@ public class AdsModel : MonoBehaviour
 
 	}
 	
-	void UpdateDailyFreebieCountsFailedfulHander(string iErrorCode, string iErrorMessage, Dictionary<string,object> iResult, object iSenderID)
+	void UpdateDailyFreebieCountsFailedHandler(string iErrorCode, string iErrorMessage, Dictionary<string,object> iResult, object iSenderID)
 	{
 		Debug.LogError("GH: UpdateDailyFreebieCountsFailedfulHander("+iErrorCode+")"+iErrorMessage);
 	}
@@ -1424,9 +1423,8 @@ public class AdsModel : MonoBehaviour
 	{
 		Debug.Log ("GH: Kiip onContentEvent: "+content);
 		
-		int q = content.quantity;
 		// The Kiip content quantity is granted as diamonds, not coins.
-		RewardPlayer("kiip",0,q);
+		RewardPlayer(EvtaZoRewardType.Kiip,0,content.quantity);
 	}
 	
 	void onSwarmEvent(string id)
