@@ -637,9 +637,7 @@ public class BossCustomizationProfile
 			
 			// The name comes from the localized string table, so it follows the current language
 			// at the moment this runs, not when it is saved.
-			string joeJr = Localization.GetLocalizedString(161); //localized "Joe Jr"
-			
-			this.bossName = joeJr;
+			this.bossName = Localization.GetLocalizedString(161); //localized "Joe Jr"
 		}
 	}
 	
@@ -735,7 +733,7 @@ public class BossCustomizationProfile
 		
 		saveDictionary["glassesID"] = (int) this.glassesID;
 		
-		saveDictionary["bossName"] = (string) this.bossName;
+		saveDictionary["bossName"] = this.bossName;
 		
 		// Stored as an int, to match the GHTool.GetIntFromDict read in the loading constructor.
 		saveDictionary["bossIndex"] = this.bossIndex;

@@ -247,13 +247,13 @@ public class BossModel : MonoBehaviour
 
 		foreach (string[] cols in GHTool.ReadDataRows(BOSS_CUSTOMIZATION_INFO_FILE, "Category", 6))
 		{
-			object o = GHTool.GetEnum(typeof(BossCustomizationCategory), cols[0].Trim());
-			if (o == null)
+			object categoryValue = GHTool.GetEnum(typeof(BossCustomizationCategory), cols[0].Trim());
+			if (categoryValue == null)
 			{
 				Debug.LogWarning(cols[0].Trim() + " is not a BossCustomizationCategory");
 				continue;
 			}
-			BossCustomizationCategory category = (BossCustomizationCategory)o;
+			BossCustomizationCategory category = (BossCustomizationCategory)categoryValue;
 			Type idType = GetIDType(category);
 			object id = GHTool.GetEnum(idType, cols[1].Trim());
 			if (id == null)
