@@ -13,7 +13,7 @@ public class BodyPart : MonoBehaviour
 	public string bodyPartWoundImagePrefix;
 	public Vector3 originalPosition;
 	public Quaternion originalRotation;
-	private bool isOutSide = false;
+	private bool isOutside = false;
 	public bool isDoingSpecialOffScreenEffect;
 	public BodyPartType bodyPartType;
 
@@ -82,7 +82,7 @@ public class BodyPart : MonoBehaviour
 		{
 			if (!isDoingSpecialOffScreenEffect)
 			{
-				isOutSide = true;
+				isOutside = true;
 
 				//when the body part leave the screen, wait 3 sec
 				StopCoroutine("ResetBoss");
@@ -141,7 +141,7 @@ public class BodyPart : MonoBehaviour
 	{
 		yield return new WaitForSeconds(3);
 
-		if (isOutSide == true)
+		if (isOutside == true)
 		{
 		}
 	}
