@@ -263,7 +263,7 @@ public class BankMenuItemScript : MonoBehaviour {
     
     #region GH_EVENTS
     private void BankMenuItemHandler(ref POINTER_INFO ptr) {
-        GameObject o = ptr.targetObj.gameObject;
+        GameObject tappedObject = ptr.targetObj.gameObject;
         
         if (ptr.evt == POINTER_INFO.INPUT_EVENT.TAP && bankMenuItemClickedDelegate != null) {
             SoundManager.instance.PlaySound(SoundEnum.soundButtonClick);
