@@ -472,9 +472,9 @@ public class HUD : MonoBehaviour
         // Converts the coin text's offset from the HUD root into play scene coordinates by adding
         // the play camera position. For example, an offset of (1.2, 0.9) with the camera at (10,
         // 0) gives (11.2, 0.9).
-        Vector2 coinPostion = new Vector2(instance.GetCoinPosition().x + playSceneCamera.transform.position.x, instance.GetCoinPosition().y + playSceneCamera.transform.position.y);
+        Vector2 coinPosition = new Vector2(instance.GetCoinPosition().x + playSceneCamera.transform.position.x, instance.GetCoinPosition().y + playSceneCamera.transform.position.y);
 
-        return coinPostion;
+        return coinPosition;
     }
 
 	private Vector2 GetCoinPosition()
@@ -581,7 +581,7 @@ public class HUD : MonoBehaviour
 	private void OptionButtonHandler(tk2dButton iButton)
 	{
 		SoundManager.instance.PlaySound(SoundEnum.soundButtonClick);
-		GameObject aPanelGO = panelModel.CreatePanel(Resources.Load("HUD/OptionPanel") as GameObject);
+		panelModel.CreatePanel(Resources.Load("HUD/OptionPanel") as GameObject);
 	}
 
 	public void ShowOptionButton()
@@ -614,7 +614,7 @@ public class HUD : MonoBehaviour
 	private void ObjectiveButtonHandler(tk2dButton iButton)
 	{
 		SoundManager.instance.PlaySound(SoundEnum.soundButtonClick);
-		GameObject aPanelGO = panelModel.CreatePanel(Resources.Load("HUD/ObjectivePanel") as GameObject);
+		panelModel.CreatePanel(Resources.Load("HUD/ObjectivePanel") as GameObject);
 	}
 	
 	public void ShowObjectiveButton()
@@ -859,7 +859,7 @@ public class HUD : MonoBehaviour
     {
 	}
 
-	private void UpdateXPHandler(float iXP, string oldRank, bool iHasLeveledUp, bool iHasNewRank)
+	private void UpdateXPHandler(float iXP, string iOldRank, bool iHasLeveledUp, bool iHasNewRank)
     {
 		// The level-up panel appears only for a new rank at or above its level threshold.
 		if (iHasNewRank && GameModel.instance.playerModel.playerInfo.GetLevel() >= GHConst.LEVEL_TO_SHOW_LEVEL_UP_PANEL)
