@@ -579,7 +579,7 @@ public class MainMenuScript : MonoBehaviour
 		SoundManager.instance.PlaySound(SoundEnum.soundButtonClick);
 		foreach (WeaponID aWeaponID in weaponTiles.Keys)
 		{
-			GameModel.instance.REMOVE_LATER_SetWeaponLevel(aWeaponID, (WeaponLevel)0);
+			GameModel.instance.REMOVE_LATER_SetWeaponLevel(aWeaponID, WeaponLevel.Basic);
 		}
 		RefreshWeaponTiles();
 	}
