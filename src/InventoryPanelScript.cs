@@ -24,13 +24,13 @@ public class InventoryPanelScript:PanelScript
 
 	
 	
-	private InventoryWeaponPart[]				inventoryWeaponPart;
+	private InventoryWeaponPart[]				inventoryWeaponParts;
 	private WeaponPartID						currentSelectedWeaponPartID;
 	
 	
 	public void InitInventoryPanelScript()
 	{
-		inventoryWeaponPart = new InventoryWeaponPart[GHConst.WEAPON_PART_ID_COUNT];
+		inventoryWeaponParts = new InventoryWeaponPart[GHConst.WEAPON_PART_ID_COUNT];
 		
 		Camera hudCamera = HUD.instance.hudCamera;
 		
@@ -55,20 +55,20 @@ public class InventoryPanelScript:PanelScript
 			
 			partGO.transform.parent = transform;
 			
-			// The grid is five tiles wide. For example, i = 7 gives multiplier 6, which is row 1,
+			// The grid is five tiles wide. For example, i = 7 gives tileIndex 6, which is row 1,
 			// column 1: x = -0.956 + 0.35 = -0.606, and y stays at row 1's 0.085.
-			int multiplier = i - 1;
+			int tileIndex = i - 1;
 			
-			if (multiplier % 5 == 0)
+			if (tileIndex % 5 == 0)
 			{
 				partPosX = basePartPosX;
-				// A new row starts every fifth tile. multiplier / 5 is always a whole number here,
+				// A new row starts every fifth tile. tileIndex / 5 is always a whole number here,
 				// so each row drops by exactly offsetY.
-				partPosY = basePartPosY - offsetY * (multiplier / (float)5);
+				partPosY = basePartPosY - offsetY * (tileIndex / 5f);
 			}
 			else
 			{
-				partPosX = basePartPosX + offsetX * (multiplier % 5);
+				partPosX = basePartPosX + offsetX * (tileIndex % 5);
 			}
 			
 			inventoryWeaponPartComp.transform.localPosition = new Vector3(partPosX, partPosY, -0.2f);
@@ -94,7 +94,7 @@ public class InventoryPanelScript:PanelScript
 				GHTool.ChangeSprite(inventoryWeaponPartComp.partSprite,"inventory"+info.weaponPartID);
 				
 				// Tiles are stored by the part ID that the model returns, not by the loop index.
-				inventoryWeaponPart[(int)info.weaponPartID] = inventoryWeaponPartComp;
+				inventoryWeaponParts[(int)info.weaponPartID] = inventoryWeaponPartComp;
 			}
 			
 		}
@@ -140,16 +140,14 @@ public class InventoryPanelScript:PanelScript
 	{
 		currentSelectedWeaponPartID = iWeaponPartInfo.weaponPartID;
 		
-		int length = inventoryWeaponPart.Length;
-		
 		// IDs beyond the array skip the highlight and the detail refresh, but they still become
 		// the current selection.
-		if ((int)iWeaponPartInfo.weaponPartID >= inventoryWeaponPart.Length)
+		if ((int)iWeaponPartInfo.weaponPartID >= inventoryWeaponParts.Length)
 		{
 			return;
 		}
 		
-		Vector3 partButtonPos = inventoryWeaponPart[(int)iWeaponPartInfo.weaponPartID].partButton.transform.position;
+		Vector3 partButtonPos = inventoryWeaponParts[(int)iWeaponPartInfo.weaponPartID].partButton.transform.position;
 		
 		// This small x nudge lines the highlighter up with the button.
 		partButtonPos.x += 0.006f;
@@ -201,7 +199,7 @@ public class InventoryPanelScript:PanelScript
 		{
 			SoundManager.instance.PlaySound(SoundEnum.soundPurchase);
 			
-			inventoryWeaponPart[(int)currentSelectedWeaponPartID].partCountText.Text =
+			inventoryWeaponParts[(int)currentSelectedWeaponPartID].partCountText.Text =
 				GameModel.instance.weaponModel.GetWeaponPartCount(currentSelectedWeaponPartID) + string.Empty;
 		}
 		else
@@ -221,7 +219,7 @@ public class InventoryPanelScript:PanelScript
 			
 			GameModel.instance.weaponModel.SellWeaponPart(currentSelectedWeaponPartID);
 			
-			inventoryWeaponPart[(int)currentSelectedWeaponPartID].partCountText.Text =
+			inventoryWeaponParts[(int)currentSelectedWeaponPartID].partCountText.Text =
 				GameModel.instance.weaponModel.GetWeaponPartCount(currentSelectedWeaponPartID) + string.Empty;
 		}
 		else
@@ -244,7 +242,7 @@ public class InventoryPanelScript:PanelScript
 	private void WeaponPartCountChangedHandler(WeaponPartID iWeaponPartID, int iCount)
 	{
 		// This assumes every ID that raises the event has a tile stored in the array.
-		inventoryWeaponPart[(int)iWeaponPartID].partCountText.Text = iCount + string.Empty;
+		inventoryWeaponParts[(int)iWeaponPartID].partCountText.Text = iCount + string.Empty;
 		if (iWeaponPartID == currentSelectedWeaponPartID)
 		{
 			currentPartOwnCountText.Text = iCount + string.Empty;
@@ -264,12 +262,12 @@ public class InventoryPanelScript:PanelScript
 		
 		currentPartNameText.Text = string.Empty;
 		
-		FontModel m = GameModel.instance.fontModel;
+		FontModel fontModel = GameModel.instance.fontModel;
 		
-		m.SetInventoryPanelTitleFont(titleText);
-		m.SetInventoryPanelBuySellFont(buyLabel);
-		m.SetInventoryPanelBuySellFont(sellLabel);
-		m.SetInventoryPanelTitleFont(currentPartNameText);
+		fontModel.SetInventoryPanelTitleFont(titleText);
+		fontModel.SetInventoryPanelBuySellFont(buyLabel);
+		fontModel.SetInventoryPanelBuySellFont(sellLabel);
+		fontModel.SetInventoryPanelTitleFont(currentPartNameText);
 		
 		titleText.Text = Localization.GetLocalizedString("Inventory");
 		
