@@ -88,20 +88,20 @@ public AudioClip levelUpSound;
 		fontModel.SetLevelUpPanelRankFont(NewRankText.GetComponent<SpriteText>());
 	}
 	
-	public void SetNewRank(string iRank,string ioldRank)
+	public void SetNewRank(string iRank,string iOldRank)
 	{
 		// A null old rank shows blank text instead of throwing.
-		if(ioldRank != null)
-		RankText.GetComponent<SpriteText>().Text = ioldRank.ToString().ToUpper();
+		if(iOldRank != null)
+		RankText.GetComponent<SpriteText>().Text = iOldRank.ToUpper();
 		
 		else
 			RankText.GetComponent<SpriteText>().Text = string.Empty;
 		
-		StartCoroutine(AnimateRankChange(iRank,ioldRank));
+		StartCoroutine(AnimateRankChange(iRank,iOldRank));
 	}
 	
 	
-	IEnumerator AnimateRankChange(string iRank,string ioldRank)
+	IEnumerator AnimateRankChange(string iRank,string iOldRank)
 	{
 		
 		yield return new WaitForSeconds(0.3f);
@@ -114,9 +114,9 @@ public AudioClip levelUpSound;
 		
 		Vector3 origPos = RankText.gameObject.transform.localPosition;
 			
-		Vector3 ipos = RankText.gameObject.transform.localPosition;
+		Vector3 oldRankEndPos = RankText.gameObject.transform.localPosition;
 		
-		ipos. y -= 0.1f;
+		oldRankEndPos.y -= 0.1f;
 		
 		
 		
@@ -134,15 +134,7 @@ public AudioClip levelUpSound;
 		// Only alpha changes. The r, g and b deltas are zero.
 		float colorDiffa = 1f / colorChangeIntervals;
 		
-		NewRankText.GetComponent<SpriteText>().Text = iRank.ToString().ToUpper();
-		
-		Vector3 iPSposStart = RankText.gameObject.transform.localPosition; 
-		iPSposStart.x -= 0.5f;
-		iPSposStart.z -= 0.1f;
-		
-		Vector3 iPSposEnd =	RankText.gameObject.transform.localPosition;
-		iPSposEnd.x += 0.7f;
-		iPSposEnd.z -= 0.1f;
+		NewRankText.GetComponent<SpriteText>().Text = iRank.ToUpper();
 		
 		GameObject instantPS = GameObject.Instantiate(StarTrail,psLeft.gameObject.transform.position, Quaternion.identity) as GameObject;
 			
@@ -158,7 +150,7 @@ public AudioClip levelUpSound;
 		yield return new WaitForSeconds(0.1f);
 		
 		
-		GHTool.MoveTo(RankText.gameObject, ipos, 0.4f, 0f, EZAnimation.EASING_TYPE.ExponentialOut);
+		GHTool.MoveTo(RankText.gameObject, oldRankEndPos, 0.4f, 0f, EZAnimation.EASING_TYPE.ExponentialOut);
 		
 	
 		GHTool.MoveTo(NewRankText.gameObject,
@@ -229,7 +221,7 @@ public AudioClip levelUpSound;
 		{
 			// The text counts up over 100 steps. For example, a reward of 50 at i = 10 shows
 			// floor(0.5 * 10) = 5.
-			RewardText.GetComponent<SpriteText>().Text = string.Empty +  Mathf.FloorToInt(((float)(iReward/changeIntervals))*i);
+			RewardText.GetComponent<SpriteText>().Text = string.Empty +  Mathf.FloorToInt((iReward/changeIntervals)*i);
 			yield return new WaitForSeconds(timeIntervalToChange);
 		}
 		
