@@ -77,7 +77,7 @@ public class MultiplierBarScript:MonoBehaviour
 			scale = frontBar.scale; 
 			// The bar fills through each 100% band. For example, 150 gives 0.5 * maxBarWidth.
 			// Exactly 100 is full, while 200 and 300 give 0.
-			scale.x = (percentage==100?maxBarWidth:(((float)percentage)%100f)/100f*maxBarWidth);
+			scale.x = (percentage==100?maxBarWidth:(percentage%100f)/100f*maxBarWidth);
 			frontBar.scale = scale;
 		}
 		
