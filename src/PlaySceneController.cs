@@ -53,11 +53,11 @@ public class PlaySceneController : MonoBehaviour
 	
 	protected void TouchesUpdate()
 	{
-		bool touchDetectedThisFrame = false;
+		bool isSamplingPreviousPositions = false;
 		// Previous positions refresh at most every 0.2 seconds, not every frame, giving a sampled
 		// earlier point.
 		if(prevPositionTimer <= 0.0f) {
-			touchDetectedThisFrame = true;
+			isSamplingPreviousPositions = true;
 			prevPositionTimer = PREVIOUS_POSITION_DELTA;
 		}
 		
@@ -91,7 +91,7 @@ public class PlaySceneController : MonoBehaviour
 					|| touch.phase == TouchPhase.Stationary)
 			{
 				
-				if(touchDetectedThisFrame && fingerId < previousTouchPositions.Length) {
+				if(isSamplingPreviousPositions && fingerId < previousTouchPositions.Length) {
 					previousTouchPositions[fingerId] = position;
 				}
 				
@@ -113,7 +113,7 @@ public class PlaySceneController : MonoBehaviour
 				previousTouchPositions[fingerId] = position;
 			}
 			else if(Input.GetMouseButton(0)) {
-				if(touchDetectedThisFrame) {
+				if(isSamplingPreviousPositions) {
 					previousTouchPositions[fingerId] = position;
 				}
 				
