@@ -230,7 +230,7 @@ public class SaveModel : MonoBehaviour
 	}	
 	
 	// Write our object to file using serialization
-	public static void WriteSaveFile(string filename, object obj, Type iFileType)
+	public static void WriteSaveFile(string filename, object iSaveData, Type iFileType)
 	{
 		string savePath = GetDocumentPath () + filename;
 		// FileMode.Create truncates the existing slot, so a failed serialize leaves that one slot
@@ -242,7 +242,7 @@ public class SaveModel : MonoBehaviour
 		// Try and convert it to a stream of bytes...
 		try
 		{
-			converter.Serialize (dataStream, obj);
+			converter.Serialize (dataStream, iSaveData);
 		}
 		catch (SerializationException e)
 		{
