@@ -28,11 +28,11 @@ public class StageModel : MonoBehaviour
     {
         Dictionary<string, object> stageStates = new Dictionary<string, object>();
         Dictionary<string, object> startConstructionTimes = new Dictionary<string, object>();
-        foreach (StageID tmp in allStageInfo.Keys)
+        foreach (StageID stageID in allStageInfo.Keys)
         {
             // Keys are the enum names, so renaming a StageID drops its saved state.
-            stageStates[tmp + string.Empty] = (int)allStageInfo[tmp].stageState;
-            startConstructionTimes[tmp + string.Empty] = allStageInfo[tmp].constructionStartTime;
+            stageStates[stageID + string.Empty] = (int)allStageInfo[stageID].stageState;
+            startConstructionTimes[stageID + string.Empty] = allStageInfo[stageID].constructionStartTime;
         }
         Dictionary<string, object> saveDict = new Dictionary<string, object>();
         saveDict["allStageState"] = stageStates;
@@ -61,24 +61,21 @@ public class StageModel : MonoBehaviour
     // Parse string data and fill map of stage info with the parsed data
     private void LoadAllStageInfo(Dictionary<string, int> iSavedStageStates, Dictionary<string, DateTime> iSavedStageConstructionStartTimes)
     {
-        string iFilename = "Documents/StageInfo";
-
-        TextAsset txt = Resources.Load(iFilename, typeof(TextAsset)) as TextAsset;
+        TextAsset txt = Resources.Load("Documents/StageInfo", typeof(TextAsset)) as TextAsset;
         if (txt == null)
         {
             Debug.LogError("Can't load StageInfo.txt");
         }
-        string content = txt.text;
-        string[] rows = content.Split('\n');
-        string s;
+        string[] rows = txt.text.Split('\n');
+        string row;
         for (int i = 1; i < rows.Length; i++)
         {
-            s = rows[i];
-            if (s.Trim() == string.Empty)
+            row = rows[i];
+            if (row.Trim() == string.Empty)
             {
                 continue;
             }
-            string[] cols = GHTool.ParseRow(s);
+            string[] cols = GHTool.ParseRow(row);
             if (cols[0].Trim() == "StageID" || cols[0].Trim() == string.Empty)
             {
                 continue;
@@ -90,7 +87,7 @@ public class StageModel : MonoBehaviour
                 Debug.LogWarning(stageIDStr + " is not found in GHConst.StageID");
                 continue;
             }
-            StageID iStageID = (StageID)o;
+            StageID stageID = (StageID)o;
             // Columns are ID, title, coin cost, speed-up cost, minutes, then the other languages.
             // This is why the title loop shifts by one.
             float costCoins = (float)System.Convert.ToDouble(cols[2]);
@@ -105,28 +102,28 @@ public class StageModel : MonoBehaviour
                 displayTitle[j] = cols[j + colOffset - 1].Trim();
             }
 
-            StageState iStageState = StageState.Locked; // default setting
-            if (iSavedStageStates.ContainsKey(iStageID + string.Empty))
+            StageState stageState = StageState.Locked; // default setting
+            if (iSavedStageStates.ContainsKey(stageID + string.Empty))
             {
-                iStageState = (StageState)iSavedStageStates[iStageID + string.Empty];
+                stageState = (StageState)iSavedStageStates[stageID + string.Empty];
             }
             // Tick 0 means construction never started. Such a stage reads as finished if it is
             // ever marked Constructing.
-            DateTime iConstructionStartTime = new DateTime(0);
-            if (iSavedStageConstructionStartTimes.ContainsKey(iStageID + string.Empty))
+            DateTime constructionStartTime = new DateTime(0);
+            if (iSavedStageConstructionStartTimes.ContainsKey(stageID + string.Empty))
             {
-                iConstructionStartTime = iSavedStageConstructionStartTimes[iStageID + string.Empty];
+                constructionStartTime = iSavedStageConstructionStartTimes[stageID + string.Empty];
             }
 
             // HACK: Force first stage to be unlocked
-            if (iStageID == StageID.Stage_0)
+            if (stageID == StageID.Stage_0)
             {
                 // Stage_0 is always unlocked, whatever the save says.
-                iStageState = StageState.Unlocked;
+                stageState = StageState.Unlocked;
             }
 
-            StageInfo stageInfo = new StageInfo(iStageID, iStageState, costCoins, costSpeedupDiamonds, 
-                iConstructionStartTime, constructionDuration, displayTitle);
+            StageInfo stageInfo = new StageInfo(stageID, stageState, costCoins, costSpeedupDiamonds, 
+                constructionStartTime, constructionDuration, displayTitle);
             allStageInfo.Add(stageInfo.stageID, stageInfo);
             // Stages saved mid-construction go back into the polling list.
             if (stageInfo.stageState == StageState.Constructing)
@@ -207,8 +204,8 @@ public class StageModel : MonoBehaviour
         // Removing items while looping shifts later stages down. A stage can be skipped for one
         // tick and is caught on the next poll, and the bounds check stops the loop from running
         // past the end.
-        int adventuringCount = allArrivingStages.Count;
-        for (int i = 0; i < adventuringCount; i++)
+        int arrivingCount = allArrivingStages.Count;
+        for (int i = 0; i < arrivingCount; i++)
         {
             if (i >= allArrivingStages.Count)
             {
