@@ -10,9 +10,9 @@ public class SkinModel : MonoBehaviour
 	{
 		SkinInfo[] returnList = new SkinInfo[allSkinInfo.Count];
 		int index = 0;
-		foreach (KeyValuePair<SkinID, SkinInfo> tmp in allSkinInfo)
+		foreach (KeyValuePair<SkinID, SkinInfo> pair in allSkinInfo)
 		{
-			returnList[index] = tmp.Value;
+			returnList[index] = pair.Value;
 			index++;
 		}
 		return returnList;
@@ -48,17 +48,17 @@ public class SkinModel : MonoBehaviour
     /// Runs only on a level-up. It announces the skins whose unlock level was reached since the
     /// last level-up, so a jump of several levels names the ones in between too.
     /// </summary>
-    protected void HandlePlayerXPChange(float iXP, string OldRank, bool iHasLeveledUp, bool iHasNewRank)
+    protected void HandlePlayerXPChange(float iXP, string iOldRank, bool iHasLeveledUp, bool iHasNewRank)
     {
         if (iHasLeveledUp == false)
             return;
         // Iterate through all skin
-        foreach (KeyValuePair<SkinID, SkinInfo> tmp in allSkinInfo)
+        foreach (KeyValuePair<SkinID, SkinInfo> pair in allSkinInfo)
         {
-            if (tmp.Value.levelToUnlock > announcedLevel && tmp.Value.levelToUnlock <= GameModel.instance.playerModel.playerInfo.GetLevel())
+            if (pair.Value.levelToUnlock > announcedLevel && pair.Value.levelToUnlock <= GameModel.instance.playerModel.playerInfo.GetLevel())
             {
                 if (skinUnlockedDelegate != null)
-                    skinUnlockedDelegate(tmp.Value.skinID);
+                    skinUnlockedDelegate(pair.Value.skinID);
             }
         }
         announcedLevel = GameModel.instance.playerModel.playerInfo.GetLevel();
@@ -68,16 +68,14 @@ public class SkinModel : MonoBehaviour
     {
         // Tab-style data with a header row. Columns are ID, category, cost, level, age flag (0/1)
         // and one name per language.
-        string iFilename = "Documents/SkinInfo";        
-        TextAsset txt = Resources.Load(iFilename, typeof(TextAsset)) as TextAsset;
+        TextAsset txt = Resources.Load("Documents/SkinInfo", typeof(TextAsset)) as TextAsset;
         if (txt == null)
         { 
             Debug.LogError("Can't load SkinInfo.txt");
         }
         // A missing asset is logged, and then this line throws a null reference.
-        string content = txt.text;        
-        string[] rows = content.Split('\n');
-        string s;
+        string[] rows = txt.text.Split('\n');
+        string row;
         // The fixed size of 4 assumes the SkinCategory values run from 0 to 3.
         List<SkinInfo>[] skinInfoLists = new List<SkinInfo>[4];
         for (int i = 0; i < skinInfoLists.Length; i++)
@@ -88,12 +86,12 @@ public class SkinModel : MonoBehaviour
         // skipped.
         for (int i = 1; i < rows.Length; i++)
         {
-            s = rows[i];
-            if (s.Trim() == string.Empty)
+            row = rows[i];
+            if (row.Trim() == string.Empty)
             {
                 continue;
             }
-            string[] cols = GHTool.ParseRow(s);
+            string[] cols = GHTool.ParseRow(row);
             if (cols[0].Trim() == "*" || cols[0].Trim() == string.Empty)
             {
                 continue;
@@ -133,8 +131,7 @@ public class SkinModel : MonoBehaviour
         }
         for (int i = 0; i < 4; i++)
         {
-            List<SkinInfo> skinInfoList = skinInfoLists[i]; 
-            skinInfoOrder[i] = skinInfoList.ToArray();
+            skinInfoOrder[i] = skinInfoLists[i].ToArray();
         }
 
     }
@@ -143,9 +140,9 @@ public class SkinModel : MonoBehaviour
 
     public void PrintAllSkins()
     {
-        foreach (KeyValuePair<SkinID, SkinInfo> tmp in allSkinInfo)
+        foreach (KeyValuePair<SkinID, SkinInfo> pair in allSkinInfo)
         {
-            print(tmp.Key + ": " + tmp.Value.skinName + " --- " + tmp.Value.skinCategory + " --- " + tmp.Value.skinCost);
+            print(pair.Key + ": " + pair.Value.skinName + " --- " + pair.Value.skinCategory + " --- " + pair.Value.skinCost);
         }
     }
 }
