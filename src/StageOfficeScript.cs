@@ -97,11 +97,11 @@ public class StageOfficeScript : StageScript
 		
 		// The spawn height is the top of the bottom wall plus a 0.2 gap, so the sprites sit on the
 		// floor.
-		Vector3 instantiatePOS = Vector3.up * (bottomWall.transform.position.y + bottomWall.collider.bounds.extents.y + 0.2f);
-		instantiatePOS.z = -0.5f;
+		Vector3 spawnPosition = Vector3.up * (bottomWall.transform.position.y + bottomWall.collider.bounds.extents.y + 0.2f);
+		spawnPosition.z = -0.5f;
 		
-		GameObject joeGO = Instantiate(introJoePrefab, instantiatePOS + (Vector3.left * 0.3f), Quaternion.identity) as GameObject;
-		GameObject workerGo = Instantiate(introWorkerPrefab, instantiatePOS + (Vector3.right * 0.3f), Quaternion.identity) as GameObject;
+		GameObject joeGO = Instantiate(introJoePrefab, spawnPosition + (Vector3.left * 0.3f), Quaternion.identity) as GameObject;
+		GameObject workerGo = Instantiate(introWorkerPrefab, spawnPosition + (Vector3.right * 0.3f), Quaternion.identity) as GameObject;
 		
 		if(joeGO != null && workerGo != null)
 		{
@@ -132,7 +132,7 @@ public class StageOfficeScript : StageScript
 	/// Steps both intro actors forward one animation, Anim0 to Anim5; when Anim5 finishes, the boss
 	/// is placed beside Joe and released, and both actors are removed.
 	/// </summary>
-	protected void IntroAnimationCompleteHandler(GameObject gameObject, StageObjectLWFSprite.Animations currentAnimation)
+	protected void IntroAnimationCompleteHandler(GameObject iGameObject, StageObjectLWFSprite.Animations currentAnimation)
 	{
 		StageObjectLWFSprite.Animations showAnimation = StageObjectLWFSprite.Animations.None;
 		if(currentAnimation == StageObjectLWFSprite.Animations.Anim0)
@@ -162,7 +162,7 @@ public class StageOfficeScript : StageScript
 		
 		// Only Joe's completion plays the punch and the voice clips; the worker just advances in
 		// step with him.
-		if(gameObject == introJoe.gameObject)
+		if(iGameObject == introJoe.gameObject)
 		{
 			introJoe.PlayAnimation(showAnimation, false);
 			SoundManager.instance.PlaySound(SoundEnum.soundPunch1);
@@ -197,12 +197,12 @@ public class StageOfficeScript : StageScript
 	/// A reaction repeats until its count reaches zero, then the worker goes back to looping Anim0.
 	/// A finished Anim6 also makes the receiver play Anim7.
 	/// </summary>
-	protected void AnimationCompleteHandler(GameObject gameObject, StageObjectLWFSprite.Animations currentAnimation)
+	protected void AnimationCompleteHandler(GameObject iGameObject, StageObjectLWFSprite.Animations currentAnimation)
 	{
 		StageObjectLWFScript foundWorker = null;
 		foreach (StageObjectLWFScript worker in workers)
 		{
-			if (gameObject == worker.gameObject)
+			if (iGameObject == worker.gameObject)
 			{
 				foundWorker = worker;
 				break;

@@ -147,11 +147,11 @@ public class StageRussiaScript : StageScript
 		}
 	}
 	
-	protected void BearAnimationCompleteHandler(GameObject gameObject, StageObjectLWFSprite.Animations currentAnimation)
+	protected void BearAnimationCompleteHandler(GameObject iGameObject, StageObjectLWFSprite.Animations currentAnimation)
 	{
 	}
 	
-	protected void SmallBearAnimationCompleteHandler(GameObject gameObject, StageObjectLWFSprite.Animations currentAnimation)
+	protected void SmallBearAnimationCompleteHandler(GameObject iGameObject, StageObjectLWFSprite.Animations currentAnimation)
 	{
 	}
 	
@@ -176,8 +176,7 @@ public class StageRussiaScript : StageScript
 				}
 			}
 
-	        float snowRandomValue = Random.value;
-			if (snowRandomValue < 0.7f)
+			if (Random.value < 0.7f)
 			{
 				snowPS.emissionRate = SNOW_AMOUNT;
 	            snowOnTimer = Random.Range(SNOW_ON_TIME, SNOW_ON_TIME + 20);
