@@ -19,7 +19,7 @@ public class TennisRacketWeaponScript : MeleeWeaponScript
 
 	protected bool hasShrinkCollider;
 	protected float defaultZpos;	
-	protected float tempScaleNetImagez;
+	protected float defaultNetImageZ;
 
 	protected float MAX_ANGLE = 50f;
 	protected ConfigurableJoint joint;
@@ -35,7 +35,7 @@ public class TennisRacketWeaponScript : MeleeWeaponScript
 	public GameObject tennisRacketExplodePs;
 	public GameObject tennisRacketHitPs;
 	protected float angularVelocity;
-	protected float velocity1;
+	protected float lastSqrSpeed;
 
 	protected bool canThrowTennisBall = true;
 	protected float lastX;
@@ -48,8 +48,7 @@ public class TennisRacketWeaponScript : MeleeWeaponScript
 		TennisBall.collider.enabled = true;
 		HitCounter = 0;
 		isBossAttached = false;
-		Vector3 tennispos = NetImage.transform.localPosition;
-		tempScaleNetImagez = tennispos.z;
+		defaultNetImageZ = NetImage.transform.localPosition.z;
 		BS = PlayScene.instance.GetBoss();
 		SphereCollider sc = Net.transform.GetComponent<SphereCollider>();
 		sphereColliderRadius = sc.radius;
@@ -98,9 +97,9 @@ public class TennisRacketWeaponScript : MeleeWeaponScript
 		// This is the X speed since lastX, clamped to ±MAX_ANGLE and then used as degrees of Z
 		// turn. lastX only updates once the speed exceeds MIN_VELOCITY_TO_FLIP, so slow drift
 		// builds up until it crosses the threshold.
-		float deltaPos = (lastX - transform.position.x) / Time.deltaTime;
+		float sidewaysSpeed = (lastX - transform.position.x) / Time.deltaTime;
 		
-		velocity = deltaPos;
+		velocity = sidewaysSpeed;
 		if(velocity > MAX_ANGLE)
 		{
 			velocity = MAX_ANGLE;			
@@ -110,7 +109,7 @@ public class TennisRacketWeaponScript : MeleeWeaponScript
 			velocity = -MAX_ANGLE;
 		}
 		
-		if(Mathf.Abs(deltaPos) > MIN_VELOCITY_TO_FLIP)
+		if(Mathf.Abs(sidewaysSpeed) > MIN_VELOCITY_TO_FLIP)
 		{
 			lastX = transform.position.x;
 			transform.Rotate(new Vector3(0,0,1), velocity);
@@ -143,9 +142,8 @@ public class TennisRacketWeaponScript : MeleeWeaponScript
 		
 		float currentVelocity =rigidbody.velocity.sqrMagnitude;
 		// A Z spin of exactly zero counts as clockwise.
-		float angularVel = rigidbody.angularVelocity.z;
-		angularVelocity = angularVel;
-		velocity1 = currentVelocity;
+		angularVelocity = rigidbody.angularVelocity.z;
+		lastSqrSpeed = currentVelocity;
 		if(angularVelocity < 0)
 		{
 			angularVelocity = angularVelocity * -1;
@@ -171,7 +169,7 @@ public class TennisRacketWeaponScript : MeleeWeaponScript
 			GHTool.SwitchImageTo(NetImage, "TennisRacketFront_tmp");
 			
 			Vector3 netpos = NetImage.transform.localPosition;
-			netpos.z = tempScaleNetImagez;
+			netpos.z = defaultNetImageZ;
 			NetImage.transform.localPosition = netpos;
 			
 			Vector3 temppos = gameObject.transform.localPosition;
@@ -247,7 +245,7 @@ public class TennisRacketWeaponScript : MeleeWeaponScript
 		if(hasHitNet &&
 			!isBossAttached &&
 			iCollision.gameObject.name == "head" &&
-			hitVelocity > 1 && velocity1 < 300 &&
+			hitVelocity > 1 && lastSqrSpeed < 300 &&
 			BS.head != null)
 		{
 			BossScript boss = PlayScene.instance.GetBoss();
@@ -262,8 +260,7 @@ public class TennisRacketWeaponScript : MeleeWeaponScript
 				gameObject.rigidbody.isKinematic = true;
 				GHTool.SwitchImageTo(NetImage, "TennisRacketFrontTorn_tmp");
 				
-				Vector3 tempRot = gameObject.transform.localPosition;
-				defaultZpos = tempRot.z;
+				defaultZpos = gameObject.transform.localPosition.z;
 				
 				Vector3 headpos = boss.head.transform.localPosition;
 				Quaternion rot = Quaternion.identity;
@@ -307,9 +304,9 @@ public class TennisRacketWeaponScript : MeleeWeaponScript
 					joint.connectedBody = BS.head.rigidbody;
 				}
 				
-				Vector3 pscale = NetImage.transform.localPosition;
-				pscale.z =  -0.02f;
-				NetImage.transform.localPosition = pscale;
+				Vector3 netImagePos = NetImage.transform.localPosition;
+				netImagePos.z =  -0.02f;
+				NetImage.transform.localPosition = netImagePos;
 				
 				if(tennisRacketTearingSound != null)
 				{
@@ -364,17 +361,17 @@ public class TennisRacketWeaponScript : MeleeWeaponScript
 			tempPos = new Vector3(width, height, gameObject.transform.localPosition.z);
 		}
 
-		GameObject brainGO = PlayScene.instance.InstantiateManagedGO(TennisBall, tempPos, Quaternion.identity);
+		GameObject ballGO = PlayScene.instance.InstantiateManagedGO(TennisBall, tempPos, Quaternion.identity);
 
-		if(brainGO != null && BS.body != null)
+		if(ballGO != null && BS.body != null)
 		{
-			brainGO.rigidbody.AddForce((BS.body.transform.position - brainGO.transform.position) * 300, ForceMode.Force);
+			ballGO.rigidbody.AddForce((BS.body.transform.position - ballGO.transform.position) * 300, ForceMode.Force);
 		}
-		brainGO.rigidbody.AddTorque(Vector3.forward * 5);
-		StartCoroutine (tennnisBallCoolDown ());
+		ballGO.rigidbody.AddTorque(Vector3.forward * 5);
+		StartCoroutine (tennisBallCoolDown ());
 	}
 
-	IEnumerator tennnisBallCoolDown(){
+	IEnumerator tennisBallCoolDown(){
 		yield return new WaitForSeconds (2f);
 		canThrowTennisBall = true;
 		TennisBall.rigidbody.collider.enabled = true;
