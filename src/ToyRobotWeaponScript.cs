@@ -17,7 +17,7 @@ public class ToyRobotWeaponScript : WeaponScript {
 	public int minSteps;
 	public int maxSteps;
 	int totalSteps;
-	float lastPostionX;
+	float lastPositionX;
 	int currentStep;
 
 	bool dirLeft;
@@ -40,7 +40,7 @@ public class ToyRobotWeaponScript : WeaponScript {
 		backClosed = new Vector3(0, 0, 90);
 		footXMove = new Vector3(0.1f, 0, 0);
 		footYMove = new Vector3(0, 0.03f, 0);
-		lastPostionX = transform.position.x;
+		lastPositionX = transform.position.x;
 		currentStep = 0;
 		totalSteps = Random.Range(minSteps, maxSteps);
 		dirLeft = true;
@@ -115,8 +115,7 @@ public class ToyRobotWeaponScript : WeaponScript {
 
 	void DropBomb() {
 		GameObject go = Instantiate(bombPrefab) as GameObject;
-		Vector3 startPos = bombStart.position;
-		go.transform.position = startPos;
+		go.transform.position = bombStart.position;
 		float upForce = 1.5f;
 		float xForce = 1;
 		// Bombs are thrown backward, against the walking direction.
@@ -173,10 +172,10 @@ public class ToyRobotWeaponScript : WeaponScript {
 
 	void PushToy() {
 		//If we didn't move since the last push, then change direction
-		if (Mathf.Abs(lastPostionX - transform.position.x) < 0.001f) {
+		if (Mathf.Abs(lastPositionX - transform.position.x) < 0.001f) {
 			currentStep = totalSteps;
 		}
-		lastPostionX = transform.position.x;
+		lastPositionX = transform.position.x;
 		if (currentStep >= totalSteps) {
 			SwitchDirection();
 			currentStep = 0;
