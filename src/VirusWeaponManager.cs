@@ -14,17 +14,17 @@ public class VirusWeaponManager : WeaponManager {
 		// array.
 		int numVirus = numberOfVirus[GetWeaponLevel()];
 		// Even spacing around a full circle, e.g. 10 viruses are 36 degrees apart and 20 are 18.
-		float totalAngle = 360f / numVirus;
+		float angleStep = 360f / numVirus;
 		float currentAngle = 0f;
 		
         for (int i = 0; i < numVirus; i ++) {
-            GameObject OWeaponInstance = Instantiate(weaponPrefab) as GameObject;
-            if (OWeaponInstance == null)
+            GameObject weaponGO = Instantiate(weaponPrefab) as GameObject;
+            if (weaponGO == null)
             {
                 break;
             }
 
-            script = OWeaponInstance.GetComponent<WeaponScript>();
+            script = weaponGO.GetComponent<WeaponScript>();
             script.destroyWeaponDelegate += this.DestroyWeaponHandler;
             script.InitWeaponScript(iEndedPos, GetWeaponLevel());
             currentWeaponCount++;
@@ -35,7 +35,7 @@ public class VirusWeaponManager : WeaponManager {
 			}
 			
 			Vector3 launchDir = Quaternion.Euler(0, 0, currentAngle)*Vector3.up;
-			currentAngle += totalAngle;
+			currentAngle += angleStep;
 			
             LaunchWeapon(script, launchDir, iLaunchForce, tapToAutoAim);
 			
