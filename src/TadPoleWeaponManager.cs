@@ -95,10 +95,10 @@ public class TadPoleWeaponManager : WeaponManager
 			weaponScript = weaponGO.GetComponent<WeaponScript>();
 			weaponScript.destroyWeaponDelegate += DestroyWeaponHandler;
 			currentWeaponCount++;
-			Vector3 start = boss.head.transform.position;
-			Vector3 end = mouth.position;
-			// The projectile starts at the mouth. The head position in start is not passed on.
-			weaponScript.InitWeaponScript(end, weaponLevel);
+			Vector3 headPosition = boss.head.transform.position;
+			Vector3 mouthPosition = mouth.position;
+			// The projectile starts at the mouth. headPosition is not passed on.
+			weaponScript.InitWeaponScript(mouthPosition, weaponLevel);
 
 			if (isCustomizable)
 			{
