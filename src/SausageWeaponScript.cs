@@ -27,8 +27,8 @@ public class SausageWeaponScript : HeldLWFWeaponScript
 		{
 			// Vector points from the boss body to the weapon, so the weapon's forward axis faces
 			// away from the boss.
-			Vector3 tempVector3 = theTransform.position - boss.body.transform.position;
-			Quaternion rotation = Quaternion.LookRotation(tempVector3, Vector3.forward);
+			Vector3 tempBossToWeapon = theTransform.position - boss.body.transform.position;
+			Quaternion rotation = Quaternion.LookRotation(tempBossToWeapon, Vector3.forward);
 			// Zeroing x and y keeps only the in-plane spin; the quaternion is then not normalized,
 			// so the roll is approximate.
 			rotation.x = 0;
@@ -52,28 +52,28 @@ public class SausageWeaponScript : HeldLWFWeaponScript
 			isWeaponActive = true;
 
 			WeaponLWFSprite.Animations tempAnim;
-			float tempNumber = Random.value;
+			float tempRandom = Random.value;
 			// Each animation gets a 0.2 share of Random.value; only Anim1 draws the weapon behind
 			// the boss.
-			if(tempNumber < 0.2f)
+			if(tempRandom < 0.2f)
 			{
 				tempAnim = WeaponLWFSprite.Animations.Anim1;
 
 				weaponInFrontOfBoss = false;
 			}
-			else if(tempNumber < 0.4f)
+			else if(tempRandom < 0.4f)
 			{
 				tempAnim = WeaponLWFSprite.Animations.Anim2;
 
 				weaponInFrontOfBoss = true;
 			}
-			else if(tempNumber < 0.6f)
+			else if(tempRandom < 0.6f)
 			{
 				tempAnim = WeaponLWFSprite.Animations.Anim3;
 
 				weaponInFrontOfBoss = true;
 			}
-			else if(tempNumber < 0.8f)
+			else if(tempRandom < 0.8f)
 			{
 				tempAnim = WeaponLWFSprite.Animations.Anim4;
 
