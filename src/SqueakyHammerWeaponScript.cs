@@ -260,8 +260,6 @@ public class SqueakyHammerWeaponScript : SlashWeaponScript
 		// During a mega swing drag input is ignored, so the tweens alone move the hammer.
 		if (!megaSwing)
 		{
-	        Vector3 ePos = iEndedPos;
-
 	        //adjust and set emissivity
 	        if (isSlashing == true)
 	        {
@@ -278,7 +276,7 @@ public class SqueakyHammerWeaponScript : SlashWeaponScript
 	            }
 	        }
 
-	        Vector3 tempEndPos = ePos;
+	        Vector3 tempEndPos = iEndedPos;
 	        tempEndPos.z = weaponInFrontOfBoss ? -0.54f : -0.48f;
 
 	        Vector3 offset = new Vector3(dragOffset.x, dragOffset.y, 0);
