@@ -122,10 +122,9 @@ public class SeedBombWeaponManager : WeaponManager
 	
 	protected override void LaunchWeapon(WeaponScript iWeaponScript, Vector3 iLaunchVector, float iLaunchForce, bool iTapToAutoAim)
 	{
-		Vector3 tempVector = iLaunchVector;
 		// Acceleration mode applies the force regardless of mass; direction only comes from the
 		// launch vector.
-		iWeaponScript.rigidbody.AddForce(tempVector.normalized * iLaunchForce, ForceMode.Acceleration);
+		iWeaponScript.rigidbody.AddForce(iLaunchVector.normalized * iLaunchForce, ForceMode.Acceleration);
 		
 		Quaternion lookRotation = Quaternion.LookRotation(iLaunchVector, new Vector3(0f,0f,-1f));
 		lookRotation.x = 0;
