@@ -54,9 +54,8 @@ public class SeedBombWeaponScript : GrenadeWeaponScript
 	protected override void Start()
 	{
 		base.Start();
-		float tempCameraOrthographicSize = PlayScene.instance.mainCamera.orthographicSize;
 		// Height set to 70% of the camera half-height.
-		separateHeight = tempCameraOrthographicSize * 0.7f;
+		separateHeight = PlayScene.instance.mainCamera.orthographicSize * 0.7f;
 		boss = PlayScene.instance.GetBoss();
 
 		if(PlayScene.instance.GetCurrentStageID() == StageID.Aquarium)
@@ -105,13 +104,13 @@ public class SeedBombWeaponScript : GrenadeWeaponScript
 	protected virtual IEnumerator MoveBomb()
 	{
 		Rigidbody bombRB = gameObject.rigidbody;
-		Vector3 moveAmount = Vector3.right;
+		Vector3 bombAim = Vector3.right;
 		if(bombRB != null)
 		{
 			// Pieces keep travelling in the direction the bomb was moving, right by default.
 			if(bombRB.velocity.x < 0)
 			{
-				moveAmount = Vector3.left;
+				bombAim = Vector3.left;
 			}
 		}
 
@@ -127,14 +126,14 @@ public class SeedBombWeaponScript : GrenadeWeaponScript
 			SeedBombTop.SetActive(true);
 			SeedBombBottom.SetActive(true);
 			SeedBombCenter.SetActive(true);
-			StartCoroutine(MoveBombPart(SeedBombLeft, SeedBombLeftPosition, SeedBombLeftRotation, movePartTime, moveAmount));
-			StartCoroutine(MoveBombPart(SeedBombRight, SeedBombRightPosition, SeedBombRightRotation, movePartTime, moveAmount));
-			StartCoroutine(MoveBombPart(SeedBombTop, SeedBombTopPosition, SeedBombTopRotation, movePartTime, moveAmount));
-			StartCoroutine(MoveBombPart(SeedBombBottom, SeedBombBottomPosition, SeedBombBottomRotation, movePartTime, moveAmount));
-			StartCoroutine(MoveBombPart(SeedBombCenter, SeedBombCenterPosition, SeedBombCenterRotation, movePartTime, moveAmount));
+			StartCoroutine(MoveBombPart(SeedBombLeft, SeedBombLeftPosition, SeedBombLeftRotation, movePartTime, bombAim));
+			StartCoroutine(MoveBombPart(SeedBombRight, SeedBombRightPosition, SeedBombRightRotation, movePartTime, bombAim));
+			StartCoroutine(MoveBombPart(SeedBombTop, SeedBombTopPosition, SeedBombTopRotation, movePartTime, bombAim));
+			StartCoroutine(MoveBombPart(SeedBombBottom, SeedBombBottomPosition, SeedBombBottomRotation, movePartTime, bombAim));
+			StartCoroutine(MoveBombPart(SeedBombCenter, SeedBombCenterPosition, SeedBombCenterRotation, movePartTime, bombAim));
 		}
 
-		StartCoroutine(SpreadSeeds(moveAmount));
+		StartCoroutine(SpreadSeeds(bombAim));
 
 		// Bomb is destroyed after movePartTime; the parts were unparented first so they survive
 		// it.
