@@ -15,7 +15,7 @@ public class TubeManArmWeaponScript : WeaponScript
 		boss = PlayScene.instance.GetBoss();
 	}
 
-	protected void OnTriggerEnter(Collider iCollision)
+	protected void OnTriggerEnter(Collider iCollider)
 	{
 		// One hit per cooldown window, even though OnTriggerStay calls this every physics step.
 		if (hitCooldown) { return; }
@@ -23,22 +23,22 @@ public class TubeManArmWeaponScript : WeaponScript
 		if (boss == null)
 		{ boss = PlayScene.instance.GetBoss(); }
 
-		if (iCollision.gameObject.tag == GHConst.TAG_BODY_PART)
+		if (iCollider.gameObject.tag == GHConst.TAG_BODY_PART)
 		{
 			// Pushes the touched part directly away from the arm with fixed strength pushForce.
-			Vector3 pushVector = iCollision.gameObject.transform.position - transform.position;
+			Vector3 pushVector = iCollider.gameObject.transform.position - transform.position;
 			pushVector.Normalize();
 			pushVector *= pushForce;
-			iCollision.gameObject.rigidbody.AddForce(pushVector);
-			SendBossDamage(iCollision);
+			iCollider.gameObject.rigidbody.AddForce(pushVector);
+			SendBossDamage(iCollider);
 			boss.PlayOuchAction();
 			StartCoroutine(HitCooldown());
 		}
 	}
 
-	protected void OnTriggerStay(Collider iCollision)
+	protected void OnTriggerStay(Collider iCollider)
 	{
-		OnTriggerEnter(iCollision);
+		OnTriggerEnter(iCollider);
 	}
 
 	IEnumerator HitCooldown()
