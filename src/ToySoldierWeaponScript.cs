@@ -16,8 +16,7 @@ public class ToySoldierWeaponScript : WeaponScript {
 
 	protected override void Start () {
 		base.Start();
-		Quaternion rot = Quaternion.identity;
-		transform.rotation = rot;
+		transform.rotation = Quaternion.identity;
 		if (!boss) {
 			boss = PlayScene.instance.GetCurrentBoss();
 		}
