@@ -128,7 +128,7 @@ public class UnicornFartWeaponManager : GunWeaponManager
 
 		unicornSprite.SetSprite("UnicornPooping");
 
-		Shake.Do(unicornImage, new Vector3(0.02f, 0.0f, 0.0f), 1.0f, MIN_SWIPE_SPEED, 0.0f, null, null);
+		Shake.Do(unicornImage, new Vector3(0.02f, 0.0f, 0.0f), 1.0f, 0.5f, 0.0f, null, null);
 
 		SoundManager.instance.PlaySound(fartSounds[UnityEngine.Random.Range(0, fartSounds.Length)]);
 
@@ -143,7 +143,7 @@ public class UnicornFartWeaponManager : GunWeaponManager
 		yield return new WaitForSeconds(0.7f);
 		unicornSprite.SetSprite("UnicornPooping");
 
-		Shake.Do(unicornImage, new Vector3(0.02f, 0.0f, 0.0f), 1.0f, MIN_SWIPE_SPEED, 0.0f, null, CompleteSuperFartAnimation);
+		Shake.Do(unicornImage, new Vector3(0.02f, 0.0f, 0.0f), 1.0f, 0.5f, 0.0f, null, CompleteSuperFartAnimation);
 		
 		rainbowPooPS.enableEmission = true;
 
@@ -161,7 +161,7 @@ public class UnicornFartWeaponManager : GunWeaponManager
 	{
 		if (weaponActive == true)
 		{
-			Shake.Do(unicornImage, new Vector3(0.02f, 0.0f, 0.0f), 1.0f, MIN_SWIPE_SPEED, 0.0f, null, CompleteSuperFartAnimation);
+			Shake.Do(unicornImage, new Vector3(0.02f, 0.0f, 0.0f), 1.0f, 0.5f, 0.0f, null, CompleteSuperFartAnimation);
 		}
 		else
 		{
