@@ -285,11 +285,11 @@ public class WeaponManagerHandler : MonoBehaviour
                 bool weaponManagerCalled = false;
                 // A manager already owning this touch index gets it, even if it isn't the current
                 // one, so a drag keeps going to the weapon it started with.
-                foreach (WeaponID iWeaponId in allWeaponManagers.Keys)
+                foreach (WeaponID weaponID in allWeaponManagers.Keys)
                 {
-                    if (allWeaponManagers[iWeaponId] != null && allWeaponManagers[iWeaponId].currentTouchIndex == iTouchIndex)
+                    if (allWeaponManagers[weaponID] != null && allWeaponManagers[weaponID].currentTouchIndex == iTouchIndex)
                     {
-                    	CallWeaponManagerAction(allWeaponManagers[iWeaponId], iTouchIndex, iTouchedGO, iBeganPos, iEndedPos, iTouchType);
+                    	CallWeaponManagerAction(allWeaponManagers[weaponID], iTouchIndex, iTouchedGO, iBeganPos, iEndedPos, iTouchType);
                         weaponManagerCalled = true;
                         break;
                     }
@@ -309,11 +309,11 @@ public class WeaponManagerHandler : MonoBehaviour
 
         if (iTouchType == TouchType.OnEnded)
         {
-            foreach (WeaponID iWeaponId in allWeaponManagers.Keys)
+            foreach (WeaponID weaponID in allWeaponManagers.Keys)
             {
-                if (allWeaponManagers[iWeaponId] != null && allWeaponManagers[iWeaponId].currentTouchIndex == iTouchIndex)
+                if (allWeaponManagers[weaponID] != null && allWeaponManagers[weaponID].currentTouchIndex == iTouchIndex)
                 {
-                	CallWeaponManagerAction(allWeaponManagers[iWeaponId], iTouchIndex, iTouchedGO, iBeganPos, iEndedPos, iTouchType);
+                	CallWeaponManagerAction(allWeaponManagers[weaponID], iTouchIndex, iTouchedGO, iBeganPos, iEndedPos, iTouchType);
                 }
             }
         }
