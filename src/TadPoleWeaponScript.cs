@@ -16,7 +16,7 @@ public class TadPoleWeaponScript : WeaponScript
 	private bool invert=false;
 	public string image1Name;
 	public string image2Name;
-	private bool image1 = true;
+	private bool isShowingImage1 = true;
 	public GameObject whiteImage;
 
 
@@ -122,13 +122,13 @@ public class TadPoleWeaponScript : WeaponScript
 		while (true) {
 			yield return new WaitForSeconds(.1f);
 
-			if (image1) {
+			if (isShowingImage1) {
 				GHTool.ChangeSprite (gameObject, image2Name);
 
 				if (whiteImage)
 					GHTool.ChangeSprite (whiteImage, image2Name);
 
-				image1 = false;
+				isShowingImage1 = false;
 
 			} else {
 				GHTool.ChangeSprite (gameObject, image1Name);
@@ -136,7 +136,7 @@ public class TadPoleWeaponScript : WeaponScript
 				if (whiteImage)
 					GHTool.ChangeSprite (whiteImage, image1Name);
 
-				image1 = true;
+				isShowingImage1 = true;
 			}
 		}
 	}
