@@ -22,11 +22,11 @@ public class AirTroopWeaponScript : WeaponScript {
 	protected override void Start () {
 		base.Start();
 		
-        // Spawns just above the play area at y = toolSize + 0.5, which is 1.5, or about 1.83 on
+        // Spawns just above the play area at y = screenScale + 0.5, which is 1.5, or about 1.83 on
         // iPad.
-        float toolSize = GameModel.IsIPad() ? 1.3333334f : 1.0f;
+        float screenScale = GameModel.IsIPad() ? 1.3333334f : 1.0f;
 		Vector3 tPos = transform.position;
-		tPos.y = toolSize+wallBuffer;
+		tPos.y = screenScale+wallBuffer;
 		transform.position = tPos;
 		transform.rotation = Quaternion.identity;
 		
@@ -55,34 +55,34 @@ public class AirTroopWeaponScript : WeaponScript {
 		Vector3 gunPos = gunJoint.transform.position;
 		Vector3 targetPos = boss.headTransform.position;
 		
-		Vector3 s = transform.localScale;
-		s.x = 1.0f;
-		transform.localScale = s;
+		Vector3 scale = transform.localScale;
+		scale.x = 1.0f;
+		transform.localScale = scale;
 		
-		Vector3 bwdVec = targetPos - gunPos;
-		Quaternion QTarget = Quaternion.LookRotation(bwdVec, new Vector3(0, 0, -1));
+		Vector3 toTarget = targetPos - gunPos;
+		Quaternion aimRotation = Quaternion.LookRotation(toTarget, new Vector3(0, 0, -1));
 		
 		// Zeroing x and y keeps only the turn about the z axis, so the gun aims within the 2D
 		// plane.
-		QTarget.x = 0.0f;
-		QTarget.y = 0.0f;
-		Vector3 omitVec = QTarget.eulerAngles;
+		aimRotation.x = 0.0f;
+		aimRotation.y = 0.0f;
+		Vector3 aimAngles = aimRotation.eulerAngles;
 
 		// When the boss is to the right, the sprite is flipped with scale x = -1 and the angle is
 		// mirrored to 360 - z to match.
 		if(targetPos.x > gunPos.x)
 		{
-			omitVec.z = 360.0f-omitVec.z;						
-			QTarget.eulerAngles = omitVec;
-			gunJoint.transform.rotation = QTarget;
+			aimAngles.z = 360.0f-aimAngles.z;						
+			aimRotation.eulerAngles = aimAngles;
+			gunJoint.transform.rotation = aimRotation;
 			
-			s = transform.localScale;
-			s.x = -1.0f;
-			transform.localScale = s;
+			scale = transform.localScale;
+			scale.x = -1.0f;
+			transform.localScale = scale;
 		}
 		else
 		{
-			gunJoint.transform.rotation = QTarget;
+			gunJoint.transform.rotation = aimRotation;
 		}
 	}
 	
@@ -145,16 +145,16 @@ public class AirTroopWeaponScript : WeaponScript {
 				
 				if(aimPosition.x > 0)
 				{
-					Vector3 omitVec = theRotation.eulerAngles;
-					omitVec.z = 360.0f-omitVec.z;						
-					theRotation.eulerAngles = omitVec;
+					Vector3 aimAngles = theRotation.eulerAngles;
+					aimAngles.z = 360.0f-aimAngles.z;						
+					theRotation.eulerAngles = aimAngles;
 				}
 				
 				SoundManager.instance.PlaySound(shotSound,muzzle.position, 0.5f);
 				
-				GameObject thePS = Instantiate(firePS, muzzle.position, Quaternion.identity) as GameObject;
-				thePS.transform.parent = muzzle;
-				thePS.transform.rotation = theRotation;
+				GameObject fireEffect = Instantiate(firePS, muzzle.position, Quaternion.identity) as GameObject;
+				fireEffect.transform.parent = muzzle;
+				fireEffect.transform.rotation = theRotation;
 				float direction = 1;
 				
 				if(aimPosition.x < 0)
@@ -172,7 +172,7 @@ public class AirTroopWeaponScript : WeaponScript {
 				}
 				
 				// Damage always goes to the head, whichever rigidbody was pushed.
-				SendBossDamage((BodyPart)boss.head);				
+				SendBossDamage(boss.head);				
 				
 				Vector3 bloodPos = boss.body.transform.position;
 				// Blood lands within 0.3 of the body centre on each axis.
