@@ -67,9 +67,9 @@ public class AttackDroneWeaponScript : WeaponScript {
 		if(isMoving) {
 			// Progress runs from 0 to 1 over 1 / moveSpeed seconds; with moveSpeed 2 the flight
 			// takes 0.5 s.
-			float distance = (Time.time - startMoveTime) * moveSpeed / 1f;
+			float progress = (Time.time - startMoveTime) * moveSpeed;
 			
-			if(distance >= 1) {
+			if(progress >= 1) {
 				theTransform.position = moveTowards;
 				
 				// Shooting only begins initialCooldown seconds after arrival, because inCooldown
@@ -78,7 +78,7 @@ public class AttackDroneWeaponScript : WeaponScript {
 				
 				isMoving = false;
 			} else {
-				theTransform.position = Vector3.Slerp(moveStart, moveTowards, distance);
+				theTransform.position = Vector3.Slerp(moveStart, moveTowards, progress);
 			}
 		} else {
 			if(!inCooldown) {
