@@ -12,7 +12,7 @@ public class BitPickAxeWeaponScript : HandAxeWeaponScript {
 		{
 			if(gameObject.rigidbody.velocity.sqrMagnitude >= hitBossVelocitySquare) {
 				float relativeVelocitySquare = collision.relativeVelocity.sqrMagnitude;
-				if(relativeVelocitySquare >= hitBossVelocitySquare && collision.gameObject.tag == "BodyPart") {
+				if(relativeVelocitySquare >= hitBossVelocitySquare && collision.gameObject.tag == GHConst.TAG_BODY_PART) {
 
                     // Debris is only spawned while the boss is alive, but the hit is still counted
                     // below.
@@ -77,21 +77,21 @@ public class BitPickAxeWeaponScript : HandAxeWeaponScript {
         Vector3 basePosition = launcherPosition;
         basePosition.z = -0.541f;
 
-        GameObject dBlock;
+        GameObject block;
         // Two blocks are spawned, with i set to -2 and then -1, so each gets a different downward
         // push.
         for (int i = -2; i <= -1; i++)
         {
-            dBlock = WeaponManagerHandler.InstantiateWeapon(CubeRemains, false);
-            dBlock.transform.position = basePosition;
-            dBlock.transform.Rotate(0, 0, weaponAngle);
+            block = WeaponManagerHandler.InstantiateWeapon(CubeRemains, false);
+            block.transform.position = basePosition;
+            block.transform.Rotate(0, 0, weaponAngle);
             // Scaling by mass makes the launch speed the same whatever the debris mass.
-            dBlock.rigidbody.AddForce(directionVector * blockShellPopForce * dBlock.rigidbody.mass);
+            block.rigidbody.AddForce(directionVector * blockShellPopForce * block.rigidbody.mass);
             // Parenting for a moment makes the relative force act in the weapon's local frame; the
             // block is detached straight afterwards.
-            dBlock.transform.parent = theTransform;
-            dBlock.rigidbody.AddRelativeForce(new Vector3(0, i, 0) * Mathf.Abs(blockShellPopForce));
-            dBlock.transform.parent = null;
+            block.transform.parent = theTransform;
+            block.rigidbody.AddRelativeForce(new Vector3(0, i, 0) * Mathf.Abs(blockShellPopForce));
+            block.transform.parent = null;
             
         }
     }
