@@ -39,9 +39,8 @@ public class BlizzardWeaponManager : MonoBehaviour {
 	
 	protected void BossDeathHandler(bool iIsDramaticKill, WeaponID iWeaponID, BodyPart iBodyPart, bool iHadCrown)
 	{
-		float randomValue = Random.value;
 		// Random.value is at most 1 and can equal 1, so this check passes almost every time.
-		if (randomValue < 1.0f)
+		if (Random.value < 1.0f)
 		{
 			BlizzardPS.emissionRate = BlizzardIntensity;
             blizzardOnTimer = Random.Range(BLIZZARD_ON_TIME, BLIZZARD_ON_TIME + 3.0f);

@@ -43,8 +43,7 @@ public class MultiPrefabWeaponManager : WeaponManager
                 // counted here is uncounted again by DestroyWeaponHandler.
                 weaponScript.destroyWeaponDelegate += new WeaponScript.DestroyWeaponDelegate(this.DestroyWeaponHandler);
                 this.currentWeaponCount++;
-                Vector3 startPosition = iEndedPos;
-                weaponScript.InitWeaponScript(startPosition, this.GetWeaponLevel());
+                weaponScript.InitWeaponScript(iEndedPos, this.GetWeaponLevel());
                 this.LaunchWeapon(weaponScript, iEndedPos - iBeganPos, iLaunchForce, this.tapToAutoAim);
             }
         }
