@@ -86,7 +86,7 @@ public class BlowfishWeaponScript : MeleeWeaponScript {
 
         mySprite = GetComponent<tk2dSprite>();
 
-		fishCollider = gameObject.GetComponent<CapsuleCollider>() as CapsuleCollider;
+		fishCollider = gameObject.GetComponent<CapsuleCollider>();
 
 		// Runs even when the fish later attaches, but only inflates if it is still unattached when
 		// the timer ends.
@@ -186,10 +186,10 @@ public class BlowfishWeaponScript : MeleeWeaponScript {
 			}
 			
 			// Uses this fish's own speed rather than the collision's relative velocity.
-			float relativeVelocitySquare = rigidbody.velocity.sqrMagnitude;
+			float speedSquare = rigidbody.velocity.sqrMagnitude;
 			
 			if(spikeHit && 
-				!attached && iCollision.gameObject.tag == GHConst.TAG_BODY_PART && relativeVelocitySquare > 0.1f) {
+				!attached && iCollision.gameObject.tag == GHConst.TAG_BODY_PART && speedSquare > 0.1f) {
 				BossScript boss = PlayScene.instance.GetBoss();
 				if(boss != null) {
 					if(iCollision.gameObject == boss.head.gameObject || iCollision.gameObject == boss.body.gameObject) {
@@ -203,7 +203,7 @@ public class BlowfishWeaponScript : MeleeWeaponScript {
 						
 						// Hitting the boss head or body at speed squared 0.1 or more gives the
 						// effect and sound, but the fish only sticks at speed squared above 1.
-						if(!attached && relativeVelocitySquare > 1f) {
+						if(!attached && speedSquare > 1f) {
 							attached = true;
 							SpringJoint spring = gameObject.AddComponent<SpringJoint>();
 							if(spring != null) {
@@ -339,11 +339,11 @@ public class BlowfishWeaponScript : MeleeWeaponScript {
 			if(explosionForce > 1) {
 				Collider[] objectsAffected = Physics.OverlapSphere(iPosition, iRadius);
 				
-				foreach(Collider go in objectsAffected) {
+				foreach(Collider hitCollider in objectsAffected) {
 					// Skips colliders that were destroyed after the overlap query.
-					if(!go) continue;
+					if(!hitCollider) continue;
 					
-					BodyPart bodyPart = go.gameObject.GetComponent<BodyPart>();
+					BodyPart bodyPart = hitCollider.gameObject.GetComponent<BodyPart>();
 
 					if(bodyPart != null) {
 						if(bodyPart.bodyPartType == BodyPartType.BOSS) {
@@ -351,12 +351,12 @@ public class BlowfishWeaponScript : MeleeWeaponScript {
 						}
 					}
 					
-					if(go.rigidbody) {
-						go.rigidbody.AddExplosionForce(iPower, iPosition, iRadius, iUpwardMult);
+					if(hitCollider.rigidbody) {
+						hitCollider.rigidbody.AddExplosionForce(iPower, iPosition, iRadius, iUpwardMult);
 					}
 					
 					if(canDetonateOtherObject) {
-						DetonateObject(go.gameObject);
+						DetonateObject(hitCollider.gameObject);
 					}
 				}
 			}
@@ -367,11 +367,11 @@ public class BlowfishWeaponScript : MeleeWeaponScript {
 	
 	protected virtual void FlopFish() {
 
-		float faultDistanceFromWall =Mathf.Abs( PlayScene.instance.getStageFloorY() - theTransform.position.y);
+		float distanceFromFloor =Mathf.Abs( PlayScene.instance.getStageFloorY() - theTransform.position.y);
 		
 		// Close to the floor it gets a 10% chance per frame to flop, which is frame-rate
 		// dependent.
-		if(faultDistanceFromWall <= deflateRadius && Random.value < 0.1f) {
+		if(distanceFromFloor <= deflateRadius && Random.value < 0.1f) {
 			
 			GameObject explosionPS = null;
 			explosionPS = explosionPSOnWallPrefab[weaponLevelInInt];
