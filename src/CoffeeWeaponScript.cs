@@ -71,8 +71,7 @@ public class CoffeeWeaponScript : ShardMakerWeaponScript
         coffeeCount = 0;
         // Half the visible width in world units: orthographic size is half the height, times
         // aspect.
-        float tempHeight = PlayScene.instance.mainCamera.orthographicSize;
-        screenWidth = tempHeight * PlayScene.instance.mainCamera.aspect;
+        screenWidth = PlayScene.instance.mainCamera.orthographicSize * PlayScene.instance.mainCamera.aspect;
 
         if (cupTip != null)
         {
@@ -89,12 +88,12 @@ public class CoffeeWeaponScript : ShardMakerWeaponScript
 
         if (steamPrefab != null)
         {
-            coffeeSteamPrefab = PlayScene.instance.InstantiateManagedGO(steamPrefab, cupPosition, Quaternion.identity) as GameObject;
+            coffeeSteamPrefab = PlayScene.instance.InstantiateManagedGO(steamPrefab, cupPosition, Quaternion.identity);
         }
 
         if (spillingPrefab != null)
         {
-            coffeeLiquidPrefab = PlayScene.instance.InstantiateManagedGO(spillingPrefab, cupPosition, Quaternion.identity) as GameObject;
+            coffeeLiquidPrefab = PlayScene.instance.InstantiateManagedGO(spillingPrefab, cupPosition, Quaternion.identity);
         }
         if (coffeeLiquidPrefab != null)
         {
@@ -109,7 +108,7 @@ public class CoffeeWeaponScript : ShardMakerWeaponScript
 
         if (spillingFastPrefab != null)
         {
-            coffeeLiquidFastPrefab = PlayScene.instance.InstantiateManagedGO(spillingFastPrefab, cupPosition, Quaternion.identity) as GameObject;
+            coffeeLiquidFastPrefab = PlayScene.instance.InstantiateManagedGO(spillingFastPrefab, cupPosition, Quaternion.identity);
         }
         if (coffeeLiquidFastPrefab != null)
         {
@@ -126,12 +125,12 @@ public class CoffeeWeaponScript : ShardMakerWeaponScript
         if (theTower == null)
             theTower = new FixedJoint[towerHeight - 1];
 
-        BoxCollider tempBox = gameObject.GetComponent<BoxCollider>();
-        if (tempBox != null)
+        BoxCollider boxCollider = gameObject.GetComponent<BoxCollider>();
+        if (boxCollider != null)
         {
             // Half the collider height; checkJoint uses it as the vertical tolerance before it
             // breaks a joint.
-            cupHeight = tempBox.size.y / 2;
+            cupHeight = boxCollider.size.y / 2;
         }
     }
 
@@ -181,19 +180,19 @@ public class CoffeeWeaponScript : ShardMakerWeaponScript
     protected virtual void AimCup()
     {
         Transform bossTransform = PlayScene.instance.GetBossBodyTransform();
-        Vector3 angle = Vector3.zero;
+        Vector3 toBoss = Vector3.zero;
         if (bossTransform != null)
         {
-            angle = (bossTransform.position - theTransform.position).normalized;
-            // The angle is a unit vector, so x is within [-1, 1]. It is compared with a quarter of
+            toBoss = (bossTransform.position - theTransform.position).normalized;
+            // toBoss is a unit vector, so x is within [-1, 1]. It is compared with a quarter of
             // the screen width.
-            if (angle.x <= screenWidth / 4 && angle.x >= -screenWidth / 4)
+            if (toBoss.x <= screenWidth / 4 && toBoss.x >= -screenWidth / 4)
             {
                 // Maps x linearly around 180 degrees. With screenWidth 8 and x 0.5:
                 // 0.5/8*4*180+180 = 225.
-                float zAngle = (angle.x / screenWidth) * 4 * 180 + 180;
-                Quaternion tempRotation = Quaternion.Euler(0, 0, zAngle);
-                theTransform.rotation = Quaternion.Slerp(theTransform.rotation, tempRotation, 10 * Time.deltaTime);
+                float zAngle = (toBoss.x / screenWidth) * 4 * 180 + 180;
+                Quaternion targetRotation = Quaternion.Euler(0, 0, zAngle);
+                theTransform.rotation = Quaternion.Slerp(theTransform.rotation, targetRotation, 10 * Time.deltaTime);
             }
             else
             {
@@ -217,7 +216,6 @@ public class CoffeeWeaponScript : ShardMakerWeaponScript
             {
                 spillTimeCount += 1;
             }
-            Quaternion quat = this.gameObject.transform.rotation;
             // Euler z is in 0..360, so 90..270 means the cup is upside down or on its side.
             if ((rotation >= 90 && rotation <= 270) && spillingPrefab != null)
             {
@@ -265,8 +263,6 @@ public class CoffeeWeaponScript : ShardMakerWeaponScript
         // count restarts at 0.
         if (coffeeLiquidWeapon != null && spillTimeCount >= spillWeaponFactor)
         {
-            Vector3 tempPosition = cupPosition;
-
             GameObject newCoffeeLiquid = WeaponManagerHandler.InstantiateWeapon(coffeeLiquidWeapon, false);
             if (newCoffeeLiquid != null)
             {
@@ -321,19 +317,19 @@ public class CoffeeWeaponScript : ShardMakerWeaponScript
             if (iCollision.contacts[0].point.y > transform.position.y && Vector3.Distance(iCollision.contacts[0].point, transform.position) < 0.2
                 && Vector3.Distance(iCollision.contacts[0].point, iCollision.contacts[0].otherCollider.transform.position) < 0.2)
             {
-                FixedJoint tempJoint = this.gameObject.AddComponent<FixedJoint>();
+                FixedJoint joint = this.gameObject.AddComponent<FixedJoint>();
 
                 Vector3 locAnchor = transform.position;
                 locAnchor.y += 0.1f;
                 // This overwrites the offset position; the anchor ends up as the other cup's world
                 // position.
                 locAnchor = iCollision.transform.position;
-                tempJoint.anchor = locAnchor;
+                joint.anchor = locAnchor;
                 // The joint breaks under jointBreakForce, so a knocked tower falls apart.
-                tempJoint.breakForce = jointBreakForce;
-                tempJoint.connectedBody = iCollision.contacts[0].otherCollider.rigidbody;
-                addToTower(tempJoint);
-                towerJoint = tempJoint;
+                joint.breakForce = jointBreakForce;
+                joint.connectedBody = iCollision.contacts[0].otherCollider.rigidbody;
+                addToTower(joint);
+                towerJoint = joint;
                 // Records which side the partner is on so checkJoint knows which way of drifting
                 // breaks the joint.
                 if (iCollision.gameObject.transform.position.y < theTransform.position.y)
@@ -350,15 +346,15 @@ public class CoffeeWeaponScript : ShardMakerWeaponScript
 
     protected override void DoExplosion(GameObject iExplosionPrefab, float iForce, float iTorque, float iRadius, float iUpwardMult, Vector3 iPosition)
     {
-        Vector3 tmpPos = iPosition;
+        Vector3 effectPosition = iPosition;
         if (explosionPSInFrontOfBoss == true)
         {
-            tmpPos.z = -0.7f;
+            effectPosition.z = -0.7f;
         }
 
         if (iExplosionPrefab != null)
         {
-            Instantiate(iExplosionPrefab, tmpPos, Quaternion.identity);
+            Instantiate(iExplosionPrefab, effectPosition, Quaternion.identity);
         }
         SoundManager.instance.PlaySound(explosionSounds, iPosition);
         // This tests the explosionForce field, not iForce, so the force pass depends on the
@@ -394,9 +390,9 @@ public class CoffeeWeaponScript : ShardMakerWeaponScript
                 {
                     continue;
                 }
-                ShardsWeaponScript tempShard = allShards[i].GetComponent<ShardsWeaponScript>();
-                tempShard.addToShardCount();
-                tempShard.weaponID = weaponID;
+                ShardsWeaponScript shardScript = allShards[i].GetComponent<ShardsWeaponScript>();
+                shardScript.addToShardCount();
+                shardScript.weaponID = weaponID;
                 allShards[i].active = true;
                 Vector3 shardPosition = iPosition;
                 float multiShardFactor = 0.6f;
@@ -567,15 +563,15 @@ public class CoffeeWeaponScript : ShardMakerWeaponScript
     /// </summary>
     public virtual void DoCoffeeExplosionWithDamage(float iRadius, float iPower, float iUpwardMult, Vector3 iPosition)
     {
-        Vector3 tmpPos = iPosition;
+        Vector3 effectPosition = iPosition;
         if (explosionPSInFrontOfBoss == true)
         {
-            tmpPos.z = -0.54f;
+            effectPosition.z = -0.54f;
         }
 
         if (largeExplosionPS != null)
         {
-            Instantiate(largeExplosionPS, tmpPos, Quaternion.identity);
+            Instantiate(largeExplosionPS, effectPosition, Quaternion.identity);
             if (explosionSounds.Length > 0)
                 SoundManager.instance.PlaySound(explosionSounds, this.transform.position);
             if (iPower > 1)
@@ -587,12 +583,12 @@ public class CoffeeWeaponScript : ShardMakerWeaponScript
                     {
                         continue;
                     }
-                    BodyPart tmpPart = hitColliders[i].gameObject.GetComponent<BodyPart>();
-                    if (tmpPart != null)
+                    BodyPart bodyPart = hitColliders[i].gameObject.GetComponent<BodyPart>();
+                    if (bodyPart != null)
                     {
-                        if (tmpPart.bodyPartType == BodyPartType.Boss)
+                        if (bodyPart.bodyPartType == BodyPartType.Boss)
                         {
-                            SendBossDamage(tmpPart);
+                            SendBossDamage(bodyPart);
                         }
                     }
                     if (hitColliders[i].rigidbody)
