@@ -100,9 +100,9 @@ public class CrabsWeaponScript : WeaponScript
             return;
         }
 
-        float tempHeight = theTransform.position.y - PlayScene.instance.getStageFloorY();
+        float heightAboveFloor = theTransform.position.y - PlayScene.instance.getStageFloorY();
         // Homing walk only near the floor (within 0.3); in the air the crab is left to physics.
-        if (tempHeight < 0.3f)
+        if (heightAboveFloor < 0.3f)
         {
             homingEnabled = true;
         }
@@ -140,12 +140,12 @@ public class CrabsWeaponScript : WeaponScript
             this.gameObject.rigidbody.AddForce(forceVector.normalized*force, ForceMode.Acceleration);
             if (this.gameObject.rigidbody.velocity != Vector3.zero)
             {
-                Quaternion tempQuaternion = Quaternion.LookRotation(this.gameObject.rigidbody.velocity, new Vector3(0,0,-1));
-                tempQuaternion.x = 0;
-                tempQuaternion.y = 0;
+                Quaternion targetRotation = Quaternion.LookRotation(this.gameObject.rigidbody.velocity, new Vector3(0,0,-1));
+                targetRotation.x = 0;
+                targetRotation.y = 0;
                 // This replaces the look rotation, so the walking crab is eased back to upright.
-                tempQuaternion = Quaternion.identity;
-                this.gameObject.transform.rotation = Quaternion.Slerp(this.gameObject.transform.rotation, tempQuaternion, Time.deltaTime*homingRotateSpeed);
+                targetRotation = Quaternion.identity;
+                this.gameObject.transform.rotation = Quaternion.Slerp(this.gameObject.transform.rotation, targetRotation, Time.deltaTime*homingRotateSpeed);
 
             }
 
@@ -195,18 +195,18 @@ public class CrabsWeaponScript : WeaponScript
             {
 
 
-                Quaternion tempQuaternion = Quaternion.identity;
+                Quaternion targetRotation = Quaternion.identity;
                 if (movingRight == true)
                 {
-                    tempQuaternion = Quaternion.LookRotation(Vector3.Cross(forceVector, Vector3.forward),Vector3.forward);
+                    targetRotation = Quaternion.LookRotation(Vector3.Cross(forceVector, Vector3.forward),Vector3.forward);
                 }
                 else
                 {
-                    tempQuaternion = Quaternion.LookRotation(Vector3.Cross(forceVector, Vector3.forward), Vector3.back);
+                    targetRotation = Quaternion.LookRotation(Vector3.Cross(forceVector, Vector3.forward), Vector3.back);
                 }
-                tempQuaternion.x = 0;
-                tempQuaternion.y = 0;
-                this.gameObject.transform.rotation = Quaternion.Slerp(this.gameObject.transform.rotation, tempQuaternion, 1);
+                targetRotation.x = 0;
+                targetRotation.y = 0;
+                this.gameObject.transform.rotation = Quaternion.Slerp(this.gameObject.transform.rotation, targetRotation, 1);
 
             }
 
