@@ -9,7 +9,7 @@ public class CrazyFishWeaponScript : SpikyGloveWeaponScript
 {
     public float[] InitialBiteWait = { 1.0f, 0.5f };
     public float[] BetweenBiteWait = { 0.5f, 0.3f };
-    int TimeToBite = 3;
+    int BiteCount = 3;
     public float FallOffLaunchForce = 175f;
     public string OpenMouthImage = "CrazyFish";
     public string ClosedMouthImage = "CrazyFishClosed";
@@ -64,7 +64,7 @@ public class CrazyFishWeaponScript : SpikyGloveWeaponScript
 
         SwitchSprite(OpenMouthImage);
         yield return new WaitForSeconds(InitialBiteWait[weaponLevelInInt] / 2);
-        for (int i = 0; i < TimeToBite; i++)
+        for (int i = 0; i < BiteCount; i++)
         {
             SwitchSprite(ClosedMouthImage);
             SoundManager.instance.PlaySound(collideBossSounds, theTransform.position);
@@ -73,7 +73,7 @@ public class CrazyFishWeaponScript : SpikyGloveWeaponScript
             yield return new WaitForSeconds(BetweenBiteWait[weaponLevelInInt] / 2);
             // The last bite skips reopening so the mouth stays closed through the final pause
             // before falling off.
-            if (i < TimeToBite - 1)
+            if (i < BiteCount - 1)
             {
                 SwitchSprite(OpenMouthImage);
                 yield return new WaitForSeconds(BetweenBiteWait[weaponLevelInInt] / 2);
@@ -91,11 +91,11 @@ public class CrazyFishWeaponScript : SpikyGloveWeaponScript
         fish.constraints = RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationY;
         // The launch direction is rotated 30 to 150 degrees from right, so it always has an upward
         // component.
-        Vector3 RandomForce = Quaternion.Euler(0f, 0f, Random.Range(30f, 150f)) * Vector3.right * FallOffLaunchForce;
-        fish.AddForce(RandomForce, ForceMode.Acceleration);
+        Vector3 fallOffForce = Quaternion.Euler(0f, 0f, Random.Range(30f, 150f)) * Vector3.right * FallOffLaunchForce;
+        fish.AddForce(fallOffForce, ForceMode.Acceleration);
         // Spins the fish away from its direction of travel: clockwise when thrown right,
         // counter-clockwise when thrown left.
-        fish.AddTorque(0f, 0f, RandomForce.x > 0 ? -400 : 400, ForceMode.Acceleration);
+        fish.AddTorque(0f, 0f, fallOffForce.x > 0 ? -400 : 400, ForceMode.Acceleration);
     }
 
     /// <summary>
