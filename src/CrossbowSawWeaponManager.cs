@@ -12,7 +12,7 @@ public class CrossbowSawWeaponManager : WeaponManager
 	
 	public float loadingTime = 0.375f;
 	
-	protected AudioSource sawSound;
+	protected AudioSource loadingSoundSource;
 	
 	protected BossScript boss;
 	public bool bowInFrontOfBoss = true;
@@ -52,7 +52,7 @@ public class CrossbowSawWeaponManager : WeaponManager
 			
 			// Firing on the first move is held back until the initial auto-fire delay runs out.
 			initialAutoFireTimer = coolDownInitialAutoFire;
-			sawSound = SoundManager.instance.PlaySound(loadingSound, theTransform.position);
+			loadingSoundSource = SoundManager.instance.PlaySound(loadingSound, theTransform.position);
 		}
 		else if (iTouchType == TouchType.OnMoved)
 		{
@@ -68,8 +68,8 @@ public class CrossbowSawWeaponManager : WeaponManager
 		else if (iTouchType == TouchType.OnEnded)
         {
 			theTransform.position = GHConst.POS_OFF_SCREEN;
-			if(sawSound != null){
-				sawSound.Stop();
+			if(loadingSoundSource != null){
+				loadingSoundSource.Stop();
 			}
         }
 
@@ -158,7 +158,7 @@ public class CrossbowSawWeaponManager : WeaponManager
 			RopeUnloaded.SetActive(false);
 			RopeLoaded.SetActive(true);
 			Buzzsaw.SetActive(true);
-			sawSound = SoundManager.instance.PlaySound(loadingSound, theTransform.position);
+			loadingSoundSource = SoundManager.instance.PlaySound(loadingSound, theTransform.position);
 		}
 	}
 }

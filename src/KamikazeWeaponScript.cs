@@ -10,7 +10,7 @@ public class KamikazeWeaponScript : WeaponScript
 	private const float WALL_COLLIDE_TIMER=0.2f;
 	public GameObject hamster;
 	public AudioClip hamsterSound;
-	protected AudioSource hamsterSoundClip;
+	protected AudioSource hamsterSoundSource;
 	private bool hasHitBoss;
 	private bool hasHitWall;
 	private bool collideOnWall;
@@ -21,7 +21,7 @@ public class KamikazeWeaponScript : WeaponScript
 		if (hamster!=null)
 		{
 			hamster.SetActive(true);
-			hamsterSoundClip=SoundManager.instance.PlaySound(hamsterSound, gameObject.transform.position);
+			hamsterSoundSource=SoundManager.instance.PlaySound(hamsterSound, gameObject.transform.position);
 		}
 	}
 	
@@ -79,9 +79,9 @@ public class KamikazeWeaponScript : WeaponScript
 			}
 			
 			// The looping run sound is stopped here because the weapon is destroyed right after.
-			if (hamsterSoundClip!=null)
+			if (hamsterSoundSource!=null)
 			{
-				hamsterSoundClip.Stop();
+				hamsterSoundSource.Stop();
 			}
 			
 			PlayScene.instance.mainCameraScript.shakeCamera(0.115f, 0.015f);
