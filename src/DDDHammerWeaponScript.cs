@@ -32,7 +32,7 @@ public class DDDHammerWeaponScript : SlashWeaponScript {
 	private BossScript boss;
 	public Transform hammerCenter;
 	public float hitTimer;
-	private float hitTime;
+	private float hitCoolDownLeft;
 	
 	public AudioClip superSwingStartClip;
 	public AudioClip superSwingSwingClip;
@@ -44,7 +44,7 @@ public class DDDHammerWeaponScript : SlashWeaponScript {
 		base.Start();
 		superSwing = false;
 		swingCount = 0;
-		hitTime = 0f;
+		hitCoolDownLeft = 0f;
 		boss = PlayScene.instance.GetCurrentBoss();
 		flames.enableEmission = false;
 	}
@@ -54,8 +54,8 @@ public class DDDHammerWeaponScript : SlashWeaponScript {
 	/// when all three are false it is a normal swing.
 	/// </summary>
 	protected override void Update(){
-		if(hitTime > 0){
-			hitTime -= Time.deltaTime;
+		if(hitCoolDownLeft > 0){
+			hitCoolDownLeft -= Time.deltaTime;
 		}
 		if (!boss) { boss = PlayScene.instance.GetCurrentBoss(); }
 		if (!superSwing && !superCharging && !superStarting){
@@ -138,13 +138,13 @@ public class DDDHammerWeaponScript : SlashWeaponScript {
 	}
 	
 	protected override void OnTriggerEnter( Collider iCollider){
-		// A zero swingTimer means a swing just reset, so hits are ignored at that moment; hitTime
-		// spaces hits apart.
-		if(hitTime <= 0f && swingTimer != 0f){
+		// A zero swingTimer means a swing just reset, so hits are ignored at that moment;
+		// hitCoolDownLeft spaces hits apart.
+		if(hitCoolDownLeft <= 0f && swingTimer != 0f){
 			if(iCollider.gameObject.tag == GHConst.TAG_BODY_PART){
-				hitTime = hitTimer;
+				hitCoolDownLeft = hitTimer;
 				SendBossDamage(iCollider);
-				GameObject other = Instantiate(explosionPSOnBossPrefab[weaponLevelInInt] as GameObject, iCollider.gameObject.transform.position, Quaternion.identity) as GameObject;
+				GameObject other = Instantiate(explosionPSOnBossPrefab[weaponLevelInInt], iCollider.gameObject.transform.position, Quaternion.identity) as GameObject;
 				Vector3 forceDir = (iCollider.gameObject.transform.position - hammerCenter.position).normalized;
 				if(superSwing){
 					iCollider.gameObject.rigidbody.AddForce(forceDir*superSwingHitForce);
