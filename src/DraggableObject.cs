@@ -61,8 +61,8 @@ public class DraggableObject : MonoBehaviour
 		{
 			for(int i = 0; i < emmiters.Length; i++)
 			{
-				GameObject emmiterObject = emmiters[i];
-				ParticleEmitter emitter = emmiterObject.GetComponent<ParticleEmitter>();
+				GameObject emitterObject = emmiters[i];
+				ParticleEmitter emitter = emitterObject.GetComponent<ParticleEmitter>();
 				emitter.emit = !turnEmmiterOn;
 			}
 		}
@@ -171,8 +171,8 @@ public class DraggableObject : MonoBehaviour
 		{
 			for(int i = 0; i < emmiters.Length; i++)
 			{
-				GameObject emmiterObject = emmiters[i];
-				ParticleEmitter emitter = emmiterObject.GetComponent<ParticleEmitter>();
+				GameObject emitterObject = emmiters[i];
+				ParticleEmitter emitter = emitterObject.GetComponent<ParticleEmitter>();
 				emitter.emit = turnEmmiterOn;
 			}
 		}
@@ -231,8 +231,8 @@ public class DraggableObject : MonoBehaviour
 		{
 			for(int i = 0; i < emmiters.Length; i++)
 			{
-				GameObject emmiterObject = emmiters[i];
-				ParticleEmitter emitter = emmiterObject.GetComponent<ParticleEmitter>();
+				GameObject emitterObject = emmiters[i];
+				ParticleEmitter emitter = emitterObject.GetComponent<ParticleEmitter>();
 				emitter.emit = !turnEmmiterOn;
 			}
 		}
