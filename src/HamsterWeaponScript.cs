@@ -145,9 +145,9 @@ public class HamsterWeaponScript : LWFWeaponScript {
 			// This caps x at maxWalkSpeed and leaves the vertical speed as it is: vel (3, 4, 0)
 			// gives x = 0.5.
 			if(Mathf.Abs(vel.x) > maxWalkSpeed) {
-				Vector3 fish = vel;
-				fish.x = Mathf.Sign(vel.x) * maxWalkSpeed;
-				vel = fish;
+				Vector3 capped = vel;
+				capped.x = Mathf.Sign(vel.x) * maxWalkSpeed;
+				vel = capped;
 			}
 			rigidbody.velocity = vel;
 		}

@@ -155,10 +155,10 @@ public class HandSlapWeaponScript : HeldLWFWeaponScript {
 			DoExplosion(explosionPrefab, explosionForce, explosionTorque, explosionRadius, explosionUpwardMult, collider.transform.position);
 			damage[weaponLevelInInt] = previousBossDamage;
 			coinsPerHit[weaponLevelInInt] = previousMoneyValue;
-			Vector3 fish = (collider.transform.position - transform.position).normalized;
-			fish *= explosionForce * multiplier;
+			Vector3 pushForce = (collider.transform.position - transform.position).normalized;
+			pushForce *= explosionForce * multiplier;
 			if(collider.rigidbody != null) {
-				collider.rigidbody.AddForce(fish, ForceMode.VelocityChange);
+				collider.rigidbody.AddForce(pushForce, ForceMode.VelocityChange);
 			}
 			
 			// The tooth chance is 5% on a slap and 20% on a finisher. boss is only set by
@@ -166,7 +166,7 @@ public class HandSlapWeaponScript : HeldLWFWeaponScript {
 			if(GameModel.isRatedR && boss != null && !boss.IsBossDead() && ToothPrefab != null && UnityEngine.Random.value < this.chanceToGetTooth*multiplier) {
 				boss.PlayOuchAction();
 				GameObject theTooth = PlayScene.instance.InstantiateManagedGO(ToothPrefab, PlayScene.instance.GetBossHeadTransform ().position, Quaternion.identity);
-				if(theTooth != null) theTooth.rigidbody.AddForce(fish, ForceMode.VelocityChange);
+				if(theTooth != null) theTooth.rigidbody.AddForce(pushForce, ForceMode.VelocityChange);
 				
 			}
 			
@@ -210,10 +210,10 @@ public class HandSlapWeaponScript : HeldLWFWeaponScript {
 		// When the weapon first activates, everything toggles to on. Turning this boolean on and off alternates what will be in front of the boss and what will be behind
 		if(isActive) {
 			weaponInFrontOfBoss = !weaponInFrontOfBoss;
-			Vector3 fish = theTransform.position;
+			Vector3 position = theTransform.position;
 			// z -0.54 draws the hand in front of the boss, -0.48 behind it.
-			fish.z = weaponInFrontOfBoss ? -0.54f : -0.48f;
-			theTransform.position = fish;
+			position.z = weaponInFrontOfBoss ? -0.54f : -0.48f;
+			theTransform.position = position;
 		}
 		// The weapon is active, and we used the gun
 		if(isActive && lastAnimation == WeaponLWFSprite.Animations.Anim3) {
