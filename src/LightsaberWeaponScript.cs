@@ -72,9 +72,9 @@ public class LightsaberWeaponScript : MeleeWeaponScript
         tempScale.y = 0.0f;
         BladeScale.transform.localScale = tempScale;
 
-        Vector3 tempScale2 = BladeAfterGlow.transform.localScale;
-        tempScale2.y = 0.0f;
-        BladeAfterGlow.transform.localScale = tempScale2;
+        Vector3 glowScale = BladeAfterGlow.transform.localScale;
+        glowScale.y = 0.0f;
+        BladeAfterGlow.transform.localScale = glowScale;
     }
 
 /// <summary>
@@ -110,7 +110,7 @@ IEnumerator StartGlowing()
     protected override void OnCollisionEnter(Collision iCollision)
     {
       
-        float vecLength = gameObject.rigidbody.velocity.sqrMagnitude;
+        float speedSquare = gameObject.rigidbody.velocity.sqrMagnitude;
 
         bool hitTip = false;
         // Only a contact on the collider named "Glow" counts as a blade hit. Contacts on other
@@ -127,7 +127,7 @@ IEnumerator StartGlowing()
         // RunHitCoolDown on a later frame, so a blade held against the boss hits at most once per
         // frame.
         if (!hasCollidedBoss && (iCollision.gameObject.tag == GHConst.TAG_BODY_PART) 
-            && vecLength >= 0 && hitTip)
+            && speedSquare >= 0 && hitTip)
         {
             // Play the hit boss sound
             if (GameModel.IsRatedR())
@@ -164,7 +164,7 @@ IEnumerator StartGlowing()
             }
 
         }
-        else if (vecLength >= hitWallVelocitySquare && iCollision.gameObject.tag == GHConst.TAG_WALL)
+        else if (speedSquare >= hitWallVelocitySquare && iCollision.gameObject.tag == GHConst.TAG_WALL)
         {
             // Wall hits explode only when the squared speed reaches hitWallVelocitySquare.
             explosionPrefab = explosionPSOnWallPrefab[weaponLevelInInt];
@@ -351,9 +351,9 @@ IEnumerator StartGlowing()
 
         BladeScale.transform.localScale = tempScale;
 
-        Vector3 tempScale2 = BladeAfterGlow.transform.localScale;
-        tempScale2.y = 0.0f;
-        BladeAfterGlow.transform.localScale = tempScale2;
+        Vector3 glowScale = BladeAfterGlow.transform.localScale;
+        glowScale.y = 0.0f;
+        BladeAfterGlow.transform.localScale = glowScale;
 
         rigidbody.constraints = RigidbodyConstraints.FreezePositionZ |
                             RigidbodyConstraints.FreezeRotationX |
