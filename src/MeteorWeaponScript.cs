@@ -91,16 +91,16 @@ public class MeteorWeaponScript : WeaponScript
             Quaternion rotation = Quaternion.Euler(0, 0, Random.Range(0, 360));
             // The index upper bound is exclusive, so any prefab can be picked. The array must not
             // be empty.
-            GameObject meteoriteExplosion = Object.Instantiate(MeteorChunkPrefab[Random.Range(0, MeteorChunkPrefab.Length)],
+            GameObject chunk = Object.Instantiate(MeteorChunkPrefab[Random.Range(0, MeteorChunkPrefab.Length)],
                                                                iPosition + offset, rotation) as GameObject;
 
             // Figure out which skin this chunk is
-            var meteors = meteoriteExplosion.GetComponent<MeteorChunkWeaponScript>();
+            var chunkScript = chunk.GetComponent<MeteorChunkWeaponScript>();
             // A chunk takes the meteor's skin only when it has a chunk script and the meteor is
             // customizable.
-            if (meteors != null && isCustomizable)
+            if (chunkScript != null && isCustomizable)
             {
-                meteors.SetSkin(currentSkin);
+                chunkScript.SetSkin(currentSkin);
             }
         }
 
