@@ -43,8 +43,8 @@ public class RatExplosiveWeaponScript : GrenadeWeaponScript {
 
 	public void SetFrame(int i)
     {
-		int fn = mySprite.GetSpriteIdByName(spriteName+i.ToString ());
-		mySprite.spriteId = fn;
+		int spriteId = mySprite.GetSpriteIdByName(spriteName+i.ToString ());
+		mySprite.spriteId = spriteId;
     }
 
 	// Update is called once per frame
@@ -73,32 +73,32 @@ public class RatExplosiveWeaponScript : GrenadeWeaponScript {
 		if(homingEnabled)
 		if(gameObject.rigidbody != null)
 		{
-			float aForce = homingForce * Time.deltaTime;
-			Vector3 velocityVector3 = boss.body.transform.position - gameObject.transform.position;
+			float force = homingForce * Time.deltaTime;
+			Vector3 toBoss = boss.body.transform.position - gameObject.transform.position;
 			// Vertical pull is zeroed so homing only drives the object along the floor.
-			velocityVector3.y = 0;
+			toBoss.y = 0;
 			if(canTurn)
 			{
 				// Flips the sprite only when it faces away from the boss; turnCoolDown blocks
 				// repeated flips while the boss is nearly level.
-				if(velocityVector3.x < 0 && theTransform.localScale.x != -1f || velocityVector3.x > 0 && theTransform.localScale.x != 1f)
+				if(toBoss.x < 0 && theTransform.localScale.x != -1f || toBoss.x > 0 && theTransform.localScale.x != 1f)
 				{
 					GHTool.ScaleBy(gameObject, new Vector3(-1f, 1f, 1f), 0f);
 					canTurn = false;
 					StartCoroutine(enableTurning());
 				}
 			}
-			gameObject.rigidbody.AddForce(velocityVector3.normalized * aForce, ForceMode.Acceleration);
+			gameObject.rigidbody.AddForce(toBoss.normalized * force, ForceMode.Acceleration);
 			if(gameObject.rigidbody.velocity != Vector3.zero)
 			{
-		        Quaternion getUpRight = Quaternion.LookRotation(gameObject.rigidbody.velocity, new Vector3(0, 0, -1));
-		        getUpRight.x = 0;
-		        getUpRight.y = 0;
+		        Quaternion targetRotation = Quaternion.LookRotation(gameObject.rigidbody.velocity, new Vector3(0, 0, -1));
+		        targetRotation.x = 0;
+		        targetRotation.y = 0;
 			
 				// Whatever LookRotation produced is discarded, so the object always eases back to
 				// upright.
-				getUpRight = Quaternion.identity;
-		        gameObject.transform.rotation = Quaternion.Slerp(gameObject.transform.rotation, getUpRight, Time.deltaTime * homingRotateSpeed);
+				targetRotation = Quaternion.identity;
+		        gameObject.transform.rotation = Quaternion.Slerp(gameObject.transform.rotation, targetRotation, Time.deltaTime * homingRotateSpeed);
 			}
 			// Caps speed, since the force keeps adding acceleration every frame.
 			if (gameObject.rigidbody.velocity.magnitude > homingMaximumSpeed)
@@ -121,15 +121,15 @@ public class RatExplosiveWeaponScript : GrenadeWeaponScript {
 				// unless isLooping restarts at minframe.
 				if(currentFrame  < maxframe+1)
 				{
-					int fn = mySprite.GetSpriteIdByName(spriteName+currentFrame.ToString ());
-					mySprite.spriteId = fn;
+					int spriteId = mySprite.GetSpriteIdByName(spriteName+currentFrame.ToString ());
+					mySprite.spriteId = spriteId;
 					currentFrame++;
 				}
 				else if(isLooping)
 				{
 					currentFrame = minframe;
-					int fn = mySprite.GetSpriteIdByName (spriteName + currentFrame.ToString ());
-					mySprite.spriteId = fn;
+					int spriteId = mySprite.GetSpriteIdByName (spriteName + currentFrame.ToString ());
+					mySprite.spriteId = spriteId;
 					currentFrame++;
 				}
 			}
