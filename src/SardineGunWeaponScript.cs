@@ -35,8 +35,8 @@ public class SardineGunWeaponScript : GrenadeWeaponScript
         StartCoroutine(StartCanCollideTimer());
         initialRotation = theTransform.rotation;
         // Uniform scale between 0.8 and 1.2 on x and y; z stays 1.
-        float _scale = Random.Range(scaleMin, scaleMax);
-        gameObject.transform.localScale = new Vector3(_scale, _scale, 1f);
+        float scale = Random.Range(scaleMin, scaleMax);
+        gameObject.transform.localScale = new Vector3(scale, scale, 1f);
         if (creationSounds != null)
         {
             SoundManager.instance.PlaySound(creationSounds, transform.position);
@@ -64,7 +64,7 @@ public class SardineGunWeaponScript : GrenadeWeaponScript
 
     protected virtual void FlopFish()
     {
-        if(CounterJump == 2)
+        if(jumpCount == 2)
         {
             floppable = false;
             DestroyWeapon();
@@ -75,7 +75,7 @@ public class SardineGunWeaponScript : GrenadeWeaponScript
         // and floppable.
         if (Random.value < .7f)
         {
-            CounterJump++;
+            jumpCount++;
             if (spit != null)
             {
                 spit.enableEmission = true;
@@ -163,25 +163,25 @@ public class SardineGunWeaponScript : GrenadeWeaponScript
             {
                 SoundManager.instance.PlaySound(SlapSound, transform.position);
                 gameObject.rigidbody.isKinematic = true;
-                Vector3 iPosition = PlayScene.instance.GetBoss().transform.localPosition;
+                Vector3 attachPosition = PlayScene.instance.GetBoss().transform.localPosition;
 
                 // One draw picks one of three offsets or, in the last quarter, the boss position
                 // with no offset.
                 float offsetRoll = Random.value;
                 if (offsetRoll <= .25f)
                 {
-                    iPosition.x += .1f;
-                    iPosition.y -= .1f;
+                    attachPosition.x += .1f;
+                    attachPosition.y -= .1f;
                 }
                 else if (offsetRoll <= .5f)
                 {
-                    iPosition.x -= .1f;
-                    iPosition.y += .1f;
+                    attachPosition.x -= .1f;
+                    attachPosition.y += .1f;
                 }
                 else if (offsetRoll <= .75f)
                 {
-                    iPosition.x += .1f;
-                    iPosition.y += .1f;
+                    attachPosition.x += .1f;
+                    attachPosition.y += .1f;
                 }
 
 
@@ -189,14 +189,13 @@ public class SardineGunWeaponScript : GrenadeWeaponScript
 					AttachToBoss(gameObject, iCollision.gameObject);
                 gameObject.collider.enabled = false;
                 GHTool.SwitchImageTo(gameObject, "Sardine");
-                Vector3 localPos = iPosition;
+                Vector3 localPos = attachPosition;
                 // Same z as the explosion effect, so both draw at one depth.
                 localPos.z = -.54f;
                 gameObject.transform.localPosition = localPos;
-                float d = Random.value;
                 // With 0.8 here, 80% of hits detach at once. The other 20% stay for the mouth-flap
                 // loop, and a fifth of those trigger the puke reaction.
-                if (d < chanceToNotStick)
+                if (Random.value < chanceToNotStick)
                 {
                     HitAndPassFish();
                 }
@@ -209,10 +208,9 @@ public class SardineGunWeaponScript : GrenadeWeaponScript
                         bossSc.SetBossExpressionWithSound(BossExpression.Puke, BossSound.Puke);
                     }
 
-                    GameObject _gameObject = gameObject;
                     // Stays attached for 6 cycles of 0.6 s, 3.6 s, then falls off with physics and
                     // collisions restored.
-                    StartCoroutine(CoolDownOnceFishAttached(bossSc, _gameObject));
+                    StartCoroutine(CoolDownOnceFishAttached(bossSc, gameObject));
                 }
                 // Blast damage and the on-boss effect apply whether or not the fish sticks.
                 DoExplosionWithDamage(explosionRadius, explosionForce, explosionUpwardMult, transform.position);
@@ -263,14 +261,14 @@ public class SardineGunWeaponScript : GrenadeWeaponScript
     //overides method in Grenade Weapon Script, they key here is to spawn a new explosion that is on top of everything
     public override void DoExplosionWithDamage(float iRadius, float iPower, float iUpwardMult, Vector3 iPosition)
     {
-        Vector3 iPosition2 = iPosition;
+        Vector3 effectPosition = iPosition;
         // Only the spawned effect is moved in z; the overlap test and force use the unchanged
         // position.
-        iPosition2.z = -.54f;
+        effectPosition.z = -.54f;
         if (explosionPrefab[weaponLevelInInt] != null)
         {
             // Make an area effect.  
-            GameObject.Instantiate(explosionPrefab[weaponLevelInInt], iPosition2, Quaternion.identity);
+            GameObject.Instantiate(explosionPrefab[weaponLevelInInt], effectPosition, Quaternion.identity);
             if (explosionSounds.Length > 0)
             {
                 SoundManager.instance.PlaySound(explosionSounds, transform.position);
@@ -347,7 +345,7 @@ public class SardineGunWeaponScript : GrenadeWeaponScript
 
     public AudioClip FlapSound;
 
-    int CounterJump;
+    int jumpCount;
 
     public AudioClip SlapSound;
 }
