@@ -12,7 +12,7 @@ public class FartWeaponManager : WeaponManager {
 		// instantiate weapon
 		WeaponScript lWeaponScript = null;
 		
-		int wLvl = GetWeaponLevel();
+		int weaponLevel = GetWeaponLevel();
 		
 		GameObject lWeapon = WeaponManagerHandler.InstantiateWeapon(weaponPrefab);
 		
@@ -22,7 +22,7 @@ public class FartWeaponManager : WeaponManager {
 		
 		if(lWeaponScript != null) {
 			// initialise values like position and level
-			lWeaponScript.InitWeaponScript(GHConst.POS_OFF_SCREEN, wLvl);
+			lWeaponScript.InitWeaponScript(GHConst.POS_OFF_SCREEN, weaponLevel);
 		}
 		if(isCustomizable && lWeaponScript != null) {
 			lWeaponScript.InitializeCustomization(cmb);

@@ -110,9 +110,9 @@ public class FistMissileWeaponScript : ArrowWeaponScript {
 				// The customizable sprite needs a matching gradient sprite, and the skins are
 				// reapplied after the swap.
 				sprites[1].SetSprite(fingerImage + "_gradient");
-				foreach(WeaponCustomizationSprite wCmbSprite  in weaponCustomizationSprites)
+				foreach(WeaponCustomizationSprite customizationSprite  in weaponCustomizationSprites)
 				{
-					wCmbSprite.SetSkin(currentSkin);
+					customizationSprite.SetSkin(currentSkin);
 				}
 			}
 		}

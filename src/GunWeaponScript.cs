@@ -64,9 +64,9 @@ public class GunWeaponScript : WeaponScript {
 		hasCollided = true;
 		
 		if(GameModel.IsRatedR() && iCollision.gameObject.tag == GHConst.TAG_BODY_PART) {
-			BossScript bossS = PlayScene.instance.GetCurrentBoss();
-			if(GameModel.IsRatedR() && bossS != null && !bossS.IsBossDead() && bulletHoles && UnityEngine.Random.value < bulletChance) {
-				bossS.addBulletHole(iCollision.gameObject);
+			BossScript boss = PlayScene.instance.GetCurrentBoss();
+			if(GameModel.IsRatedR() && boss != null && !boss.IsBossDead() && bulletHoles && UnityEngine.Random.value < bulletChance) {
+				boss.addBulletHole(iCollision.gameObject);
 			}
 			
 			// If not the head      and      randVal < chance of severing our current weapon
@@ -88,11 +88,11 @@ public class GunWeaponScript : WeaponScript {
 						severedLimb = BodyPartType.RightHand;
 					}
 					// Sever the limb
-					bossS.SeverBossLimb(severedLimb);					
+					boss.SeverBossLimb(severedLimb);					
 				}
 				// Else the object we collided with is already a valid sever-able body part
 				else {
-					bossS.SeverBossLimb(iCollision.gameObject);
+					boss.SeverBossLimb(iCollision.gameObject);
 				}
 			}
 

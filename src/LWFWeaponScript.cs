@@ -74,17 +74,17 @@ public class LWFWeaponScript : WeaponScript
 	/// </summary>
 	public override void InitializeCustomization(SkinID skinID)
 	{
-		bool wasActive=false;
+		bool wasInactive=false;
 		if (!lwfScript.gameObject.activeInHierarchy)
 		{
 			lwfScript.gameObject.SetActive(true);
-			wasActive=true;
+			wasInactive=true;
 		}
 		
 		base.InitializeCustomization(skinID);
 		
 		// Restore original state
-		if (wasActive)
+		if (wasInactive)
 		{
 			lwfScript.gameObject.SetActive(false);
 		}

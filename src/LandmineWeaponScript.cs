@@ -44,14 +44,14 @@ public class LandmineWeaponScript : GrenadeWeaponScript
 			// Stacks only when the contact is above this mine and within 0.2 of both mine centres,
 			// which means sitting on top.
 			if (collision.contacts[0].point.y>transform.position.y && Vector3.Distance(collision.contacts[0].point, transform.position)<0.2 && Vector3.Distance(collision.contacts[0].point, collision.contacts[0].otherCollider.transform.position)<0.2) {// Ontop of landmine
-				FixedJoint fj = gameObject.AddComponent<FixedJoint>();
+				FixedJoint joint = gameObject.AddComponent<FixedJoint>();
 				Vector3 anchorLoc = transform.position;
 				anchorLoc.y += 0.11f;
-				fj.anchor = transform.InverseTransformPoint(anchorLoc);
+				joint.anchor = transform.InverseTransformPoint(anchorLoc);
 				// A push above 20 breaks the joint and the stack comes apart.
-				fj.breakForce = 20;
-				fj.connectedBody = collision.contacts[0].otherCollider.rigidbody;
-				addToTower(fj);
+				joint.breakForce = 20;
+				joint.connectedBody = collision.contacts[0].otherCollider.rigidbody;
+				addToTower(joint);
 			}
 		}
 	}

@@ -20,10 +20,10 @@ public class RPGWeaponScript : GrenadeWeaponScript {
     }
     
     protected void OnTriggerEnter(Collider iCollider) {
-        AttackDroneWeaponScript aScript = iCollider.gameObject.GetComponent<AttackDroneWeaponScript>();
-        if (aScript != null) {
+        AttackDroneWeaponScript droneScript = iCollider.gameObject.GetComponent<AttackDroneWeaponScript>();
+        if (droneScript != null) {
             DoExplosionWithDamage (explosionRadius, explosionForce, explosionUpwardMult, transform.position);
-            aScript.DestroyWeapon ();
+            droneScript.DestroyWeapon ();
             // The callback is optional; it fires only after a drone was actually destroyed.
             if (destroyDroneDelegate != null) {
                 destroyDroneDelegate();   
