@@ -173,11 +173,11 @@ public class HandSlapWeaponScript : HeldLWFWeaponScript {
 		}
 	}
 	
-	public override void MoveWeapon(GameObject iTouchedGO, Vector3 iBeganPos, Vector3 iEndedPos, float lerpTime) {
+	public override void MoveWeapon(GameObject iTouchedGO, Vector3 iBeganPos, Vector3 iEndedPos, float iLerpShare) {
 		if(lastAnimation == WeaponLWFSprite.Animations.Anim5) {
 			return;
 		}
-		base.MoveWeapon(iTouchedGO, iBeganPos, iEndedPos, lerpTime);
+		base.MoveWeapon(iTouchedGO, iBeganPos, iEndedPos, iLerpShare);
 		
 		RotateWeaponTowardsBoss();
 	}

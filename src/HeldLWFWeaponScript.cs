@@ -36,15 +36,15 @@ public class HeldLWFWeaponScript : LWFWeaponScript
 	}
 	
 	/// <summary>
-	/// Moves the weapon lerpTime of the way from where it is to the finger (1 puts it under the
+	/// Moves the weapon iLerpShare of the way from where it is to the finger (1 puts it under the
 	/// finger); its depth stays.
 	/// </summary>
-	public virtual void MoveWeapon(GameObject iTouchedGO, Vector3 iBeganPos, Vector3 iEndedPos, float lerpTime)
+	public virtual void MoveWeapon(GameObject iTouchedGO, Vector3 iBeganPos, Vector3 iEndedPos, float iLerpShare)
 	{
 		Vector3 targetPosition = iEndedPos;
 		targetPosition.z = theTransform.position.z;
 		
-		theTransform.position = Vector3.Lerp(theTransform.position, targetPosition, Mathf.Clamp01(lerpTime));
+		theTransform.position = Vector3.Lerp(theTransform.position, targetPosition, Mathf.Clamp01(iLerpShare));
 	}
 	
 	/// <summary>
