@@ -142,14 +142,14 @@ IEnumerator StartGlowing()
             StartCoroutine("ExpCoolDown");
             
             StartCoroutine("RunHitCoolDown");
-            GameObject boss = iCollision.gameObject;
+            GameObject hitPart = iCollision.gameObject;
             // Keeps the boss's own velocity but sets its upward speed to 6. This is only applied
             // to a non-kinematic boss.
             Vector3 velocity = iCollision.rigidbody.velocity;
             velocity.y = 6.0f;
                 
-            if (!boss.rigidbody.isKinematic)
-                boss.rigidbody.velocity = velocity;
+            if (!hitPart.rigidbody.isKinematic)
+                hitPart.rigidbody.velocity = velocity;
 
             DoExplosion(explosionPrefab, explosionForce, explosionTorque, explosionRadius, explosionUpwardMult, theTransform.position);
             
