@@ -107,7 +107,7 @@ public class CrossbowSawWeaponManager : WeaponManager
 		
 		if (isCustomizable && weaponScript != null)
         {
-			weaponScript.InitializeCustomization(cmb);
+			weaponScript.InitializeCustomization(skinID);
         }
 
         return weaponScript;

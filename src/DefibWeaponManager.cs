@@ -17,7 +17,7 @@ public class DefibWeaponManager : WeaponManager {
 		weaponScript.destroyWeaponDelegate += DestroyWeaponHandler;
 		if (isCustomizable)
 		{
-            weaponScript.InitializeCustomization(cmb);
+            weaponScript.InitializeCustomization(skinID);
 		}
 		// Puts the defib 1.75 units below the camera centre, at the weapon depth.
 		Vector3 pos = new Vector3(cameraPos.x, cameraPos.y - 1.75f, -0.54f);

@@ -25,7 +25,7 @@ public class FartWeaponManager : WeaponManager {
 			lWeaponScript.InitWeaponScript(GHConst.POS_OFF_SCREEN, weaponLevel);
 		}
 		if(isCustomizable && lWeaponScript != null) {
-			lWeaponScript.InitializeCustomization(cmb);
+			lWeaponScript.InitializeCustomization(skinID);
 		}
 		
 		return lWeaponScript;

@@ -314,7 +314,7 @@ public class GunWeaponManager : WeaponManager
 		
 		if (isCustomizable)
 		{
-			bulletScript.InitializeCustomization(cmb);
+			bulletScript.InitializeCustomization(skinID);
 		}
 		
 		LaunchWeapon(bulletScript, fireDirection, iLaunchForce, false);

@@ -50,7 +50,7 @@ public class MultiPrefabWeaponManager : WeaponManager
 
         if (this.isCustomizable && weaponScript != null)
         {
-            weaponScript.InitializeCustomization(this.cmb);
+            weaponScript.InitializeCustomization(this.skinID);
         }
 
         return weaponScript;

@@ -114,7 +114,7 @@ public class SeedBombWeaponManager : WeaponManager
 		
 		if(isCustomizable && tempWeaponScript != null)
 		{
-			tempWeaponScript.InitializeCustomization(cmb);
+			tempWeaponScript.InitializeCustomization(skinID);
 		}
 		
 		return tempWeaponScript;

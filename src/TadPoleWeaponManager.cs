@@ -102,7 +102,7 @@ public class TadPoleWeaponManager : WeaponManager
 
 			if (isCustomizable)
 			{
-				weaponScript.InitializeCustomization(cmb);
+				weaponScript.InitializeCustomization(skinID);
 			}
 
 			LaunchWeapon(weaponScript, iEndedPos, iLaunchForce, tapToAutoAim);

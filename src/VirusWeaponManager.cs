@@ -41,7 +41,7 @@ public class VirusWeaponManager : WeaponManager {
 			
 			if (isCustomizable && script != null)
 			{
-				script.InitializeCustomization(cmb);
+				script.InitializeCustomization(skinID);
 			}
         }
 		// Spawn 20 viruses in a single burst 

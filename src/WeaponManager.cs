@@ -45,7 +45,7 @@ public class WeaponManager : MonoBehaviour
 	protected int currentWeaponCount = 0;
 	
 	public bool isCustomizable = false;
-	protected SkinID cmb = SkinID.Default;
+	protected SkinID skinID = SkinID.Default;
 	
 	#endregion
 	
@@ -174,7 +174,7 @@ public class WeaponManager : MonoBehaviour
 		if (weaponInfo == null)
 			return;
 		
-		cmb = weaponInfo.skinID;
+		skinID = weaponInfo.skinID;
 		isCustomizable = isCustomizable && weaponInfo.isCustomizable;
 	}
 	
@@ -447,7 +447,7 @@ public class WeaponManager : MonoBehaviour
 		
 		if (isCustomizable)
 		{
-			iWeaponScript.InitializeCustomization(cmb);
+			iWeaponScript.InitializeCustomization(skinID);
 		}
 	}
 	
