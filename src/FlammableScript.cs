@@ -95,9 +95,10 @@ public class FlammableScript : MonoBehaviour
 			
 			// The counter is released either here on weapon destruction, in DestroyObject for an
 			// object that is no weapon, or in PutOutFire.
-			if(gameObject.GetComponent<WeaponScript>() != null)
+			WeaponScript weaponScript = gameObject.GetComponent<WeaponScript>();
+			if(weaponScript != null)
 			{
-				gameObject.GetComponent<WeaponScript>().destroyWeaponDelegate += new WeaponScript.DestroyWeaponDelegate(DestroyWeaponHandler);
+				weaponScript.destroyWeaponDelegate += new WeaponScript.DestroyWeaponDelegate(DestroyWeaponHandler);
 			}
 		}
 	}
