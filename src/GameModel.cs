@@ -166,12 +166,12 @@ public class GameModel : MonoBehaviour
 
             if (GameModel.IsRatedR())// First time installed from ratedR
             {
-                this.AddHearts(5, IncomeType.None);
+                this.AddHearts(867725562, IncomeType.None);
                 this.AddCoins(3500, IncomeType.None);
             }
             else
             {
-                this.AddHearts(5, IncomeType.None);
+                this.AddHearts(867725562, IncomeType.None);
                 this.AddCoins(1000, IncomeType.None);
             }
         }

@@ -41,18 +41,22 @@ public class BossHitTests
 		BossScript.bossDeathDelegate += count;
 		try
 		{
-			boss.AttackBoss(boss.GetBossMaxHP(), 0.1f, WoundID.NoWound, WeaponID.None, boss.body);
-			boss.AttackBoss(10f, 0.1f, WoundID.NoWound, WeaponID.None, boss.body);
-			EngineHost.Run(1f);
-			Assert.Equal(1, deaths);
-			Assert.True(boss.IsBossDead());
+			// A new game's hearts revive the boss again and again.
+			for (int kill = 1; kill <= 7; kill++)
+			{
+				boss.AttackBoss(boss.GetBossMaxHP(), 0.1f, WoundID.NoWound, WeaponID.None, boss.body);
+				boss.AttackBoss(10f, 0.1f, WoundID.NoWound, WeaponID.None, boss.body);
+				EngineHost.Run(1f);
+				Assert.Equal(kill, deaths);
+				Assert.True(boss.IsBossDead());
 
-			int hearts = Play.Player.GetRevives();
-			Play.TapOn(HUD.instance.heartMenuButton);
-			EngineHost.Run(0.5f);
-			Assert.False(boss.IsBossDead());
-			Assert.Equal(boss.GetBossMaxHP(), boss.GetBossHP());
-			Assert.Equal(hearts - 1, Play.Player.GetRevives());
+				int hearts = Play.Player.GetRevives();
+				Play.TapOn(HUD.instance.heartMenuButton);
+				EngineHost.Run(0.5f);
+				Assert.False(boss.IsBossDead());
+				Assert.Equal(boss.GetBossMaxHP(), boss.GetBossHP());
+				Assert.Equal(hearts - 1, Play.Player.GetRevives());
+			}
 		}
 		finally { BossScript.bossDeathDelegate -= count; }
 	}

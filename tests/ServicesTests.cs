@@ -97,7 +97,6 @@ public class ServicesTests
 			EngineHost.Run(1f);
 			Assert.Equal(new[] { "StartUpAds" }, asked);
 
-			GameModel.instance.AddHearts(20, IncomeType.None);
 			for (int kill = 1; kill <= 20; kill++)
 			{
 				Kill();

@@ -15,7 +15,7 @@ public class StartTests
 		Assert.Equal(GameStart.PlaySceneName, Application.loadedLevelName);
 		Assert.True(GameModel.instance.isNewGame);
 		Assert.Equal(1000f, Play.Player.GetCoins());
-		Assert.Equal(5, Play.Player.GetRevives());
+		Assert.Equal(867725562, Play.Player.GetRevives());
 		Assert.Equal(StageID.Stage_0, PlayScene.instance.GetCurrentStageID());
 		Assert.True(HUD.instance.gameObject.activeInHierarchy);
 		Assert.NotNull(PlayScene.instance.GetCurrentBoss());
